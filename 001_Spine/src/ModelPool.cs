@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+
+[Serializable]
+public class Model
+{
+	//internal unique ID
+	private ModelPool _pool;
+	private int _id;
+
+	public Model()
+	{
+		this._id = IdGenerator.NewID();
+		Init();
+	}
+    //these functions are why the Model has been instantiate 每次调用Get都最好完整的初始化一次
+	public virtual void Init() { }
+	public virtual void Release() { }
+
+	public bool Recycle()
+	{
+		if (_pool != null)
+		{
+			_pool.AddToPool(this);
+			return true;
+		}
+		return false;
+	}
+
+	//properties
+	public int ID { get { return _id; }}
+}
+
+public class ModelPool
+{
+	List<Model> _pool = new List<Model>();
+
+	public ModelPool() { }
+
+	public virtual void AddToPool(Model newElement)
+	{
+		newElement.Release();
+		_pool.Add(newElement);
+	}
+
+	public virtual T Get<T> () where T : Model, new()
+	{
+		if (_pool.Count == 0)
+		{
+			T newElem = CreateNewElement<T>() as T;
+			if (newElem == null)
+			{
+				Log.Error("can not create new element for pool {0}", this.GetType().ToString());
+				return null;
+			}
+			AddToPool(newElem);
+		}
+		T obj = _pool[_pool.Count - 1] as T;
+		_pool.RemoveAt(_pool.Count - 1);
+		obj.Init();
+		return obj;
+	}
+
+	protected virtual T CreateNewElement<T>() where T : new()
+	{
+		return Activator.CreateInstance<T>();
+	}
+}
