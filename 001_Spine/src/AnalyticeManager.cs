@@ -116,7 +116,7 @@ public class AnalyticeManager : BehaviourEx
         }
     }
 
-    public static void SendEvent(string eventName, IList<AnalyticeEventParam> parameters)
+    public static void SendEvent(string eventName, params AnalyticeEventParam[] parameters)
     {
         if (null != _analytizers && _analytizers.Count > 0)
         {

@@ -57,7 +57,7 @@ public class AssetBundleLoader : BehaviourEx {
 	//Callback function that AssetBundleManager calls to
 	public BaseAssetBundlesManager.DownloadResponse OnDownloadAssetBundles(string name, BaseAssetBundlesManager.DownloadResult result, string error)
 	{
-		if (result == BaseAssetBundlesManager.DownloadResult.AlreadyLoaded || result == BaseAssetBundlesManager.DownloadResult.Completed)
+		if (result == BaseAssetBundlesManager.DownloadResult.AlreadyLoaded || result == BaseAssetBundlesManager.DownloadResult.Success)
 		{
 			_assetbundlesToLoad.Remove(name);
 			if(_assetbundlesToLoad.Count == 0)

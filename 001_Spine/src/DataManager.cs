@@ -587,6 +587,16 @@ public class DataManager : DataQueryCenter {
 		return retList;
 	}
 
+	public Dictionary<string, IAPInfo> GetAllIapInfo()
+	{
+		Dictionary<string, IAPInfo> retDic = new Dictionary<string, IAPInfo>();
+		for(int i=0; i<_iapList.Count; i++){
+			IAPInfo info = GetData<IAPInfo>(i);
+			retDic.Add(info.key, info);
+		}
+		return retDic;
+	}
+
     /// <summary>
     /// A missing key returns 0, but a Value that is not a number throws in int.Parse.
     /// </summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ES2Internal;
 
 public class ES2UserType_SavePetDataItem : ES2Type
 {

@@ -16,4 +16,7 @@ public class IAPInfo : DataItemInfo {
 	/// </summary>
 	public string IsOffer;
 	public bool IsOnce;
+	public int GachaRate;
+	public string GachaImg;
+	public bool _onceGacha;
 }

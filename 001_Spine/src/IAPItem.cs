@@ -15,7 +15,9 @@ public class IAPItem : DataItem
     /// Either the exact value "once" or a value passed through as IsOffer. See GetInfo.
     /// </summary>
     public string IsOffer;
-
+    public int GachaRate;
+    public string GachaImg;
+    public bool _onceGacha;
 
 
     protected override DataItemInfo GetInfo()
@@ -31,6 +33,9 @@ public class IAPItem : DataItem
         tempDelayInfo.IAPShopItems = IAPShopItems;
         tempDelayInfo.DiscountRate = DiscountRate;
         tempDelayInfo.ProductId = ProductId;
+        tempDelayInfo.GachaRate = GachaRate;
+        tempDelayInfo.GachaImg = GachaImg;
+        tempDelayInfo._onceGacha = _onceGacha;
 
         // An exact, case-sensitive match. "once" sets IsOnce and clears IsOffer, and any other
         // value, including null, is passed through with IsOnce false.

@@ -31,6 +31,7 @@ public class PushManager : MonoBehaviour
 
     public void CleanNotification()
     {
+        LocalNotification.CancelAll();
     }
 
     public void NotificationMessage(string message, DateTime newDate)
@@ -44,10 +45,12 @@ public class PushManager : MonoBehaviour
         {
             return;
         }
+        LocalNotification.Schedule(newDate, message);
     }
 
     public void RegisterPush()
     {
+        StartPush();
     }
 
     public void StartPush()

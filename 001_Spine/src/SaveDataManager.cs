@@ -201,6 +201,7 @@ public class SaveDataManager : MonoBehaviour
 
     public Dictionary<string, System.DateTime> BuildingBonusTime = new Dictionary<string, System.DateTime>();
     public static PetSaveDataManager PetSaveManager = null;
+    public static GachaSaveDataManager GachaSaveManager = null;
     public DateTime StartPlayTime;
 
     public DateTime LastShowAnnouncementTime;
@@ -288,6 +289,7 @@ public class SaveDataManager : MonoBehaviour
         LoadFromFile();
 
         PetSaveManager = new PetSaveDataManager(savePath);
+        GachaSaveManager = new GachaSaveDataManager(savePath);
     }
 
     public static SaveDataManager Instance

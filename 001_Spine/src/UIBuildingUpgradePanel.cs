@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System;
-using I2.Loc;
 using Spine.Unity;
 
 public class UIBuildingUpgradePanel : UIPanel 

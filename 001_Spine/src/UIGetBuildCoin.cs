@@ -11,7 +11,7 @@ public class UIGetBuildCoin : UIPanel
 	{
 		// The two-button layout with the ad option appears only when an incentivized ad is ready
 		// and the game manager's Heyzap check passes. Otherwise only the single take button shows.
-		if (Heyzap.HZIncentivizedAd.IsAvailable () && GameManager.Instance.CheckHeyzapState (true)) {
+		if (Heyzap.HZIncentivizedAd.IsAvailable () && GameADManager.Instance.CheckHeyzapState (true)) {
 			obj_OneButton.SetActive (false);
 			obj_TwoButton.SetActive (true);
 		} else {
@@ -30,7 +30,7 @@ public class UIGetBuildCoin : UIPanel
 	public void ClickShowAD ()
 	{
 		GameManager.getCoinBuildNum = 0;
-		GameManager.Instance.PlayHeyzapWithTag ("BuildCoin", PlayHeyZapCall);
+		GameADManager.Instance.PlayHeyzapWithTag ("BuildCoin", PlayHeyZapCall);
 	}
 	/// <summary>
 	/// The complete flag is ignored, so the close, the event and the x2 win panel run however the

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using Heyzap;
-using I2.Loc;
 
 /// <summary>
 /// Game-over screen; endless runs show a score breakdown and no revive, quests show progress,

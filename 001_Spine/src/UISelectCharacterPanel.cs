@@ -297,7 +297,7 @@ public class UISelectCharacterPanel : UIPanel
                         float curCD = SaveDataManager.Instance.GetTempUnlockCharacterTime(Info.key);
 
                         bool testState = false;
-                        if (GameManager.Instance.CheckHeyzapState(true) || testState)
+                        if (GameADManager.Instance.CheckHeyzapState(true) || testState)
                         {
                             if (curCD >= Info.Cooldown)
                             {
@@ -325,7 +325,7 @@ public class UISelectCharacterPanel : UIPanel
                     else
                     {
                         bool testState = false;
-                        if (GameManager.Instance.CheckHeyzapState(true) || testState)
+                        if (GameADManager.Instance.CheckHeyzapState(true) || testState)
                         {
                             int questIndex = DataManager.Instance.GetId<QuestLevelInfo>(Info.TrailQuest);
                             QuestLevelInfo questInfo = DataManager.Instance.GetData<QuestLevelInfo>(questIndex);
@@ -419,9 +419,9 @@ public class UISelectCharacterPanel : UIPanel
 
     private void ClickTempUnlock()
     {
-        if (GameManager.Instance.CheckHeyzapState(true))
+        if (GameADManager.Instance.CheckHeyzapState(true))
         {
-            GameManager.Instance.PlayHeyzapWithTag("UnlockTemp", TempUnlockCall);
+            GameADManager.Instance.PlayHeyzapWithTag("UnlockTemp", TempUnlockCall);
         }
     }
 
