@@ -44,6 +44,7 @@ namespace UnityStandIn
             Directory.CreateDirectory(Application.persistentDataPath);
             Directory.CreateDirectory(Application.temporaryCachePath);
             Random.Seed(seed);
+            Assembly.Load(new AssemblyName("Assembly-CSharp"));
             Running = true;
             Application.isPlaying = true;
             string first = File.ReadAllLines(Path.Combine(Application.dataPath, "Scenes", "BuildSettings.txt"))[0].Trim();
