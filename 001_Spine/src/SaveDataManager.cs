@@ -826,6 +826,10 @@ public class SaveDataManager : MonoBehaviour
         StatueAtkLevel = ES2.Load<int>(savePath + "StatueAtkLevel");
         StatueDefLevel = ES2.Load<int>(savePath + "StatueDefLevel");
         StatueHpLevel = ES2.Load<int>(savePath + "StatueHpLevel");
+        if (ES2.Exists(savePath + "StatueFireLevel")) StatueFireLevel = ES2.Load<int>(savePath + "StatueFireLevel");
+        if (ES2.Exists(savePath + "StatueWaterLevel")) StatueWaterLevel = ES2.Load<int>(savePath + "StatueWaterLevel");
+        if (ES2.Exists(savePath + "StatueEarthLevel")) StatueEarthLevel = ES2.Load<int>(savePath + "StatueEarthLevel");
+        if (ES2.Exists(savePath + "StatueWindLevel")) StatueWindLevel = ES2.Load<int>(savePath + "StatueWindLevel");
 
         // The product and order lists are appended to, so they must already be empty here, as
         // Awake ensures.
@@ -3182,7 +3186,7 @@ public class SaveDataManager : MonoBehaviour
             }
         }
 
-        for (var i = 0; i < ProductItemList.Count; ++i)
+        for (var i = ProductItemList.Count - 1; i >= 0; --i)
         {
             if (ProductItemList[i].ItemCount() <= 0)
             {

@@ -58,7 +58,7 @@ namespace Spine.Unity
 
     public class SkeletonGraphic : UnityEngine.UI.MaskableGraphic
     {
-        readonly AnimationState state = new AnimationState();
+        [NonSerialized] readonly AnimationState state = new AnimationState();
 
         public AnimationState AnimationState
         {
