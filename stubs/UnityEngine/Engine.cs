@@ -172,6 +172,11 @@ namespace UnityStandIn
 
         internal static void LoadScene(string name, bool additive)
         {
+            if (!SceneList.Exists(name))
+            {
+                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+                return;
+            }
             if (!additive)
                 foreach (GameObject go in Live().ToArray())
                     if (go.transform.parent == null && !go.keep) DestroyNow(go);

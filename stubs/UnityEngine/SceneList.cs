@@ -32,11 +32,19 @@ namespace UnityStandIn
             return sections;
         }
 
+        static string SceneFile(string name)
+        {
+            return Path.Combine(Application.dataPath, "Scenes", name + ".txt");
+        }
+
+        internal static bool Exists(string name)
+        {
+            return File.Exists(SceneFile(name));
+        }
+
         internal static void BuildScene(string name)
         {
-            string file = Path.Combine(Application.dataPath, "Scenes", name + ".txt");
-            if (!File.Exists(file)) throw new FileNotFoundException("Scene '" + name + "' is not in the build: no " + file);
-            foreach (GameObject root in Build(ReadSections(file)[""]))
+            foreach (GameObject root in Build(ReadSections(SceneFile(name))[""]))
                 if (!root.destroyed) Engine.Enter(root);
         }
 

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text.Json;
+using Xunit;
+
+// J3 language, J4 start, J5 comic, J6 settings: the title and comic screens, through scene 0 as the start
+// program runs it.
+public class TitleTests
+{
+    const string Title = "frames 60\n";
+
+    static void InOrder(string output, params string[] lines)
+    {
+        int at = 0;
+        foreach (string line in lines)
+        {
+            int found = output.IndexOf(line + "\n", at, StringComparison.Ordinal);
+            Assert.True(found >= 0, "missing in order: " + line + "\n--- output ---\n" + output);
+            at = found + line.Length;
+        }
+    }
+
+    static JsonElement Saved(string folder, string tag)
+    {
+        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, "savedata.txt"))))
+            return doc.RootElement.GetProperty(tag).Clone();
+    }
+
+    [Fact]
+    public void J3_EachLanguageIsStoredLoadedAndShownByLogoLabelAndLocalizedTexts()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string[] langs = { "chs", "cht", "fr", "de", "ru", "en" };
+        string[] names = { "简体中文", "繁體中文", "Français", "Deutsch", "Русский", "English" };
+        string commands = Title;
+        foreach (string lang in langs)
+            commands += "send GameMain OpenChooseLanguage\nsend GameMain SelectLanguage " + lang + "\ntap LogoCn\ntap LogoEn\n";
+        string output = GameRun.Play(commands + "send GameMain OpenChooseLanguage\nsend GameMain SelectLanguage de\n", folder);
+
+        List<string> expected = new List<string> { "text GameMain/LanguageText: English", "text GameMain/ChooseLanguagePanel/en: English" };
+        for (int i = 0; i < langs.Length; i++)
+        {
+            expected.Add("text GameMain/ChooseLanguagePanel/" + langs[i] + ": " + names[i]);
+            expected.Add("text GameMain/LanguageText: " + names[i]);
+            expected.Add(langs[i] == "chs" ? "error cannot tap LogoEn" : "error cannot tap LogoCn");
+        }
+        InOrder(output, expected.ToArray());
+        InOrder(output, "text GameMain/ChooseLanguagePanel/en: 英语", "text GameMain/ChooseLanguagePanel/en: 英語",
+                "text GameMain/ChooseLanguagePanel/en: Anglais", "text GameMain/ChooseLanguagePanel/en: Englisch",
+                "text GameMain/ChooseLanguagePanel/en: Английский", "text GameMain/ChooseLanguagePanel/en: English");
+        Assert.Equal(6, output.Split("error cannot tap").Length - 1);
+        Assert.DoesNotContain("exception", output);
+        Assert.Contains("\"Editor_L10n\":\"de\"", File.ReadAllText(Path.Combine(folder, "PlayerPrefs.json")));
+
+        string again = GameRun.Play(Title + "tap LogoEn\ntap LogoCn\n", folder);
+        InOrder(again, "scene Main", "text GameMain/LanguageText: Deutsch", "error cannot tap LogoCn");
+        Assert.DoesNotContain("error cannot tap LogoEn", again);
+    }
+
+    [Fact]
+    public void J4_StartGoesToTheComicOnAFirstRunAndToTownOnceTheTutorialLevelIsFinished()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string first = GameRun.Play(Title + "send GameMain StartGame\nframes 2\n", folder);
+        InOrder(first, "scene Main", "scene Comic");
+        Assert.DoesNotContain("scene Town", first);
+
+        ES2.Save(new List<string> { "InGameLevel" }, Path.Combine(folder, "savedata.txt") + "?tag=FinishTutorialStep");
+        string finished = GameRun.Play(Title + "send GameMain StartGame\nframes 2\n", folder);
+        InOrder(finished, "scene Main", "scene Town");
+        Assert.DoesNotContain("scene Comic", finished);
+
+        string tutorial = GameRun.Play(Title + "send GameMain StartTutorial\nframes 2\n");
+        InOrder(tutorial, "scene Main", "scene Game");
+        Assert.DoesNotContain("scene Comic", tutorial);
+    }
+
+    [Fact]
+    public void J5_TheComicShowsTheHintOnTheFirstTapAndStartsTheTutorialOnTheSecondOrAfterFifteenSeconds()
+    {
+        string tapped = GameRun.Play(Title + "send GameMain StartComic\nframes 2\nsend ComicScene onClick\nsend ComicScene onClick\nframes 2\n");
+        InOrder(tapped, "scene Comic", "music grass", "new comic_scene", "analytics play_comic", "scene Game");
+        int hint = tapped.IndexOf("\ntext ComicScene/Canvas/HintText: ", StringComparison.Ordinal);
+        Assert.True(hint > tapped.IndexOf("analytics play_comic") && hint < tapped.IndexOf("scene Game"), tapped);
+
+        string waited = GameRun.Play(Title + "send GameMain StartComic\nseconds 14.5\n");
+        Assert.DoesNotContain("scene Game", waited);
+        Assert.DoesNotContain("HintText", waited);
+        string timedOut = GameRun.Play(Title + "send GameMain StartComic\nseconds 15.1\n");
+        InOrder(timedOut, "scene Comic", "new comic_scene", "scene Game");
+        Assert.DoesNotContain("HintText", timedOut);
+    }
+
+    [Fact]
+    public void J6_SettingSwitchesPersistAndMusicSoundAndPushFollowThem()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string output = GameRun.Play(Title + "send GameMain OpenSetting\nsend GameManager SwitchMusic\nsend GameManager SwitchSound\n"
+                                     + "send GameManager SwitchPush\nsend GameManager SwitchDrag\nsend SettingPanel Close\nframes 2\n"
+                                     + "send GameMain OpenSetting\nkey Escape\nframes 2\nsend SettingPanel Close\n", folder);
+        InOrder(output, "music title", "sound open", "new SettingPanel", "push cancel all", "new SettingPanel",
+                "error no active object SettingPanel");
+        Assert.Equal(1, output.Split("sound ").Length - 1);
+        Assert.DoesNotContain("new MessageBox", output);
+        foreach (string tag in new[] { "MusicOn", "SoundOn", "PushOn", "RoleCenterOn" })
+            Assert.False(Saved(folder, tag).GetBoolean(), tag);
+
+        string again = GameRun.Play(Title + "send GameMain OpenSetting\nsend GameManager SwitchMusic\nsend GameManager SwitchPush\n"
+                                    + "send GameMain StartComic\nframes 2\n", folder);
+        InOrder(again, "scene Main", "new SettingPanel", "scene Comic", "music grass");
+        Assert.Contains("\npush 2", again.Substring(again.IndexOf("new SettingPanel")));
+        Assert.DoesNotContain("music title", again);
+        Assert.DoesNotContain("sound ", again);
+        Assert.True(Saved(folder, "MusicOn").GetBoolean());
+        Assert.True(Saved(folder, "PushOn").GetBoolean());
+        Assert.False(Saved(folder, "SoundOn").GetBoolean());
+        Assert.False(Saved(folder, "RoleCenterOn").GetBoolean());
+
+        ES2.Save(new List<string> { "InGameLevel" }, Path.Combine(folder, "savedata.txt") + "?tag=FinishTutorialStep");
+        string town = GameRun.Play(Title + "send GameMain StartGame\nframes 30\nsend TownHud OpenSettingPanel\nsend GameManager SwitchSound\n", folder);
+        InOrder(town, "scene Town", "new TownHud", "new SettingPanel");
+        Assert.True(Saved(folder, "SoundOn").GetBoolean());
+    }
+}
