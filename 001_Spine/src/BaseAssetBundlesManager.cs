@@ -256,6 +256,7 @@ public class BaseAssetBundlesManager : BehaviourEx
                 AssetBundleExtraInfo info = new AssetBundleExtraInfo();
                 info.crc = extrainfo[record.Key].crc;
                 info.size = extrainfo[record.Key].size;
+                record.Value.extra = info;
             }
         }
 
