@@ -98,7 +98,7 @@ public class UIStoragePanel : UIPanel
                             if (StorageItem[q].GetStar() != j)
                                 continue;
 
-                            StorageItem[q].MarkItem();
+                            StorageItem[q].MarkItem(false);
                             break;
                         }
                     }
