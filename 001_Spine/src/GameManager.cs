@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// The game's central state on the persistent root: the current run, ad and gacha settings, achievements and purchases.
@@ -22,7 +23,7 @@ public class GameManager : MonoBehaviour
     public static int EndlessAddDef;
     public static int EndlessAddHp;
     public static int EndlessAddMDef;
-    public static string SpecialSideLevel = string.Empty;
+    public static string SpecialSideLevel = "none";
     public static List<TownActor> getCoinBuildList = new List<TownActor>();
     public static int getCoinBuildNum;
     public static bool IsFromDailyGift;
@@ -69,25 +70,369 @@ public class GameManager : MonoBehaviour
         DontDestroyOnLoad(this);
     }
 
-    public string GetTimeStr(float seconds) { return string.Empty; }
-    public string GetTimeMinStr(float seconds) { return string.Empty; }
-    public void HandleRemoteUpdate() { }
-    public void SignInGooglePlay() { }
-    public void Purchase(string productId) { }
-    public void OnIAPSuccess(int iapId) { }
-    public void CheckCraftItemAchievement() { }
-    public void CheckFinishEndlessModeAchievement() { }
-    public void CheckFinishQuestAchievement() { }
-    public void CheckFinishSideQuestAchievement() { }
-    public void CheckHuntInTileAchievement() { }
-    public void CheckMaxoutBuildingAchievement() { }
-    public void CheckMaxoutCharAchievement() { }
-    public void CheckMaxoutRecipeAchievement() { }
-    public void CheckOwnCharAchievement() { }
-    public void CheckPetAchievement() { }
-    public void CheckResourceAchievement() { }
-    public void CheckUnlockBuildingAchievement() { }
-    public void CheckUnlockRecipeAchievement() { }
-    public void CheckUseObjAchievement() { }
-    public void CheckWatchAdsAchievement() { }
+    void Start()
+    {
+        // The ad, gacha and announcement settings come from the BasicSetting rows of the same names.
+        AdInterval = DataManager.Instance.GetIntSetting("AdInterval");
+        AdPerDay = DataManager.Instance.GetIntSetting("AdPerDay");
+        ShowAdControl = DataManager.Instance.GetIntSetting("ShowAdControl") != 0;
+        PopAdInterval = DataManager.Instance.GetFloatSetting("PopAdInterval");
+        LevelAdBonusChance = DataManager.Instance.GetFloatSetting("LevelAdBonusChance");
+        LevelAdBonusRate = DataManager.Instance.GetFloatSetting("LevelAdBonusRate");
+        GachaAdInterval = DataManager.Instance.GetIntSetting("GachaAdInterval");
+        GachaAdPerDay = DataManager.Instance.GetIntSetting("GachaAdPerDay");
+        GachaFreeInterval = DataManager.Instance.GetIntSetting("GachaFreeInterval");
+        ShowAnnouncementCD = DataManager.Instance.GetFloatSetting("ShowAnnouncementCD");
+        SpecialSideLevel = DataManager.Instance.GetStrSetting("SpecialSideLevel");
+
+        IAPManager = new IAPManager();
+        IAPManager.Init();
+    }
+
+    void OnApplicationPause(bool pause)
+    {
+        if (pause)
+        {
+            SaveLevelRun();
+        }
+    }
+
+    void OnApplicationQuit()
+    {
+        SaveLevelRun();
+    }
+
+    /// <summary>
+    /// Keeps a campaign or endless run that is still going, so the town offers to resume it. The tutorial is not
+    /// kept, and a run whose win or game-over panel is up has already finished its save.
+    /// </summary>
+    private void SaveLevelRun()
+    {
+        if (SceneManager.GetActiveScene().name != "Game" || IsTutorialLevel || LevelManager.Instance == null)
+        {
+            return;
+        }
+        if (UIManager.Instance.IsShowing(UINames.UI_GAMEOVER_PANEL) || UIManager.Instance.IsShowing(UINames.UI_QUESTWIN_PANEL)
+            || UIManager.Instance.IsShowing(UINames.UI_ENDLESSWIN_PANEL))
+        {
+            return;
+        }
+        SaveDataManager.Instance.SaveInGameData();
+    }
+
+    /// <summary>
+    /// A countdown as hours, minutes and seconds: 3725 gives "01:02:05".
+    /// </summary>
+    public string GetTimeStr(float seconds)
+    {
+        int time = (int)seconds;
+        return string.Format("{0:D2}:{1:D2}:{2:D2}", time / 3600, time / 60 % 60, time % 60);
+    }
+
+    /// <summary>
+    /// A countdown as minutes and seconds, the minutes not capped at an hour: 3725 gives "62:05".
+    /// </summary>
+    public string GetTimeMinStr(float seconds)
+    {
+        int time = (int)seconds;
+        return string.Format("{0:D2}:{1:D2}", time / 60, time % 60);
+    }
+
+    /// <summary>
+    /// The game's server is not here: the settings read at start stay as they are.
+    /// </summary>
+    public void HandleRemoteUpdate()
+    {
+        Log.Info("No remote settings; keeping the current ones.");
+    }
+
+    public void SignInGooglePlay()
+    {
+        if (!Social.localUser.authenticated)
+        {
+            Social.localUser.Authenticate(success => Log.Info("Sign in: {0}", success));
+        }
+    }
+
+    /// <summary>
+    /// The panels show their waiting screen until the store answers.
+    /// </summary>
+    public void Purchase(string productId)
+    {
+        GameEventDispatcher.Instance.Call(EventNames.ShowIapLoadingPanel, new EventArgs());
+        IAPManager.BuyProduct(productId);
+    }
+
+    /// <summary>
+    /// Grants the IAPInfo row at this id (a purchase or a gacha prize) and shows what was earned.
+    /// </summary>
+    public void OnIAPSuccess(int iapId)
+    {
+        IAPInfo info = DataManager.Instance.GetData<IAPInfo>(iapId);
+
+        SaveDataManager.Instance.ChangeDiamonds(info.IAPDiamond);
+        // ChangeCoins reports even a zero change as spent coins.
+        if (info.IAPCoins > 0)
+        {
+            SaveDataManager.Instance.ChangeCoins(info.IAPCoins);
+        }
+        SaveDataManager.PetSaveManager.ChangePetEggNum(info.IAPEggs);
+
+        string[] heroes = info.IAPHeroes.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        for (int i = 0; i < heroes.Length; i++)
+        {
+            SaveDataManager.Instance.AddUnlockCharacter(heroes[i]);
+        }
+
+        string[] shopItems = info.IAPShopItems.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+        for (int i = 0; i < shopItems.Length; i++)
+        {
+            SaveDataManager.Instance.AddPurchasedShopItem(shopItems[i]);
+            UseShopItem(DataManager.Instance.GetData<ShopInfo>(DataManager.Instance.GetId<ShopInfo>(shopItems[i])));
+        }
+
+        SaveDataManager.Instance.PurchasedIAP();
+        SaveDataManager.Instance.AddPurchasedDiamond(info.IAPDiamond);
+
+        GameEventDispatcher.Instance.Call(EventNames.HideIapLoadingPanel, new EventArgs());
+        GameEventDispatcher.Instance.Call(EventNames.IAPBuy, new EventArgs());
+        GameEventDispatcher.Instance.Call(EventNames.UpdateIapPanel, new EventArgs());
+        GameEventDispatcher.Instance.Call(EventNames.UpdateShopPanel, new EventArgs());
+        GameEventDispatcher.Instance.Call(EventNames.UpdateTownHud, new EventArgs());
+
+        GameObject questWinPanelObj = UIManager.Instance.DisplayUI(UINames.UI_QUESTWIN_PANEL);
+        UIQuestWinPanel tempPanel = questWinPanelObj.GetComponent<UIQuestWinPanel>();
+        if (info.IAPEggs > 0)
+        {
+            tempPanel.IniIAPWithEgg(info.IAPDiamond, info.IAPCoins, info.IAPEggs);
+        }
+        else if (info.IAPCoins > 0)
+        {
+            tempPanel.InitIAP(info.IAPDiamond, info.IAPCoins);
+        }
+        else
+        {
+            tempPanel.InitIAP(info.IAPDiamond);
+        }
+    }
+
+    /// <summary>
+    /// A shop item that comes with a pack works as if it had been bought in the shop.
+    /// </summary>
+    private void UseShopItem(ShopInfo shopInfo)
+    {
+        if (shopInfo.FunctionType == "CoinMultiple")
+        {
+            SaveDataManager.Instance.SetCoinMultiple(int.Parse(shopInfo.FunctionPara));
+        }
+        else if (shopInfo.FunctionType == "QuestCDPercent")
+        {
+            SaveDataManager.Instance.SetQuestCDPercent(float.Parse(shopInfo.FunctionPara));
+        }
+        else if (shopInfo.FunctionType == "StartResource")
+        {
+            SaveDataManager.Instance.SetStartResource(int.Parse(shopInfo.FunctionPara));
+        }
+        else if (shopInfo.FunctionType == "PackageCapacity")
+        {
+            SaveDataManager.Instance.AddPackageCapacity(int.Parse(shopInfo.FunctionPara));
+        }
+    }
+
+    /// <summary>
+    /// Unlocks every achievement of this type whose target has been reached; one already unlocked stays as it is.
+    /// </summary>
+    private void UnlockReachedAchievement(string achieveType, Func<AchievementInfo, bool> reached)
+    {
+        for (int i = 0; i < DataManager.Instance.AchievementListCount; i++)
+        {
+            AchievementInfo info = DataManager.Instance.GetData<AchievementInfo>(i);
+            if (info.AchieveType == achieveType && reached(info))
+            {
+                SaveDataManager.Instance.AddUnlockedAchievement(info.key);
+            }
+        }
+    }
+
+    public void CheckCraftItemAchievement()
+    {
+        UnlockReachedAchievement("CraftItem", info => SaveDataManager.Instance.CraftItemCount >= info.AchieveCount);
+    }
+
+    /// <summary>
+    /// The target is the endless difficulty to pass.
+    /// </summary>
+    public void CheckFinishEndlessModeAchievement()
+    {
+        UnlockReachedAchievement("EndlessMode", info => SaveDataManager.Instance.PassEndlessDifficult >= int.Parse(info.AchieveTarget));
+    }
+
+    public void CheckFinishQuestAchievement()
+    {
+        UnlockReachedAchievement("FinishQuest", info => SaveDataManager.Instance.HavePassLevel(info.AchieveTarget));
+    }
+
+    public void CheckFinishSideQuestAchievement()
+    {
+        UnlockReachedAchievement("RunSideQuest", info => SaveDataManager.Instance.PassSideQuestCount >= info.AchieveCount);
+    }
+
+    public void CheckHuntInTileAchievement()
+    {
+        UnlockReachedAchievement("HuntInTile", info => GetHuntInTileCount(info.AchieveTarget) >= info.AchieveCount);
+    }
+
+    /// <summary>
+    /// A building counts as maxed at level 3 or above, as the achievement list shows it.
+    /// </summary>
+    public void CheckMaxoutBuildingAchievement()
+    {
+        int count = 0;
+        for (int i = 0; i < DataManager.Instance.ResearchVillageListCount; i++)
+        {
+            ResearchVillageInfo villageInfo = DataManager.Instance.GetData<ResearchVillageInfo>(i);
+            if (SaveDataManager.Instance.GetTownBuildingLevel(villageInfo.key) >= 3)
+            {
+                count++;
+            }
+        }
+        UnlockReachedAchievement("MaxoutBuilding", info => count >= info.AchieveCount);
+    }
+
+    /// <summary>
+    /// A character counts as maxed at level 5 or above.
+    /// </summary>
+    public void CheckMaxoutCharAchievement()
+    {
+        int count = 0;
+        for (int i = 0; i < DataManager.Instance.CharacterListCount; i++)
+        {
+            CharacterInfo characterInfo = DataManager.Instance.GetData<CharacterInfo>(i);
+            if (SaveDataManager.Instance.GetCharacterLevel(characterInfo.key) >= 5)
+            {
+                count++;
+            }
+        }
+        UnlockReachedAchievement("MaxoutChar", info => count >= info.AchieveCount);
+    }
+
+    /// <summary>
+    /// Only a recipe with exactly 3 stars counts.
+    /// </summary>
+    public void CheckMaxoutRecipeAchievement()
+    {
+        int count = 0;
+        List<ResearchCraftInfo> recipeList = DataManager.Instance.GetRecipeList();
+        for (int i = 0; i < recipeList.Count; i++)
+        {
+            if (SaveDataManager.Instance.GetResearchRecipeStar(recipeList[i].key) == 3)
+            {
+                count++;
+            }
+        }
+        UnlockReachedAchievement("MaxoutRecipe", info => count >= info.AchieveCount);
+    }
+
+    public void CheckOwnCharAchievement()
+    {
+        UnlockReachedAchievement("OwnChar", info => SaveDataManager.Instance.UnlockCharacter.Count >= info.AchieveCount);
+    }
+
+    public void CheckPetAchievement()
+    {
+        UnlockReachedAchievement("UnlockPet", info => SaveDataManager.PetSaveManager.LoadAchiveUnlockPet() >= info.AchieveCount);
+        UnlockReachedAchievement("MaxoutPet", info => SaveDataManager.PetSaveManager.LoadAchiveMaxPet() >= info.AchieveCount);
+    }
+
+    public void CheckResourceAchievement()
+    {
+        UnlockReachedAchievement("ResourceCoin", info => SaveDataManager.Instance.LevelResourceCoin >= info.AchieveCount);
+        UnlockReachedAchievement("ResourceGem", info => SaveDataManager.Instance.LevelResourceGem >= info.AchieveCount);
+        UnlockReachedAchievement("ResourceMetal", info => SaveDataManager.Instance.LevelResourceMetal >= info.AchieveCount);
+        UnlockReachedAchievement("ResourceSilk", info => SaveDataManager.Instance.LevelResourceSilk >= info.AchieveCount);
+        UnlockReachedAchievement("ResourceWood", info => SaveDataManager.Instance.LevelResourceWood >= info.AchieveCount);
+    }
+
+    /// <summary>
+    /// The target is the building's key; built at any level counts.
+    /// </summary>
+    public void CheckUnlockBuildingAchievement()
+    {
+        UnlockReachedAchievement("UnlockBuilding", info => SaveDataManager.Instance.GetTownBuildingLevel(info.AchieveTarget) > 0);
+    }
+
+    /// <summary>
+    /// Recipes flagged Learned in the data count, as well as those learned in the save.
+    /// </summary>
+    public void CheckUnlockRecipeAchievement()
+    {
+        int count = 0;
+        List<ResearchCraftInfo> recipeList = DataManager.Instance.GetRecipeList();
+        for (int i = 0; i < recipeList.Count; i++)
+        {
+            if (recipeList[i].Learned || SaveDataManager.Instance.HaveLearnedRecipe(recipeList[i].key))
+            {
+                count++;
+            }
+        }
+        UnlockReachedAchievement("UnlockRecipe", info => count >= info.AchieveCount);
+    }
+
+    public void CheckUseObjAchievement()
+    {
+        UnlockReachedAchievement("UseObj", info => GetUseObjCount(info.AchieveTarget) >= info.AchieveCount);
+    }
+
+    public void CheckWatchAdsAchievement()
+    {
+        UnlockReachedAchievement("WatchAd", info => SaveDataManager.Instance.WatchAdsCount >= info.AchieveCount);
+    }
+
+    /// <summary>
+    /// An unknown tile counts 0.
+    /// </summary>
+    private int GetHuntInTileCount(string tile)
+    {
+        if ("grass" == tile)
+            return SaveDataManager.Instance.HuntInTileGrass;
+        if ("desert" == tile)
+            return SaveDataManager.Instance.HuntInTileDesert;
+        if ("iceland" == tile)
+            return SaveDataManager.Instance.HuntInTileIceland;
+        if ("dungeon" == tile)
+            return SaveDataManager.Instance.HuntInTileDungeon;
+        return 0;
+    }
+
+    /// <summary>
+    /// The names are SaveDataManager.AddUseObj's; an unknown one counts 0.
+    /// </summary>
+    private int GetUseObjCount(string name)
+    {
+        if ("Golden_Goose" == name)
+            return SaveDataManager.Instance.UseObjGoldenGoose;
+        if ("Golden_Beetle" == name)
+            return SaveDataManager.Instance.UseObjGoldenBeetle;
+        if ("Golden_Fleece" == name)
+            return SaveDataManager.Instance.UseObjGoldenFleece;
+        if ("Golden_Slime" == name)
+            return SaveDataManager.Instance.UseObjGoldenSlime;
+        if ("Statues_Of_Easter_Island" == name)
+            return SaveDataManager.Instance.UseObjEasterIsland;
+        if ("Pyramid" == name)
+            return SaveDataManager.Instance.UseObjPyramid;
+        if ("Iceberg" == name)
+            return SaveDataManager.Instance.UseObjIceberg;
+        if ("Dragon_Bone" == name)
+            return SaveDataManager.Instance.UseObjDragonBone;
+        if ("MonsterShrine" == name)
+            return SaveDataManager.Instance.UseObjMonsterShrine;
+        if ("CombatShrine" == name)
+            return SaveDataManager.Instance.UseObjCombatShrine;
+        if ("WaterShrine" == name)
+            return SaveDataManager.Instance.UseObjWaterShrine;
+        if ("LightShrine" == name)
+            return SaveDataManager.Instance.UseObjLightShrine;
+        return 0;
+    }
 }

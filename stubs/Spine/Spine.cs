@@ -37,7 +37,14 @@ namespace Spine
 
     public class Skeleton
     {
+        string skin = "default";
+
         public bool FlipX { get; set; }
+
+        public void SetSkin(string skinName)
+        {
+            skin = skinName;
+        }
     }
 
     public class AnimationState

@@ -1,6 +1,7 @@
 // Stand-in for the Spine runtime's Unity components (namespace Spine.Unity): SkeletonAnimation, SkeletonGraphic,
 // the atlas asset and the inspector attributes. Nothing is drawn; the animation state advances with game time.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Spine.Unity
@@ -29,6 +30,10 @@ namespace Spine.Unity
     public class SkeletonRenderer : MonoBehaviour
     {
         [NonSerialized] public Skeleton skeleton = new Skeleton();
+
+        /// <summary>Materials this skeleton draws with in place of the shared atlas materials.</summary>
+        [field: NonSerialized]
+        public Dictionary<Material, Material> CustomMaterialOverride { get; } = new Dictionary<Material, Material>();
     }
 
     public class SkeletonAnimation : SkeletonRenderer

@@ -59,6 +59,7 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public Material sharedMaterial { get; set; }
+        public Material[] sharedMaterials { get; set; } = new Material[0];
         public int sortingOrder { get; set; }
     }
 
@@ -144,10 +145,12 @@ namespace UnityEngine
         public Material(Material source)
         {
             name = source.name;
+            mainTexture = source.mainTexture;
             mainTextureOffset = source.mainTextureOffset;
             mainTextureScale = source.mainTextureScale;
         }
 
+        public Texture mainTexture { get; set; }
         public Vector2 mainTextureOffset { get; set; }
         public Vector2 mainTextureScale { get; set; } = new Vector2(1f, 1f);
     }

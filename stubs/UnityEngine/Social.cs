@@ -7,6 +7,8 @@ namespace UnityEngine.SocialPlatforms
     public interface ILocalUser
     {
         bool authenticated { get; }
+
+        void Authenticate(System.Action<bool> callback);
     }
 }
 
@@ -23,6 +25,13 @@ namespace UnityEngine
                     Output.Line("signin authenticated false");
                     return false;
                 }
+            }
+
+            /// <summary>No platform answers: the sign-in fails at once.</summary>
+            public void Authenticate(System.Action<bool> callback)
+            {
+                Output.Line("signin authenticate false");
+                callback(false);
             }
         }
 

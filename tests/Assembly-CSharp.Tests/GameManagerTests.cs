@@ -1,0 +1,183 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.Loader;
+using System.Text.Json;
+using UnityEngine.Purchasing;
+using UnityEngine.Purchasing.Security;
+using Xunit;
+
+// J21 achievements, J23 purchases, J36 receipt keys: GameManager with IAPManager and the billing stand-in.
+public class GameManagerTests
+{
+    const string Town = "frames 60\nsend GameMain StartGame\nframes 5\n";
+
+    static string Tag(string folder, string tag)
+    {
+        return Path.Combine(folder, "savedata.txt") + "?tag=" + tag;
+    }
+
+    /// <summary>A first run's save with the tutorial level finished, so StartGame goes to the town.</summary>
+    static string TownSave()
+    {
+        string folder = GameRun.NewSaveFolder();
+        GameRun.Play("frames 1\n", folder);
+        ES2.Save(new List<string> { "InGameLevel" }, Tag(folder, "FinishTutorialStep"));
+        return folder;
+    }
+
+    static List<string> AchievementKeys()
+    {
+        string table = File.ReadAllText(Path.Combine(GameRun.Repo, "001_Spine", "Assets", "Data", "AchievementList.json"));
+        using (JsonDocument doc = JsonDocument.Parse(table))
+            return doc.RootElement.GetProperty("_dataList").EnumerateArray().Select(r => r.GetProperty("key").GetString()).ToList();
+    }
+
+    [Fact]
+    public void J21_EnteringTheTownUnlocksReachedAchievementsAndAClaimPaysItsDiamondsOnce()
+    {
+        string folder = TownSave();
+        ES2.Save(100, Tag(folder, "LevelResourceCoin"));
+        ES2.Save(49, Tag(folder, "LevelResourceWood"));
+        string output = GameRun.Play(Town, folder);
+
+        Assert.Contains("scene Town", output);
+        List<string> unlocked = ES2.LoadList<string>(Tag(folder, "UnlockedAchievement"));
+        Assert.Contains("ach_resource_coin", unlocked);   // 100 of 100 coins
+        Assert.DoesNotContain("ach_resource_wood", unlocked);   // 49 of 50 wood
+
+        // Every row unlocked: all are claimable and the newest row is the table's last, ach_endless (10 diamonds).
+        ES2.Save(AchievementKeys(), Tag(folder, "UnlockedAchievement"));
+        output = GameRun.Play(Town + "tap Balloon\nframes 2\nsend AchievementItem(Clone) ClaimAchievement\nframes 2\n", folder);
+
+        Assert.Contains("new AchievementPanel", output);
+        Assert.Contains("text UIManager/Canvas/TownHud/diamondText: 60", output);
+        Assert.Contains("new QuestWinPanel", output);
+        Assert.DoesNotContain("exception", output);
+        Assert.Equal(60, ES2.Load<int>(Tag(folder, "TotalDiamonds")));
+        Assert.Equal(new List<string> { "ach_endless" }, ES2.LoadList<string>(Tag(folder, "RewardedAchievement")));
+    }
+
+    [Fact]
+    public void J23_APurchaseOnTheUnpaidStoreGrantsNothingAndSaysSo()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string output = GameRun.Play("frames 60\nsend GameManager Purchase iap_bundle_05\nframes 2\n", folder);
+
+        Assert.Contains("purchase store ready 12 products", output);
+        Assert.Contains("purchase com.game.iap_bundle_05 failed PaymentDeclined", output);
+        Assert.Contains("warning [Warn] IAP purchase of com.game.iap_bundle_05 failed: PaymentDeclined", output);
+        Assert.DoesNotContain("new QuestWinPanel", output);
+        Assert.Equal(50, ES2.Load<int>(Tag(folder, "TotalDiamonds")));
+        Assert.Equal(0, ES2.Load<int>(Tag(folder, "PurchasedDiamond")));
+        Assert.Equal(new List<string> { "shepherd" }, ES2.LoadList<string>(Tag(folder, "UnlockCharacter")));
+        Assert.False(ES2.Exists(Tag(folder, "HavePurchaseIAP")));
+    }
+
+    [Fact]
+    public void J23_WhenTheTestPaysTheStoreTheRowIsGrantedAndShown()
+    {
+        string folder = TownSave();
+        string output = PlayPaid(Town + "send GameManager Purchase iap_bundle_05\nframes 2\n", folder);
+
+        Assert.Contains("purchase com.game.iap_bundle_05 paid $0.01", output);
+        Assert.Contains("new QuestWinPanel", output);
+        Assert.Contains("text UIManager/Canvas/TownHud/diamondText: 350", output);
+        Assert.DoesNotContain("exception", output);
+        Assert.Equal(350, ES2.Load<int>(Tag(folder, "TotalDiamonds")));
+        Assert.Equal(300, ES2.Load<int>(Tag(folder, "PurchasedDiamond")));
+        Assert.Equal(new List<string> { "shepherd", "maid", "knight" }, ES2.LoadList<string>(Tag(folder, "UnlockCharacter")));
+        Assert.True(ES2.Load<bool>(Tag(folder, "HavePurchaseIAP")));
+    }
+
+    [Fact]
+    public void J36_TheTanglesAreTheValidatorsKeysUndecodedAndPassOnlyTheStoresReceipts()
+    {
+        byte[] google = GooglePlayTangle.Data();
+        byte[] apple = AppleTangle.Data();
+        Assert.Equal(Hidden(typeof(GooglePlayTangle)), google);
+        Assert.Equal(Hidden(typeof(AppleTangle)), apple);
+
+        string receipt = PaidReceipt("com.game.iap_01");
+        CrossPlatformValidator validator = new CrossPlatformValidator(google, apple, null);
+        Assert.Equal("com.game.iap_01", Assert.Single(validator.Validate(receipt)).productID);
+        Assert.Throws<IAPSecurityException>(() => new CrossPlatformValidator(new byte[0], apple, null).Validate(receipt));
+        Assert.Throws<IAPSecurityException>(() => validator.Validate(receipt.Replace("GPA.", "GPA.0")));
+    }
+
+    /// <summary>The bytes the Tangle class holds, as written in its file.</summary>
+    static byte[] Hidden(Type tangle)
+    {
+        return (byte[])tangle.GetField("data", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+    }
+
+    /// <summary>A receipt from the billing stand-in, paid by this test's own call and set back to unpaid after.</summary>
+    static string PaidReceipt(string productId)
+    {
+        Listener listener = new Listener();
+        UnityPurchasing.Initialize(listener, ConfigurationBuilder.Instance(StandardPurchasingModule.Instance()).AddProduct(productId, ProductType.Consumable));
+        UnityStandIn.Billing.PayForTests = true;
+        try
+        {
+            listener.controller.InitiatePurchase(productId);
+        }
+        finally
+        {
+            UnityStandIn.Billing.PayForTests = false;
+        }
+        return listener.receipt;
+    }
+
+    class Listener : IStoreListener
+    {
+        public IStoreController controller;
+        public string receipt;
+
+        public void OnInitialized(IStoreController controller, IExtensionProvider extensions) { this.controller = controller; }
+        public void OnInitializeFailed(InitializationFailureReason error) { }
+        public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e) { receipt = e.purchasedProduct.receipt; return PurchaseProcessingResult.Complete; }
+        public void OnPurchaseFailed(Product i, PurchaseFailureReason p) { }
+    }
+
+    /// <summary>
+    /// The start program run in its own collectible load context (its own engine, game and stand-ins), so this test's
+    /// call can set that context's billing stand-in to pay before the game starts. Returns what it printed.
+    /// </summary>
+    static string PlayPaid(string commands, string persistent)
+    {
+        string script = persistent + ".script";
+        File.WriteAllText(script, commands);
+        GameContext context = new GameContext();
+        try
+        {
+            Assembly stubs = context.LoadFromAssemblyName(new AssemblyName("Stubs"));
+            stubs.GetType("UnityStandIn.Billing").GetField("PayForTests").SetValue(null, true);
+            StringWriter screen = new StringWriter();
+            stubs.GetType("UnityStandIn.Output").GetField("Writer").SetValue(null, screen);
+            stubs.GetType("UnityEngine.Application").GetField("temporaryCachePath").SetValue(null, Path.Combine(persistent, "cache"));
+            Assembly player = context.LoadFromAssemblyName(new AssemblyName("UnityPlayer"));
+            player.GetType("Program").GetMethod("Main").Invoke(null, new object[] { new[] {
+                "--data", Path.Combine(GameRun.Repo, "001_Spine", "Assets"), "--persistent", persistent, "--seed", "0", "--script", script } });
+            return screen.ToString();
+        }
+        finally
+        {
+            context.Unload();
+        }
+    }
+
+    class GameContext : AssemblyLoadContext
+    {
+        static readonly string[] own = { "Stubs", "Assembly-CSharp", "UnityPlayer" };
+
+        public GameContext() : base("game", true) { }
+
+        protected override Assembly Load(AssemblyName name)
+        {
+            if (Array.IndexOf(own, name.Name) < 0) return null;
+            return LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
+        }
+    }
+}
