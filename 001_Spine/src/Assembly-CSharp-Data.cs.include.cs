@@ -396,7 +396,7 @@ public class UIQuestWinPanel : UIPanel
 		{
 			GameSoundManager.Instance.StopMusic();
 			// Music is stopped before the ad plays.
-			Heyzap.HZIncentivizedAd.Show();
+			GameADManager.Instance.PlayHeyZapDefault();
 		}
 	}
 

@@ -105,7 +105,7 @@ public class GameADManager : MonoBehaviour
                 }
 
                 heyzapCall = null;
-            }else if (adTag.Equals(EnumADTagType.TownInter.ToString()))
+            }else if (adTag.Equals(EnumADTagType.TownInter.ToString()) || adTag.Equals(EnumADTagType.BuildCoin.ToString()))
             {
                 if (heyzapCall != null)
                 {
@@ -326,5 +326,6 @@ public class GameADManager : MonoBehaviour
         UnlockTemp,
         Gacha,
         TownInter,
+        BuildCoin,
     }
 }

@@ -63,9 +63,12 @@ public class GameSoundManager : MonoBehaviour
         }
     }
 
+    /// <summary>
+    /// The music stops; it stays the current music, so PlayCurrentMusic starts it again.
+    /// </summary>
     public void StopMusic()
     {
-        _currentMusic = string.Empty;
+        Play("music", "stop");
     }
 
     public void PlayEffectSound(string name)
@@ -84,7 +87,11 @@ public class GameSoundManager : MonoBehaviour
 
     public void StopEffectSound()
     {
-        _loopEffect = string.Empty;
+        if (_loopEffect != string.Empty)
+        {
+            _loopEffect = string.Empty;
+            Play("sound", "stop");
+        }
     }
 
     public void PlaySpineSound(string name)

@@ -131,7 +131,7 @@ public class UIQuestFailedPanel : UIPanel
         {
             // Music stops before the video plays so the two do not overlap.
             GameSoundManager.Instance.StopMusic();
-            Heyzap.HZIncentivizedAd.Show();
+            GameADManager.Instance.PlayHeyZapDefault();
         }
         else
         {

@@ -370,7 +370,7 @@ public class UITowmHudPanel : MonoBehaviour
             GameManager.AdRewardNum = int.Parse(getType[resultIndex, 1]);
 
             GameSoundManager.Instance.StopMusic();
-            Heyzap.HZIncentivizedAd.Show();
+            GameADManager.Instance.PlayHeyZapDefault();
         }
         else
         {
