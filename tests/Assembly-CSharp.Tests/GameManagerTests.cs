@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.Loader;
 using System.Text.Json;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
@@ -149,35 +148,16 @@ public class GameManagerTests
     {
         string script = persistent + ".script";
         File.WriteAllText(script, commands);
-        GameContext context = new GameContext();
-        try
-        {
-            Assembly stubs = context.LoadFromAssemblyName(new AssemblyName("Stubs"));
-            stubs.GetType("UnityStandIn.Billing").GetField("PayForTests").SetValue(null, true);
-            StringWriter screen = new StringWriter();
-            stubs.GetType("UnityStandIn.Output").GetField("Writer").SetValue(null, screen);
-            stubs.GetType("UnityEngine.Application").GetField("temporaryCachePath").SetValue(null, Path.Combine(persistent, "cache"));
-            Assembly player = context.LoadFromAssemblyName(new AssemblyName("UnityPlayer"));
-            player.GetType("Program").GetMethod("Main").Invoke(null, new object[] { new[] {
-                "--data", Path.Combine(GameRun.Repo, "001_Spine", "Assets"), "--persistent", persistent, "--seed", "0", "--script", script } });
-            return screen.ToString();
-        }
-        finally
-        {
-            context.Unload();
-        }
+        return (string)GameContext.Run(typeof(GameManagerTests), nameof(PlayPaidInside), script, persistent);
     }
 
-    class GameContext : AssemblyLoadContext
+    static string PlayPaidInside(string script, string persistent)
     {
-        static readonly string[] own = { "Stubs", "Assembly-CSharp", "UnityPlayer" };
-
-        public GameContext() : base("game", true) { }
-
-        protected override Assembly Load(AssemblyName name)
-        {
-            if (Array.IndexOf(own, name.Name) < 0) return null;
-            return LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
-        }
+        UnityStandIn.Billing.PayForTests = true;
+        StringWriter screen = new StringWriter();
+        UnityStandIn.Output.Writer = screen;
+        UnityEngine.Application.temporaryCachePath = Path.Combine(persistent, "cache");
+        Program.Main(new[] { "--data", Path.Combine(GameRun.Repo, "001_Spine", "Assets"), "--persistent", persistent, "--seed", "0", "--script", script });
+        return screen.ToString();
     }
 }

@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.ExceptionServices;
-using System.Runtime.Loader;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityStandIn;
@@ -22,31 +20,13 @@ public class LibraryTests
     {
         string root = Path.Combine(Path.GetTempPath(), "library-test-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(root);
-        Fresh context = new Fresh();
         try
         {
-            Type own = context.LoadFromAssemblyPath(typeof(LibraryTests).Assembly.Location).GetType(nameof(LibraryTests));
-            own.GetMethod(method, BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, new object[] { root });
-        }
-        catch (TargetInvocationException e)
-        {
-            ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+            GameContext.Run(typeof(LibraryTests), method, root);
         }
         finally
         {
-            context.Unload();
             Directory.Delete(root, true);
-        }
-    }
-
-    class Fresh : AssemblyLoadContext
-    {
-        public Fresh() : base(true) { }
-
-        protected override Assembly Load(AssemblyName name)
-        {
-            if (name.Name != "Stubs" && name.Name != "Assembly-CSharp" && name.Name != typeof(LibraryTests).Assembly.GetName().Name) return null;
-            return LoadFromAssemblyPath(Path.Combine(AppContext.BaseDirectory, name.Name + ".dll"));
         }
     }
 
