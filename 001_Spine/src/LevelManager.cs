@@ -805,7 +805,7 @@ public class LevelManager : MonoBehaviour {
 		_posList.Clear ();
 		for (int i = 0; i < _levelInfo.hSize; ++i) {
 			for (int j = 0; j < _levelInfo.vSize; ++j) {
-				_posList.Add (new Vector2 (i, j));
+				_posList.Add (new Vector2 (j, i));
 			}
 		}
 	}
@@ -1157,7 +1157,7 @@ public class LevelManager : MonoBehaviour {
 	public void ShowAllActor() {
 		for (int i = 0; i < _levelInfo.hSize; ++i) {
 			for (int j = 0; j < _levelInfo.vSize; ++j) {
-				Cell c = MapManager.Instance.GetCell(i , j );
+				Cell c = MapManager.Instance.GetCell(j , i );
 				if (c.GetCellActor () != null) {
 					c.GetCellActor ().gameObject.SetActive (true);
 				}
@@ -1189,7 +1189,7 @@ public class LevelManager : MonoBehaviour {
 		ElemantalAtkChange = atkchange;
 		for (int i = 0; i < _levelInfo.hSize; ++i) {
 			for (int j = 0; j < _levelInfo.vSize; ++j) {
-				Cell c = MapManager.Instance.GetCell(i , j );
+				Cell c = MapManager.Instance.GetCell(j , i );
 				if (!c.IsActorEnemy () && c.GetCellActor () != null) {
 					c.GetCellActor ().HideActor (true);
 				}
@@ -1205,7 +1205,7 @@ public class LevelManager : MonoBehaviour {
 		IsElementalAtk = false;
 		for (int i = 0; i < _levelInfo.hSize; ++i) {
 			for (int j = 0; j < _levelInfo.vSize; ++j) {
-				Cell c = MapManager.Instance.GetCell(i , j );
+				Cell c = MapManager.Instance.GetCell(j , i );
 				if (!c.IsActorEnemy () && c.GetCellActor () != null) {
 					c.GetCellActor ().HideActor (false);
 				}
