@@ -1,20 +1,10 @@
 using System;
 using Xunit;
+using static GameRun;
 
 // J1 boot and J2 title, through scene 0 as the start program runs it.
 public class BootTests
 {
-    static void InOrder(string output, params string[] lines)
-    {
-        int at = 0;
-        foreach (string line in lines)
-        {
-            int found = output.IndexOf(line + "\n", at, StringComparison.Ordinal);
-            Assert.True(found >= 0, "missing in order: " + line + "\n--- output ---\n" + output);
-            at = found + line.Length;
-        }
-    }
-
     [Fact]
     public void SceneZeroLoadsTheBundleCountingToHundredThenShowsTheTitle()
     {

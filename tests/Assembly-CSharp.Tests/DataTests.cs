@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using Xunit;
+using static GameRun;
 
 // J9 tables and J10 text, over the shipped Assets as the boot scene wires them.
 public class DataTests

@@ -7,25 +7,12 @@ using System.Text.Json;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
 using Xunit;
+using static GameRun;
 
 // J21 achievements, J23 purchases, J36 receipt keys: GameManager with IAPManager and the billing stand-in.
 public class GameManagerTests
 {
     const string Town = "frames 60\nsend GameMain StartGame\nframes 5\n";
-
-    static string Tag(string folder, string tag)
-    {
-        return Path.Combine(folder, "savedata.txt") + "?tag=" + tag;
-    }
-
-    /// <summary>A first run's save with the tutorial level finished, so StartGame goes to the town.</summary>
-    static string TownSave()
-    {
-        string folder = GameRun.NewSaveFolder();
-        GameRun.Play("frames 1\n", folder);
-        ES2.Save(new List<string> { "InGameLevel" }, Tag(folder, "FinishTutorialStep"));
-        return folder;
-    }
 
     static List<string> AchievementKeys()
     {

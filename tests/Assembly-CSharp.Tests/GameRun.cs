@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Text.Json;
+using Xunit;
 
 /// <summary>
 /// Runs the start program (stubs/UnityPlayer) as its own process on the shipped 001_Spine/Assets, fed a command script,
@@ -48,5 +51,62 @@ public static class GameRun
             if (!p.WaitForExit(120000)) p.Kill();
             return output + error.Result;
         }
+    }
+
+    public static readonly string[] TownTutorialsDone = { "InGameLevel", "UnlockBuilding", "OpenUpgradeBuilding", "UpgradeRecipe", "OpenQuestPanel" };
+
+    /// <summary>A first run's save (scene 0 only), then the tutorial steps a player has finished (by default the
+    /// tutorial level, so StartGame goes to the town) and their other progress, written through ES2.</summary>
+    public static string TownSave(Action<string> progress = null, params string[] tutorialsDone)
+    {
+        string folder = NewSaveFolder();
+        Play("frames 1\n", folder);
+        ES2.Save(new List<string>(tutorialsDone.Length > 0 ? tutorialsDone : new[] { "InGameLevel" }), Tag(folder, "FinishTutorialStep"));
+        if (progress != null) progress(folder);
+        return folder;
+    }
+
+    /// <summary>ES2's identifier of a tag in the game's save file.</summary>
+    public static string Tag(string folder, string tag)
+    {
+        return Path.Combine(folder, "savedata.txt") + "?tag=" + tag;
+    }
+
+    public static T Load<T>(string folder, string tag)
+    {
+        return ES2.Load<T>(Tag(folder, tag));
+    }
+
+    public static JsonElement Saved(string folder, string tag)
+    {
+        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, "savedata.txt"))))
+            return doc.RootElement.GetProperty(tag).Clone();
+    }
+
+    /// <summary>A row of a shipped table, by key.</summary>
+    public static JsonElement Row(string table, string key)
+    {
+        string file = Path.Combine(Repo, "001_Spine", "Assets", "Data", table + ".json");
+        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
+            foreach (JsonElement row in doc.RootElement.GetProperty("_dataList").EnumerateArray())
+                if (row.GetProperty("key").GetString() == key) return row.Clone();
+        throw new KeyNotFoundException(table + " " + key);
+    }
+
+    public static void InOrder(string output, params string[] lines)
+    {
+        int at = 0;
+        foreach (string line in lines)
+        {
+            int found = output.IndexOf(line + "\n", at, StringComparison.Ordinal);
+            Assert.True(found >= 0, "missing in order: " + line + "\n--- output ---\n" + output);
+            at = found + line.Length;
+        }
+    }
+
+    public static void NoException(string output)
+    {
+        Assert.DoesNotContain("exception", output);
+        Assert.DoesNotContain("error no active object", output);
     }
 }

@@ -6,6 +6,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.RegularExpressions;
 using Xunit;
+using static GameRun;
 
 // J29–J32: levels in the "Game" scene, reached from the title (tutorial) or the town (quests, endless, resume) and
 // played by clicks on the map cells. The quest and endless floors are laid out by UnityEngine.Random from the start
@@ -14,7 +15,11 @@ public class LevelTests
 {
     const string EnterTown = "frames 40\nsend GameMain StartGame\nframes 30\n";
 
-    static readonly List<string> TownTutorialsDone = new List<string> { "InGameLevel", "UnlockBuilding", "OpenUpgradeBuilding", "UpgradeRecipe", "OpenQuestPanel" };
+    /// <summary>A town save with the town's first tutorials done too.</summary>
+    static string Save(Action<string> progress)
+    {
+        return GameRun.TownSave(progress, TownTutorialsDone);
+    }
 
     /// <summary>
     /// A player's clicks on a level: cell (row, col) is clicked where the level camera shows it on the 1080x1920
@@ -76,16 +81,6 @@ public class LevelTests
         }
     }
 
-    /// <summary>The save a first run writes (scene 0 only), then the progress a player would have, written through ES2.</summary>
-    static string Save(Action<string> progress)
-    {
-        string folder = GameRun.NewSaveFolder();
-        GameRun.Play("frames 5\n", folder);
-        ES2.Save(TownTutorialsDone, Tag(folder, "FinishTutorialStep"));
-        progress(folder);
-        return folder;
-    }
-
     /// <summary>
     /// An unfinished quest run, as SaveInGameData keeps it: by default main01's first floor (grass_01, 5 rows x 6
     /// columns).
@@ -107,32 +102,6 @@ public class LevelTests
             ES2.Save(item, Tag(f, "InGamPropName0"));
             ES2.Save(new[] { 1, 0, 0, 0 }, Tag(f, "InGamPropLvNum0"));
         }
-    }
-
-    static string Tag(string folder, string tag)
-    {
-        return Path.Combine(folder, "savedata.txt") + "?tag=" + tag;
-    }
-
-    static T Load<T>(string folder, string tag)
-    {
-        return ES2.Load<T>(Tag(folder, tag));
-    }
-
-    static void InOrder(string output, params string[] lines)
-    {
-        int at = 0;
-        foreach (string line in lines)
-        {
-            int found = output.IndexOf(line + "\n", at, StringComparison.Ordinal);
-            Assert.True(found >= 0, "missing in order: " + line + "\n--- output ---\n" + output);
-            at = found + line.Length;
-        }
-    }
-
-    static void NoException(string output)
-    {
-        Assert.True(!output.Contains("exception") && !output.Contains("error no active object"), output);
     }
 
     static int LastLevelCoin(string output)

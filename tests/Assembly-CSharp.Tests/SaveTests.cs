@@ -3,22 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using UnityStandIn;
 using Xunit;
+using static GameRun;
 
 // J8: the save game, kept through ES2 in persistentDataPath and read back when the game starts again.
 public class SaveTests
 {
     const string Town = "frames 60\nsend GameMain StartGame\nframes 5\n";
-
-    static void InOrder(string output, params string[] lines)
-    {
-        int at = 0;
-        foreach (string line in lines)
-        {
-            int found = output.IndexOf(line + "\n", at, StringComparison.Ordinal);
-            Assert.True(found >= 0, "missing in order: " + line + "\n--- output ---\n" + output);
-            at = found + line.Length;
-        }
-    }
 
     [Fact]
     public void WhatATownVisitChangesIsReadBackWhenTheGameStartsAgain()

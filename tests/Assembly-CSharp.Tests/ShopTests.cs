@@ -3,42 +3,12 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using Xunit;
+using static GameRun;
 
 // J22 shop, J24 rewarded ads, J25 pets, J26 gacha: in the town, through scene 0 as the start program runs it.
 public class ShopTests
 {
     const string Town = "frames 60\nsend GameMain StartGame\nframes 5\n";
-
-    static void InOrder(string output, params string[] lines)
-    {
-        int at = 0;
-        foreach (string line in lines)
-        {
-            int found = output.IndexOf(line + "\n", at, StringComparison.Ordinal);
-            Assert.True(found >= 0, "missing in order: " + line + "\n--- output ---\n" + output);
-            at = found + line.Length;
-        }
-    }
-
-    static JsonElement Saved(string folder, string tag)
-    {
-        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, "savedata.txt"))))
-            return doc.RootElement.GetProperty(tag).Clone();
-    }
-
-    static string Id(string folder, string tag)
-    {
-        return Path.Combine(folder, "savedata.txt") + "?tag=" + tag;
-    }
-
-    /// <summary>A first run's save with the tutorial level finished, so StartGame goes to the town.</summary>
-    static string TownSave()
-    {
-        string folder = GameRun.NewSaveFolder();
-        GameRun.Play("frames 1\n", folder);
-        ES2.Save(new List<string> { "InGameLevel" }, Id(folder, "FinishTutorialStep"));
-        return folder;
-    }
 
     /// <summary>The amount the reward panel shows in its single slot.</summary>
     static int Shown(string output)
@@ -54,7 +24,7 @@ public class ShopTests
     public void J22_TheShopListsItsRowsBuysThemWithDiamondsAndGivesTheDailyGiftsOnceADay()
     {
         string folder = TownSave();
-        ES2.Save(300, Id(folder, "TotalDiamonds"));
+        ES2.Save(300, Tag(folder, "TotalDiamonds"));
         string output = GameRun.Play(Town + "tap Store\nframes 2\n"
                                      + "send shop_daily_gift BuyShopItem\nsend QuestWinPanel OnClick\nframes 2\n"
                                      + "send shop_daily_food BuyShopItem\nsend QuestWinPanel OnClick\nframes 2\n"
@@ -102,7 +72,7 @@ public class ShopTests
 
         // Later the same day: no daily rows; the bought x2 row stays listed (VisibleAfterPurchase) but is not sold again;
         // the second bag costs more diamonds than are left, and the box offers the store (unpaid: nothing granted).
-        ES2.Save(40, Id(folder, "TotalDiamonds"));
+        ES2.Save(40, Tag(folder, "TotalDiamonds"));
         string again = GameRun.Play(Town + "send TownHud OpenShopPanel\nframes 2\nsend shop_daily_gift BuyShopItem\n"
                                     + "send shop_coin_x2 BuyShopItem\nsend shop_package_2 BuyShopItem\nframes 2\n"
                                     + "send MessageBox ClickYes\nframes 2\nsend IAPItem(Clone) PurchaseIap\nframes 2\n", folder);
@@ -118,8 +88,8 @@ public class ShopTests
         Assert.Equal(10, Saved(folder, "GamePackageCapacity").GetInt32());
 
         // A day later both daily rows are back.
-        ES2.Save(DateTime.Now.Date.AddDays(-1), Id(folder, "LastDailyGiftDate"));
-        ES2.Save(DateTime.Now.Date.AddDays(-1), Id(folder, "LastDailyPetGiftDate"));
+        ES2.Save(DateTime.Now.Date.AddDays(-1), Tag(folder, "LastDailyGiftDate"));
+        ES2.Save(DateTime.Now.Date.AddDays(-1), Tag(folder, "LastDailyPetGiftDate"));
         string nextDay = GameRun.Play(Town + "send TownHud OpenShopPanel\nframes 2\nsend shop_daily_food BuyShopItem\nframes 2\n", folder);
         InOrder(nextDay, "new ShopPanel", "text ShopPanel(Clone)/ShopGroup/shop_daily_gift/NameText: Daily Gift",
                 "text ShopPanel(Clone)/ShopGroup/shop_daily_food/NameText: Pet Food", "new QuestWinPanel",
@@ -133,9 +103,9 @@ public class ShopTests
         // The town HUD's ad (untagged: the shop's ad reward), after a hero trial (tag UnlockTemp) so a stale tag
         // does not swallow it, then the building coins (tag BuildCoin, paid twice).
         string folder = TownSave();
-        ES2.Save(new List<string> { "main01" }, Id(folder, "FinishQuest"));
-        ES2.Save(new Dictionary<string, int> { { "Atk1", 1 } }, Id(folder, "TownBuildingLevel"));
-        ES2.Save(new Dictionary<string, DateTime> { { "Atk1", DateTime.Now.AddHours(-1) } }, Id(folder, "BuildingBonusTime"));
+        ES2.Save(new List<string> { "main01" }, Tag(folder, "FinishQuest"));
+        ES2.Save(new Dictionary<string, int> { { "Atk1", 1 } }, Tag(folder, "TownBuildingLevel"));
+        ES2.Save(new Dictionary<string, DateTime> { { "Atk1", DateTime.Now.AddHours(-1) } }, Tag(folder, "BuildingBonusTime"));
         string output = GameRun.Play(Town + "send GameADManager loadVideoAd true\n"
                                      + "tap Home\nframes 2\nsend UIMaid(Clone) Click\nframes 2\nsend obj_tempUnlock OnSubmit\n"
                                      + "send GameADManager closeVideoAd true\nframes 2\n"
@@ -202,7 +172,7 @@ public class ShopTests
 
         // Back in town the pet walks along; from the hero house, with no eggs left, a hatch offers the shop; the dog,
         // taken again, stays at home.
-        ES2.Save(0, Id(folder, "TotalFood"));
+        ES2.Save(0, Tag(folder, "TotalFood"));
         string again = GameRun.Play(Town + "tap obj_Pet\ntap Home\nframes 2\nsend SelectCharacterPanel ClickCheckPet\nframes 2\n"
                                     + "send pet_cat ClickItem\nsend UISelectPetPanel ClickHatch\nsend MessageBox ClickYes\nframes 2\n"
                                     + "send pet_dog ClickItem\nsend UISelectPetPanel ClickTakePet\nframes 1\ntap obj_Pet\n", folder);
@@ -235,16 +205,16 @@ public class ShopTests
 
         // The same day keeps the count, the prizes won and the last free draw.
         DateTime free = DateTime.Now.AddHours(-1);
-        ES2.Save(2, Id(folder, "GachaADCountOneDay"));
-        ES2.Save(new List<string> { "iap_01", "iap_bundle_01" }, Id(folder, "GachaList"));
-        ES2.Save(free, Id(folder, "GachaLastFreeTime"));
+        ES2.Save(2, Tag(folder, "GachaADCountOneDay"));
+        ES2.Save(new List<string> { "iap_01", "iap_bundle_01" }, Tag(folder, "GachaList"));
+        ES2.Save(free, Tag(folder, "GachaLastFreeTime"));
         GameRun.Play("frames 60\n", folder);
         Assert.Equal(2, Saved(folder, "GachaADCountOneDay").GetInt32());
         Assert.Equal(2, Saved(folder, "GachaList").GetArrayLength());
         Assert.Equal(free, Saved(folder, "GachaLastFreeTime").GetDateTime().ToLocalTime());
 
         // The next day the ad draws start again at zero; the rest is kept.
-        ES2.Save(DateTime.Now.AddDays(-1), Id(folder, "GachaLastADDate"));
+        ES2.Save(DateTime.Now.AddDays(-1), Tag(folder, "GachaLastADDate"));
         GameRun.Play("frames 60\n", folder);
         Assert.Equal(0, Saved(folder, "GachaADCountOneDay").GetInt32());
         Assert.Equal(2, Saved(folder, "GachaList").GetArrayLength());

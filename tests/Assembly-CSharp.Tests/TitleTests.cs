@@ -3,29 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.Json;
 using Xunit;
+using static GameRun;
 
 // J3 language, J4 start, J5 comic, J6 settings: the title and comic screens, through scene 0 as the start
 // program runs it.
 public class TitleTests
 {
     const string Title = "frames 60\n";
-
-    static void InOrder(string output, params string[] lines)
-    {
-        int at = 0;
-        foreach (string line in lines)
-        {
-            int found = output.IndexOf(line + "\n", at, StringComparison.Ordinal);
-            Assert.True(found >= 0, "missing in order: " + line + "\n--- output ---\n" + output);
-            at = found + line.Length;
-        }
-    }
-
-    static JsonElement Saved(string folder, string tag)
-    {
-        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, "savedata.txt"))))
-            return doc.RootElement.GetProperty(tag).Clone();
-    }
 
     [Fact]
     public void J3_EachLanguageIsStoredLoadedAndShownByLogoLabelAndLocalizedTexts()

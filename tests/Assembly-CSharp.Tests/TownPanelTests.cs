@@ -4,49 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using Xunit;
+using static GameRun;
 
 // J17 heroes, J19 missions, J20 endless setup, J27 cheats, J28 rate, credits and package: the panels the town's home,
 // entrances and HUD open, reached from the title as a player reaches them, through the start program.
 public class TownPanelTests
 {
     const string ToTown = "frames 60\nsend GameMain StartGame\nframes 30\n";
-
-    static void InOrder(string output, params string[] lines)
-    {
-        int at = 0;
-        foreach (string line in lines)
-        {
-            int found = output.IndexOf(line + "\n", at, StringComparison.Ordinal);
-            Assert.True(found >= 0, "missing in order: " + line + "\n--- output ---\n" + output);
-            at = found + line.Length;
-        }
-    }
-
-    /// <summary>A save a player has once the tutorial level is done: a first run, then the finished step.</summary>
-    static string TownSave(Action<string> progress = null)
-    {
-        string folder = GameRun.NewSaveFolder();
-        GameRun.Play("frames 2\n", folder);
-        string save = Path.Combine(folder, "savedata.txt");
-        ES2.Save(new List<string> { "InGameLevel" }, save + "?tag=FinishTutorialStep");
-        if (progress != null) progress(save + "?tag=");
-        return folder;
-    }
-
-    static JsonElement Saved(string folder, string tag)
-    {
-        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(Path.Combine(folder, "savedata.txt"))))
-            return doc.RootElement.GetProperty(tag).Clone();
-    }
-
-    static JsonElement Row(string table, string key)
-    {
-        string file = Path.Combine(GameRun.Repo, "001_Spine", "Assets", "Data", table + ".json");
-        using (JsonDocument doc = JsonDocument.Parse(File.ReadAllText(file)))
-            foreach (JsonElement row in doc.RootElement.GetProperty("_dataList").EnumerateArray())
-                if (row.GetProperty("key").GetString() == key) return row.Clone();
-        throw new KeyNotFoundException(table + " " + key);
-    }
 
     static int Int(string table, string key, string field)
     {
@@ -61,7 +25,7 @@ public class TownPanelTests
     [Fact]
     public void J17_HeroesAreBoughtWithCoinsOrDiamondsUpgradedWithDiamondsAndSelected()
     {
-        string folder = TownSave(save => ES2.Save(100, save + "TotalDiamonds"));
+        string folder = TownSave(save => ES2.Save(100, Tag(save, "TotalDiamonds")));
         int coins = Setting("BaseCoin"), diamonds = 100;
         int maidCoins = Int("CharacterList", "maid", "UnlockCoins"), knightDiamonds = Int("CharacterList", "knight", "UnlockDiamond");
         int up1 = Int("CharacterList", "maid", "UpgradeCost0"), up2 = Int("CharacterList", "maid", "UpgradeCost1");
@@ -99,7 +63,7 @@ public class TownPanelTests
 
         // The ad trial: offered once the trial quest is passed and the host has a video ready; the host's "closeVideoAd
         // true" lends the hero for the next run without paying for it.
-        string trial = TownSave(save => ES2.Save(new List<string> { Row("CharacterList", "maid").GetProperty("TrailQuest").GetString() }, save + "FinishQuest"));
+        string trial = TownSave(save => ES2.Save(new List<string> { Row("CharacterList", "maid").GetProperty("TrailQuest").GetString() }, Tag(save, "FinishQuest")));
         string tried = GameRun.Play(ToTown + "send GameADManager loadVideoAd true\ntap Home\nframes 2\nsend UIMaid(Clone) Click\n"
             + "send obj_tempUnlock OnSubmit\nframes 5\nsend GameADManager closeVideoAd true\nframes 2\n", trial);
         InOrder(tried, "new SelectCharacterPanel", panel + "CharacterNameText: Maid, the Swift", "sound close",
@@ -119,9 +83,9 @@ public class TownPanelTests
         // The item quest (the special side level, pinned to slot 1) with three loaves in stock: two are handed in.
         string folder = TownSave(save =>
         {
-            ES2.Save(1, save + "ProductItemListCount");
-            ES2.Save("bread", save + "ProductItemListName0");
-            ES2.Save(new[] { 3, 0, 0, 0 }, save + "ProductItemListLvNum0");
+            ES2.Save(1, Tag(save, "ProductItemListCount"));
+            ES2.Save("bread", Tag(save, "ProductItemListName0"));
+            ES2.Save(new[] { 3, 0, 0, 0 }, Tag(save, "ProductItemListLvNum0"));
         });
         JsonElement bread = Row("QuestList", "side_item_bread");
         int coins = Setting("BaseCoin") + bread.GetProperty("RewardCoin").GetInt32();
@@ -145,14 +109,14 @@ public class TownPanelTests
         // A side quest won a moment ago waits for its refresh time; the main quest starts its level.
         string waiting = TownSave(save =>
         {
-            ES2.Save("side_item_bread", save + "MissionKey0");
-            ES2.Save("side_grass_01", save + "MissionKey1");
-            ES2.Save(string.Empty, save + "MissionKey2");
-            ES2.Save(string.Empty, save + "MissionKey3");
-            ES2.Save(DateTime.Now, save + "MissionRefreshTime0");
-            ES2.Save(DateTime.Now.AddHours(2).AddSeconds(30), save + "MissionRefreshTime1");
-            ES2.Save(DateTime.Now, save + "MissionRefreshTime2");
-            ES2.Save(DateTime.Now, save + "MissionRefreshTime3");
+            ES2.Save("side_item_bread", Tag(save, "MissionKey0"));
+            ES2.Save("side_grass_01", Tag(save, "MissionKey1"));
+            ES2.Save(string.Empty, Tag(save, "MissionKey2"));
+            ES2.Save(string.Empty, Tag(save, "MissionKey3"));
+            ES2.Save(DateTime.Now, Tag(save, "MissionRefreshTime0"));
+            ES2.Save(DateTime.Now.AddHours(2).AddSeconds(30), Tag(save, "MissionRefreshTime1"));
+            ES2.Save(DateTime.Now, Tag(save, "MissionRefreshTime2"));
+            ES2.Save(DateTime.Now, Tag(save, "MissionRefreshTime3"));
         });
         string started = GameRun.Play(ToTown + "tap Entrance\nframes 2\nsend Mission2 SelectMe\nframes 2\nsend Mission0 SelectMe\nframes 2\n"
             + "send QuestPanel ClickButton\nframes 5\n", waiting);
@@ -175,10 +139,10 @@ public class TownPanelTests
     {
         return save =>
         {
-            ES2.Save(new List<string> { "main01", "main02", "main03", "main04", "main05" }, save + "FinishQuest");
-            ES2.Save(new List<string> { "shepherd", "maid" }, save + "UnlockCharacter");
-            ES2.Save(2, save + "PassEndlessDifficult");
-            if (cooldown != null) ES2.Save(cooldown, save + "HeroCDTime");
+            ES2.Save(new List<string> { "main01", "main02", "main03", "main04", "main05" }, Tag(save, "FinishQuest"));
+            ES2.Save(new List<string> { "shepherd", "maid" }, Tag(save, "UnlockCharacter"));
+            ES2.Save(2, Tag(save, "PassEndlessDifficult"));
+            if (cooldown != null) ES2.Save(cooldown, Tag(save, "HeroCDTime"));
         };
     }
 
@@ -234,10 +198,10 @@ public class TownPanelTests
     {
         string folder = TownSave(save =>
         {
-            ES2.Save(1, save + "CookOrderItemListCount");
-            ES2.Save("bread", save + "CookOrderItemListName0");
-            ES2.Save(0, save + "CookOrderItemListIndex0");
-            ES2.Save(DateTime.Now.AddHours(3), save + "CookOrderItemListDateTime0");
+            ES2.Save(1, Tag(save, "CookOrderItemListCount"));
+            ES2.Save("bread", Tag(save, "CookOrderItemListName0"));
+            ES2.Save(0, Tag(save, "CookOrderItemListIndex0"));
+            ES2.Save(DateTime.Now.AddHours(3), Tag(save, "CookOrderItemListDateTime0"));
         });
         string output = GameRun.Play(ToTown + "send TownHud OpenCheatPanel\nframes 2\nsend CheatPanel AddCoinInTown 1000\nsend CheatPanel AddWoodInTown 5\n"
             + "send CheatPanel AddMetalInTown 6\nsend CheatPanel AddSilkInTown 7\nsend CheatPanel AddFoodInTown 8\nsend CheatPanel AddGemInTown 9\n"
@@ -293,7 +257,7 @@ public class TownPanelTests
     [Fact]
     public void J28_RatePromptAfterTheFourthMainQuestCreditsFromTheSettingsAndThePackageInALevel()
     {
-        string folder = TownSave(save => ES2.Save(new List<string> { "main01", "main02", "main03" }, save + "FinishQuest"));
+        string folder = TownSave(save => ES2.Save(new List<string> { "main01", "main02", "main03" }, Tag(save, "FinishQuest")));
         string output = GameRun.Play(ToTown + ToLevel + "send Hud OpenPackagePanel\nframes 2\nsend PackagePanel SelectProp 0\nsend PackagePanel ThrowAwayProp\n"
             + "send PackagePanel ClosePanel\nframes 2\nsend PackagePanel ClosePanel\nsend Hud OpenCheatPanel\nframes 2\nsend CheatPanel GameWin\nframes 5\n"
             + "send QuestWinPanel OnClick\nframes 40\nsend RatePanel GiveStar 3\nsend RatePanel RateUs\nframes 2\nsend RatePanel RateUs\n"

@@ -3,43 +3,17 @@ using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
+using static GameRun;
 
 // J11–J16, J18: the town, reached from the title (GameMain.StartGame) with tutorial "InGameLevel" finished.
 public class TownTests
 {
     const string EnterTown = "frames 40\nsend GameMain StartGame\nframes 30\n";
 
-    static readonly List<string> TownTutorialsDone = new List<string> { "InGameLevel", "UnlockBuilding", "OpenUpgradeBuilding", "UpgradeRecipe", "OpenQuestPanel" };
-
-    /// <summary>The save a first run writes (scene 0 only), then the progress a player would have, written through ES2.</summary>
+    /// <summary>A town save with the town's first tutorials done too.</summary>
     static string TownSave(Action<string> progress)
     {
-        string folder = GameRun.NewSaveFolder();
-        GameRun.Play("frames 5\n", folder);
-        ES2.Save(TownTutorialsDone, Tag(folder, "FinishTutorialStep"));
-        progress(folder);
-        return folder;
-    }
-
-    static string Tag(string folder, string tag)
-    {
-        return Path.Combine(folder, "savedata.txt") + "?tag=" + tag;
-    }
-
-    static T Load<T>(string folder, string tag)
-    {
-        return ES2.Load<T>(Tag(folder, tag));
-    }
-
-    static void InOrder(string output, params string[] lines)
-    {
-        int at = 0;
-        foreach (string line in lines)
-        {
-            int found = output.IndexOf(line + "\n", at, StringComparison.Ordinal);
-            Assert.True(found >= 0, "missing in order: " + line + "\n--- output ---\n" + output);
-            at = found + line.Length;
-        }
+        return GameRun.TownSave(progress, TownTutorialsDone);
     }
 
     static List<int> Gold(string output)
@@ -48,12 +22,6 @@ public class TownTests
         foreach (Match m in Regex.Matches(output, @"^text UIManager/Canvas/TownHud/goldText: (-?\d+)$", RegexOptions.Multiline))
             values.Add(int.Parse(m.Groups[1].Value));
         return values;
-    }
-
-    static void NoException(string output)
-    {
-        Assert.DoesNotContain("exception", output);
-        Assert.DoesNotContain("error no active object", output);
     }
 
     [Fact]
