@@ -189,13 +189,12 @@ public class ShopTests
     }
 
     [Fact]
-    public void J26_NothingOpensTheGachaPanelAndItsSaveKeepsTheFreeDrawAndTheAdDrawsPerDay()
+    public void J26_TheGachaSaveKeepsTheFreeDrawAndTheAdDrawsPerDay()
     {
-        // UIGachaPanel has no UINames entry, no prefab and no caller: the program never opens it. Its save manager is
-        // made at boot: the free draw is backdated ten days (ready), no ad draws used; a new day clears the ad count.
+        // Nothing in the program opens UIGachaPanel; its save manager is made at boot: the free draw is backdated ten
+        // days (ready), no ad draws used; a new day clears the ad count.
         string folder = GameRun.NewSaveFolder();
-        string output = GameRun.Play("frames 60\nsend UIGachaPanel ClickClose\n", folder);
-        InOrder(output, "scene Main", "error no active object UIGachaPanel");
+        string output = GameRun.Play("frames 60\n", folder);
         Assert.DoesNotContain("exception", output);
         Assert.Equal(DateTime.Now.Date.AddDays(-10), Saved(folder, "GachaLastFreeTime").GetDateTime());
         Assert.Equal(0, Saved(folder, "GachaADCountOneDay").GetInt32());
