@@ -5,7 +5,7 @@ using System.Text.Json;
 using Xunit;
 using static GameRun;
 
-// J3 language, J4 start, J5 comic, J6 settings: the title and comic screens, through scene 0 as the start
+// J3 language, J4 start, J5 comic, J6 settings, J7 agreement: the title and comic screens, through scene 0 as the start
 // program runs it.
 public class TitleTests
 {
@@ -105,5 +105,39 @@ public class TitleTests
         string town = GameRun.Play(Title + "send GameMain StartGame\nframes 30\nsend TownHud OpenSettingPanel\nsend GameManager SwitchSound\n", folder);
         InOrder(town, "scene Town", "new TownHud", "new SettingPanel");
         Assert.True(Saved(folder, "SoundOn").GetBoolean());
+    }
+
+    [Fact]
+    public void J7_TheAgreementPlaysOnlyWhileTickedStoresTheAgreementSignsInAndOpensItsLinks()
+    {
+        string folder = GameRun.NewSaveFolder();
+        string output = (string)GameContext.Run(typeof(TitleTests), nameof(AgreementInside), folder);
+
+        InOrder(output, "scene Main", "new EULA", "play False", "play True", "url https://www.studio.example/eula",
+                "url https://www.studio.example/privacy-policy", "signin authenticate false", "closed True");
+        Assert.True(ES2.Load<bool>(Path.Combine(folder, "EULAAgree")));
+    }
+
+    /// <summary>
+    /// Inside its own engine. Nothing in the game's code opens the agreement, so it is shown the way UIManager shows any
+    /// panel UINames names, then used through its toggle and buttons as a player would.
+    /// </summary>
+    static string AgreementInside(string folder)
+    {
+        StringWriter screen = new StringWriter();
+        UnityStandIn.Output.Writer = screen;
+        UnityEngine.Application.temporaryCachePath = Path.Combine(folder, "cache");
+        UnityStandIn.Engine.Boot(Path.Combine(GameRun.Repo, "001_Spine", "Assets"), folder, 0);
+        UnityStandIn.Engine.RunFrames(60);
+        UIAgreementPanel panel = UIManager.Instance.DisplayUI(UINames.UI_AGREEMENT).GetComponent<UIAgreementPanel>();
+        UnityStandIn.Engine.Send("EULA/toogleBtn", "OnSubmit", null);
+        screen.WriteLine("play " + panel.btn_Play.interactable);
+        UnityStandIn.Engine.Send("EULA/toogleBtn", "OnSubmit", null);
+        screen.WriteLine("play " + panel.btn_Play.interactable);
+        UnityStandIn.Engine.Send("EULA", "ClickEULA", null);
+        UnityStandIn.Engine.Send("EULA", "ClickPrivacyPolicy", null);
+        UnityStandIn.Engine.Send("EULA", "ClickPlay", null);
+        screen.WriteLine("closed " + !UIManager.Instance.IsShowing(UINames.UI_AGREEMENT));
+        return screen.ToString();
     }
 }
