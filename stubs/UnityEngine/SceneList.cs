@@ -243,7 +243,7 @@ namespace UnityStandIn
 
         static bool Blankable(Type t)
         {
-            return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && t.Assembly == Serialization.Engine
+            return t == typeof(GameObject) || (typeof(Component).IsAssignableFrom(t) && t.Assembly == Serialization.EngineAssembly
                 && !typeof(Animator).IsAssignableFrom(t) && !typeof(Collider2D).IsAssignableFrom(t));
         }
 

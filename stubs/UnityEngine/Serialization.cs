@@ -18,7 +18,7 @@ namespace UnityStandIn
     {
         static readonly Dictionary<Type, List<FieldInfo>> serialized = new Dictionary<Type, List<FieldInfo>>();
         static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
-        internal static readonly Assembly Engine = typeof(Object).Assembly;
+        internal static readonly Assembly EngineAssembly = typeof(Object).Assembly;
 
         const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 
@@ -238,7 +238,7 @@ namespace UnityStandIn
             for (Type t = src.GetType(); t != null && t != typeof(object); t = t.BaseType)
             {
                 if (Array.IndexOf(own, t) >= 0) continue;
-                bool engineType = t.Assembly == Serialization.Engine;
+                bool engineType = t.Assembly == Serialization.EngineAssembly;
                 foreach (FieldInfo f in t.GetFields(Declared))
                 {
                     if (f.IsStatic || f.IsNotSerialized || f.IsLiteral) continue;
