@@ -66,6 +66,12 @@ public static class GameRun
         return folder;
     }
 
+    /// <summary>A town save with the town's first tutorials done too.</summary>
+    public static string TutorialsDoneSave(Action<string> progress)
+    {
+        return TownSave(progress, TownTutorialsDone);
+    }
+
     /// <summary>ES2's identifier of a tag in the game's save file.</summary>
     public static string Tag(string folder, string tag)
     {

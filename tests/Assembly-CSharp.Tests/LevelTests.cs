@@ -15,11 +15,6 @@ public class LevelTests
 {
     const string EnterTown = "frames 40\nsend GameMain StartGame\nframes 30\n";
 
-    /// <summary>A town save with the town's first tutorials done too.</summary>
-    static string Save(Action<string> progress)
-    {
-        return GameRun.TownSave(progress, TownTutorialsDone);
-    }
 
     /// <summary>
     /// A player's clicks on a level: cell (row, col) is clicked where the level camera shows it on the 1080x1920
@@ -150,7 +145,7 @@ public class LevelTests
     public void J30_AQuestIsWalkedFoughtLootedAndLeftFloorByFloorThenWonAndPaid()
     {
         // main01 taken up again on its first floor with full HP (the town offers the kept run).
-        string save = Save(f => SavedRun(f, 100, null));
+        string save = TutorialsDoneSave(f => SavedRun(f, 100, null));
         Taps play = new Taps(EnterTown).Then("send MessageBox ClickYes\nframes 5")
             // grass_01, 5 rows x 6 columns: the spike trap, the mantis, a pot, the exit.
             .Map(5, 6).Cell(0, 4).Then("send EventPanel ClickTakeQuest").Cells(1, 3, 1, 2).Fight(1, 1).Cells(2, 3, 3, 4, 4, 3, 4, 3, 4, 2, 4, 1)
@@ -183,7 +178,7 @@ public class LevelTests
     public void J30_DyingShowsTheGameOverPanelAndDiamondsReviveTheHero()
     {
         // A run left with 1 HP; the town offers it again, and the spike trap then fails.
-        string save = Save(f => SavedRun(f, 1, null));
+        string save = TutorialsDoneSave(f => SavedRun(f, 1, null));
         Taps play = new Taps(EnterTown).Then("send MessageBox ClickYes\nframes 5").Map(5, 6).Cell(0, 4)
             .Then("send EventPanel ClickTakeQuest\nframes 5\nsend GameOverPanel DiamondContinue\nframes 5").Cell(1, 3);
 
@@ -200,7 +195,7 @@ public class LevelTests
     [Fact]
     public void J31_AnEndlessRunOfThreeFloorsIsWonWithItsScore()
     {
-        string save = Save(f => ES2.Save(new List<string> { "main01", "main02", "main03", "main04", "main05" }, Tag(f, "FinishQuest")));
+        string save = TutorialsDoneSave(f => ES2.Save(new List<string> { "main01", "main02", "main03", "main04", "main05" }, Tag(f, "FinishQuest")));
         Taps play = new Taps(EnterTown)
             .Then("tap Entrance2\nframes 5\nsend StartEndlessPanel SetupTeam\nframes 5\nsend EndlessChooseHeroPanel ChangeAtk 1\n"
                   + "send EndlessChooseHeroPanel StartEndlessLevel\nframes 5")
@@ -238,7 +233,7 @@ public class LevelTests
     public void J32_QuittingMidLevelKeepsTheRunAndTheTownResumesItWithHpAndEp()
     {
         // A kept run with 60 HP: the hero heals with the relic (EP 10 -> 7), walks a cell and the game is left.
-        string save = Save(f => SavedRun(f, 60, null));
+        string save = TutorialsDoneSave(f => SavedRun(f, 60, null));
         string output = GameRun.Play(new Taps(EnterTown).Then("send MessageBox ClickYes\nframes 5\nsend Hud ShowRelicsPanel\nseconds 1")
             .Map(5, 6).Cell(1, 3).Then("quit").ToString(), save);
 
@@ -265,7 +260,7 @@ public class LevelTests
     {
         // grass_01 has 5 rows (vSize) of 6 cells (hSize). A fire potion aims at enemies only (LevelManager hides
         // every other actor cell by cell), burns the mantis, and shows them again.
-        string save = Save(f => SavedRun(f, 100, "fire_potion"));
+        string save = TutorialsDoneSave(f => SavedRun(f, 100, "fire_potion"));
         Taps play = new Taps(EnterTown).Then("send MessageBox ClickYes\nframes 5").Map(5, 6).Cells(1, 3, 1, 2)
             .Then("send Hud ClickProp 0\nsend UsePropPanel UseProp\nframes 5").Cells(1, 1, 2, 3, 3, 4, 4, 4, 3, 5);
 
@@ -290,7 +285,7 @@ public class LevelTests
     {
         // main03's third floor (level 4: main03 starts at 2) is grass_03, 6 rows (vSize) of 5 cells (hSize), whose exit
         // asks for no pig left; two pigs of that level take three hits each.
-        string save = Save(f =>
+        string save = TutorialsDoneSave(f =>
         {
             ES2.Save(new List<string> { "main01", "main02" }, Tag(f, "FinishQuest"));
             SavedRun(f, 100, null, "main03", 4);

@@ -10,11 +10,6 @@ public class TownTests
 {
     const string EnterTown = "frames 40\nsend GameMain StartGame\nframes 30\n";
 
-    /// <summary>A town save with the town's first tutorials done too.</summary>
-    static string TownSave(Action<string> progress)
-    {
-        return GameRun.TownSave(progress, TownTutorialsDone);
-    }
 
     static List<int> Gold(string output)
     {
@@ -27,7 +22,7 @@ public class TownTests
     [Fact]
     public void J11_TownShowsTheSavedResourcesAndBuildingLevelsAndOffersToResumeARun()
     {
-        string save = TownSave(f =>
+        string save = TutorialsDoneSave(f =>
         {
             ES2.Save(1234, Tag(f, "TotalCoins"));
             ES2.Save(77, Tag(f, "TotalWood"));
@@ -50,7 +45,7 @@ public class TownTests
         Assert.False(Load<bool>(save, "IsInGame"));
 
         // With no run to resume, a newly unlocked hero is announced once.
-        string hero = TownSave(f => ES2.Save(new List<string> { "shepherd", "maid" }, Tag(f, "UnlockCharacter")));
+        string hero = TutorialsDoneSave(f => ES2.Save(new List<string> { "shepherd", "maid" }, Tag(f, "UnlockCharacter")));
         string first = GameRun.Play(EnterTown, hero);
         InOrder(first, "new TownHud", "new QuestWinPanel", "text UIManager/Canvas/QuestWinPanel/QuestNameText: Maid has joined you!");
         NoException(first);
@@ -62,7 +57,7 @@ public class TownTests
     public void J12_DueBuildingBonusesPayTheTablesCoinsAndRestartTheirTimers()
     {
         DateTime due = DateTime.Now.AddHours(-1);
-        string save = TownSave(f =>
+        string save = TutorialsDoneSave(f =>
         {
             ES2.Save(new List<string> { "main01" }, Tag(f, "FinishQuest"));
             ES2.Save(new Dictionary<string, int> { { "Atk1", 1 }, { "Def1", 1 }, { "Hp1", 1 } }, Tag(f, "TownBuildingLevel"));
@@ -88,7 +83,7 @@ public class TownTests
     [Fact]
     public void J13_BuildingAndUpgradingPayTheTablesCostAndSaveTheLevel()
     {
-        string save = TownSave(f =>
+        string save = TutorialsDoneSave(f =>
         {
             ES2.Save(new List<string> { "InGameLevel" }, Tag(f, "FinishTutorialStep"));
             ES2.Save(1000, Tag(f, "TotalCoins"));
@@ -117,7 +112,7 @@ public class TownTests
     [Fact]
     public void J14_RecipesUpgradeAndUnlockForTheirCoinCost()
     {
-        string save = TownSave(f => ES2.Save(new Dictionary<string, int> { { "Craft", 1 } }, Tag(f, "TownBuildingLevel")));
+        string save = TutorialsDoneSave(f => ES2.Save(new Dictionary<string, int> { { "Craft", 1 } }, Tag(f, "TownBuildingLevel")));
 
         // The workshop opens the recipe list with bread selected; the newest button is the next recipe to unlock (sword).
         string output = GameRun.Play(EnterTown + "tap Craft/Building\nframes 2\nsend RecipePanel OnButtonClick\nsend QuestWinPanel OnClick\n" +
@@ -135,7 +130,7 @@ public class TownTests
     [Fact]
     public void J15_WorkshopOrdersTakeMaterialsAndFinishedOnesGoToStorageAndThePackOnce()
     {
-        string save = TownSave(f =>
+        string save = TutorialsDoneSave(f =>
         {
             ES2.Save(1, Tag(f, "ProductItemListCount"));
             ES2.Save("sword", Tag(f, "ProductItemListName0"));
@@ -177,7 +172,7 @@ public class TownTests
     [Fact]
     public void J16_ResearchStartsIsSpedUpAndCompletesIntoLearned()
     {
-        string save = TownSave(f => { });
+        string save = TutorialsDoneSave(f => { });
 
         // The blacksmith's research collected on the panel; the home's through the townsman (TownActor.SelectMe).
         string output = GameRun.Play(EnterTown +
@@ -202,7 +197,7 @@ public class TownTests
     [Fact]
     public void J18_TheStatueRaisesItsElementLevelsForCoins()
     {
-        string save = TownSave(f => ES2.Save(9, Tag(f, "StatueWindLevel")));
+        string save = TutorialsDoneSave(f => ES2.Save(9, Tag(f, "StatueWindLevel")));
 
         string output = GameRun.Play(EnterTown + "tap Statue\nframes 2\nsend StatuePanel BuyFire\nsend StatuePanel BuyFire\n" +
                                      "send StatuePanel BuyWater\nsend StatuePanel BuyEarth\nsend StatuePanel BuyWind\nframes 2\n", save);
