@@ -1,15 +1,16 @@
 using UnityEngine;
 
 /// <summary>
-/// Plays the game's music and sounds by name, following the music and sound switches of SaveDataManager.
+/// Plays the game's music and sounds by name: the music loops at SoundManager.globalMusicVolume, which SaveDataManager's
+/// music switch sets, and sounds play while its sound switch is on.
 /// </summary>
 public class GameSoundManager : MonoBehaviour
 {
     private static GameSoundManager __inst;
 
-    private string _currentMusic = string.Empty;
+    private AudioSource _music;
 
-    private string _loopEffect = string.Empty;
+    private AudioSource _sound;
 
     public static GameSoundManager Instance
     {
@@ -24,6 +25,14 @@ public class GameSoundManager : MonoBehaviour
             return;
         }
         __inst = this;
+        _music = gameObject.AddComponent<AudioSource>();
+        _music.loop = true;
+        _sound = gameObject.AddComponent<AudioSource>();
+    }
+
+    void Update()
+    {
+        _music.volume = SoundManager.globalMusicVolume;
     }
 
     void OnDestroy()
@@ -34,33 +43,26 @@ public class GameSoundManager : MonoBehaviour
         }
     }
 
-    private bool MusicOn
-    {
-        get { return SaveDataManager.Instance == null || SaveDataManager.Instance.MusicOn; }
-    }
-
     private bool SoundOn
     {
         get { return SaveDataManager.Instance == null || SaveDataManager.Instance.SoundOn; }
     }
 
-    private void Play(string kind, string name)
+    private AudioClip Clip(string name)
     {
-        UnityStandIn.Output.Line(kind + " " + name);
+        return Resources.Load<AudioClip>(name);
     }
 
     public void PlayMusic(string name)
     {
-        _currentMusic = name;
+        _music.clip = Clip(name);
         PlayCurrentMusic();
     }
 
     public void PlayCurrentMusic()
     {
-        if (MusicOn && !string.IsNullOrEmpty(_currentMusic))
-        {
-            Play("music", _currentMusic);
-        }
+        _music.volume = SoundManager.globalMusicVolume;
+        _music.Play();
     }
 
     /// <summary>
@@ -68,30 +70,29 @@ public class GameSoundManager : MonoBehaviour
     /// </summary>
     public void StopMusic()
     {
-        Play("music", "stop");
+        _music.Stop();
     }
 
     public void PlayEffectSound(string name)
     {
         if (SoundOn)
         {
-            Play("sound", name);
+            _sound.PlayOneShot(Clip(name));
         }
     }
 
     public void PlayLoopEffectSound(string name)
     {
-        _loopEffect = name;
-        PlayEffectSound(name);
+        if (SoundOn)
+        {
+            _sound.clip = Clip(name);
+            _sound.Play();
+        }
     }
 
     public void StopEffectSound()
     {
-        if (_loopEffect != string.Empty)
-        {
-            _loopEffect = string.Empty;
-            Play("sound", "stop");
-        }
+        _sound.Stop();
     }
 
     public void PlaySpineSound(string name)

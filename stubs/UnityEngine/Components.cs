@@ -1,5 +1,6 @@
-// Stand-in for Unity's built-in components (Camera, Canvas, renderers, TextMesh, Animator, 2D colliders and
-// Physics2D) and attributes: nothing is drawn; the camera does plain orthographic math and a raycast tests collider boxes.
+// Stand-in for Unity's built-in components (Camera, Canvas, renderers, TextMesh, Animator, AudioSource, 2D colliders and
+// Physics2D) and attributes: nothing is drawn or played; the camera does plain orthographic math, a raycast tests collider
+// boxes and an audio source prints what is heard.
 using System;
 using UnityStandIn;
 
@@ -90,6 +91,54 @@ namespace UnityEngine
         internal static void Show(Component c, string value)
         {
             if (c.go.live && c.go.activeInHierarchy) Output.Line("text " + c.transform.Path + ": " + value);
+        }
+    }
+
+    /// <summary>Art is never played: a clip is a blank placeholder carrying its name.</summary>
+    public class AudioClip : Object { }
+
+    /// <summary>Prints what is heard: `music <clip>` for a looping source, `sound <clip>` otherwise, when it starts playing
+    /// audibly (volume above 0) or becomes audible again; `music stop`/`sound stop` when a heard source stops.</summary>
+    public class AudioSource : Behaviour
+    {
+        float _volume = 1f;
+        bool playing;
+
+        public AudioClip clip { get; set; }
+
+        public bool loop { get; set; }
+
+        public float volume
+        {
+            get { return _volume; }
+            set
+            {
+                bool silent = _volume <= 0f;
+                _volume = value;
+                if (silent && playing) Heard(clip);
+            }
+        }
+
+        public void Play()
+        {
+            playing = clip != null;
+            if (playing) Heard(clip);
+        }
+
+        public void Stop()
+        {
+            if (playing) Heard(null);
+            playing = false;
+        }
+
+        public void PlayOneShot(AudioClip clip)
+        {
+            if (clip != null && volume > 0f) Output.Line("sound " + clip.name);
+        }
+
+        void Heard(AudioClip c)
+        {
+            if (volume > 0f) Output.Line((loop ? "music " : "sound ") + (c == null ? "stop" : c.name));
         }
     }
 

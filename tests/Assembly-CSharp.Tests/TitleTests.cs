@@ -92,9 +92,9 @@ public class TitleTests
 
         string again = GameRun.Play(Title + "send GameMain OpenSetting\nsend GameManager SwitchMusic\nsend GameManager SwitchPush\n"
                                     + "send GameMain StartComic\nframes 2\n", folder);
-        InOrder(again, "scene Main", "new SettingPanel", "scene Comic", "music grass");
+        InOrder(again, "scene Main", "new SettingPanel", "music title", "scene Comic", "music grass");
         Assert.Contains("\npush 2", again.Substring(again.IndexOf("new SettingPanel")));
-        Assert.DoesNotContain("music title", again);
+        Assert.DoesNotContain("music title", again.Remove(again.IndexOf("new SettingPanel")));
         Assert.DoesNotContain("sound ", again);
         Assert.True(Saved(folder, "MusicOn").GetBoolean());
         Assert.True(Saved(folder, "PushOn").GetBoolean());
