@@ -139,11 +139,26 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The game's server is not here: the settings read at start stay as they are.
+    /// The ad, level-bonus and announcement settings as the remote settings have them; one they lack keeps its value.
     /// </summary>
     public void HandleRemoteUpdate()
     {
-        Log.Info("No remote settings; keeping the current ones.");
+        AdInterval = RemoteSettings.GetInt("AdInterval", AdInterval);
+        AdPerDay = RemoteSettings.GetInt("AdPerDay", AdPerDay);
+        ShowAdControl = RemoteSettings.GetBool("ShowAdControl", ShowAdControl);
+        PopAdInterval = RemoteSettings.GetFloat("PopAdInterval", PopAdInterval);
+        LevelAdBonusChance = RemoteSettings.GetFloat("LevelAdBonusChance", LevelAdBonusChance);
+        LevelAdBonusRate = RemoteSettings.GetFloat("LevelAdBonusRate", LevelAdBonusRate);
+        GachaAdInterval = RemoteSettings.GetInt("GachaAdInterval", GachaAdInterval);
+        GachaAdPerDay = RemoteSettings.GetInt("GachaAdPerDay", GachaAdPerDay);
+        IsShowAnnouncement = RemoteSettings.GetBool("IsShowAnnouncement", IsShowAnnouncement);
+        ShowAnnouncementCD = RemoteSettings.GetFloat("ShowAnnouncementCD", ShowAnnouncementCD);
+        AnnouncementDes_en = RemoteSettings.GetString("AnnouncementDes_en", AnnouncementDes_en);
+        AnnouncementDes_chs = RemoteSettings.GetString("AnnouncementDes_chs", AnnouncementDes_chs);
+        AnnouncementDes_cht = RemoteSettings.GetString("AnnouncementDes_cht", AnnouncementDes_cht);
+        AnnouncementDes_fr = RemoteSettings.GetString("AnnouncementDes_fr", AnnouncementDes_fr);
+        AnnouncementDes_de = RemoteSettings.GetString("AnnouncementDes_de", AnnouncementDes_de);
+        AnnouncementDes_ru = RemoteSettings.GetString("AnnouncementDes_ru", AnnouncementDes_ru);
     }
 
     public void SignInGooglePlay()

@@ -35,9 +35,10 @@ namespace UnityEngine
 
         public static bool isPlaying { get; internal set; }
 
+        /// <summary>A local network, as a desktop player's; no server is reached through it.</summary>
         public static NetworkReachability internetReachability
         {
-            get { return NetworkReachability.NotReachable; }
+            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
         }
 
         public static SystemLanguage systemLanguage

@@ -36,11 +36,13 @@ namespace UnityStandIn
         public static bool HasQuit;
         internal static string ActiveScene = "";
 
-        /// <summary>Sets the paths and the seed, then builds scene 0 (the first line of Scenes/BuildSettings.txt).</summary>
-        public static void Boot(string dataPath, string persistentDataPath, int seed)
+        /// <summary>Sets the paths, the seed and the remote settings file, then builds scene 0 (the first line of
+        /// Scenes/BuildSettings.txt).</summary>
+        public static void Boot(string dataPath, string persistentDataPath, int seed, string remoteSettings = null)
         {
             if (dataPath != null) Application.dataPath = Path.GetFullPath(dataPath);
             if (persistentDataPath != null) Application.persistentDataPath = Path.GetFullPath(persistentDataPath);
+            if (remoteSettings != null) RemoteSettings.file = Path.GetFullPath(remoteSettings);
             Directory.CreateDirectory(Application.persistentDataPath);
             Directory.CreateDirectory(Application.temporaryCachePath);
             Random.Seed(seed);

@@ -9,7 +9,7 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        string data = null, persistent = null, script = null;
+        string data = null, persistent = null, script = null, remote = null;
         int seed = 0;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
@@ -19,10 +19,11 @@ public static class Program
                 case "--persistent": persistent = args[i + 1]; break;
                 case "--seed": seed = int.Parse(args[i + 1]); break;
                 case "--script": script = args[i + 1]; break;
+                case "--remote": remote = args[i + 1]; break;
                 default: Console.Error.WriteLine("unknown option " + args[i]); return 2;
             }
         }
-        Engine.Boot(data ?? FindData(), persistent, seed);
+        Engine.Boot(data ?? FindData(), persistent, seed, remote);
         TextReader input = script != null ? new StreamReader(script) : Console.In;
         string line;
         while (!Engine.HasQuit && (line = input.ReadLine()) != null)

@@ -28,7 +28,7 @@ public static class GameRun
         return dir;
     }
 
-    public static string Play(string commands, string persistent = null, int seed = 0)
+    public static string Play(string commands, string persistent = null, int seed = 0, params string[] options)
     {
         persistent = persistent ?? NewSaveFolder();
         string script = Path.Combine(persistent, "..", Path.GetFileName(persistent) + ".script");
@@ -43,6 +43,8 @@ public static class GameRun
                                        "--data", Path.Combine(Repo, "001_Spine", "Assets"), "--persistent", persistent,
                                        "--seed", seed.ToString(), "--script", script })
             start.ArgumentList.Add(arg);
+        foreach (string option in options)
+            start.ArgumentList.Add(option);
         start.Environment["UNITY_TEMPORARY_CACHE_PATH"] = Path.Combine(persistent, "cache");
         using (Process p = Process.Start(start))
         {

@@ -51,6 +51,14 @@ public class TownTests
         NoException(first);
         Assert.Equal(new List<string> { "maid" }, Load<List<string>>(hero, "ReminderUnlockCharacter"));
         Assert.DoesNotContain("new QuestWinPanel", GameRun.Play(EnterTown, hero));
+
+        // The remote settings turn the announcement on: shown once, then not again within ShowAnnouncementCD hours.
+        string news = TutorialsDoneSave(null), remote = Path.Combine(news, "remote.json");
+        File.WriteAllText(remote, "{\"IsShowAnnouncement\": true, \"AnnouncementDes_en\": \"New heroes this week!\"}");
+        string shown = GameRun.Play(EnterTown, news, 0, "--remote", remote);
+        InOrder(shown, "new TownHud", "new MessageBox", "text UIManager/Canvas/MessageBox/TitleText: Announcement",
+                "text UIManager/Canvas/MessageBox/DesText: New heroes this week!");
+        Assert.DoesNotContain("new MessageBox", GameRun.Play(EnterTown, news, 0, "--remote", remote));
     }
 
     [Fact]
