@@ -355,7 +355,7 @@ public class UIQuestWinPanel : UIPanel
 		// 30%.
 		int chanceDrop = UnityEngine.Random.Range(0, 100);
 		// The ad button appears only if an incentivized ad is loaded right now.
-		if(Heyzap.HZIncentivizedAd.IsAvailable() && chanceDrop < (chance * 100.0f))
+		if(Heyzap.HZIncentivizedAd.IsAvailable() && GameADManager.Instance.CheckHeyzapState(true) && chanceDrop < (chance * 100.0f))
 		{
             SetAddButton(true);
 		}
@@ -392,7 +392,7 @@ public class UIQuestWinPanel : UIPanel
 
 	public void WatchAd()
 	{
-		if(Heyzap.HZIncentivizedAd.IsAvailable())
+		if(Heyzap.HZIncentivizedAd.IsAvailable() && GameADManager.Instance.CheckHeyzapState(true))
 		{
 			GameSoundManager.Instance.StopMusic();
 			// Music is stopped before the ad plays.

@@ -329,7 +329,7 @@ public class DataManager : DataQueryCenter {
 		// AdPerDay has not been reached, and the cooldown until NextAdTime has passed. Otherwise
 		// the result is null.
 		int maxShow = GameManager.AdPerDay;
-		if(!Heyzap.HZIncentivizedAd.IsAvailable() || SaveDataManager.Instance.GetDailyWatchAds() >= maxShow){
+		if(!Heyzap.HZIncentivizedAd.IsAvailable() || !GameADManager.Instance.CheckHeyzapState(true) || SaveDataManager.Instance.GetDailyWatchAds() >= maxShow){
 			return null;
 		}
 		if((SaveDataManager.Instance.NextAdTime - DateTime.Now).TotalSeconds > 0){

@@ -135,6 +135,7 @@ public class GameADManager : MonoBehaviour
 
         //播放背景音乐
         GameSoundManager.Instance.PlayCurrentMusic();
+        GameEventDispatcher.Instance.Call(EventNames.UpdateTownAd, new EventArgs());
     }
 
     private void ADCallBackLevelResult()

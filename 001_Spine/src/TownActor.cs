@@ -135,7 +135,7 @@ public class TownActor : MonoBehaviour {
 			int dayad = GameManager.AdPerDay;
 			// With a rewarded ad ready and the daily quota unused, the current animation is left
 			// as it is and "idle" is not set.
-			if (SaveDataManager.Instance.GetDailyWatchAds () < dayad && Heyzap.HZIncentivizedAd.IsAvailable () && time.TotalSeconds <= 0) {
+			if (SaveDataManager.Instance.GetDailyWatchAds () < dayad && Heyzap.HZIncentivizedAd.IsAvailable () && GameADManager.Instance.CheckHeyzapState (true) && time.TotalSeconds <= 0) {
 				return false;
 			}
 

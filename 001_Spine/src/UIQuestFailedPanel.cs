@@ -104,7 +104,7 @@ public class UIQuestFailedPanel : UIPanel
             }
             // Grey marks the ad revive as unavailable; AdsContinue checks the same conditions
             // itself.
-            if (Heyzap.HZIncentivizedAd.IsAvailable() && !LevelManager.Instance.HaveReviveByAds)
+            if (Heyzap.HZIncentivizedAd.IsAvailable() && GameADManager.Instance.CheckHeyzapState(true) && !LevelManager.Instance.HaveReviveByAds)
             {
                 AdsButtonImage.color = Color.white;
             }
@@ -127,7 +127,7 @@ public class UIQuestFailedPanel : UIPanel
         {
             return;
         }
-        if (Heyzap.HZIncentivizedAd.IsAvailable())
+        if (Heyzap.HZIncentivizedAd.IsAvailable() && GameADManager.Instance.CheckHeyzapState(true))
         {
             // Music stops before the video plays so the two do not overlap.
             GameSoundManager.Instance.StopMusic();

@@ -331,7 +331,7 @@ public class UITowmHudPanel : MonoBehaviour
 
         _justClickAD = true;
         AdShowButton.SetActive(false);
-        if (Heyzap.HZIncentivizedAd.IsAvailable())
+        if (Heyzap.HZIncentivizedAd.IsAvailable() && GameADManager.Instance.CheckHeyzapState(true))
         {
             ShopInfo getInfo = DataManager.Instance.GetADShowInfo();
             // FunctionPara holds entries split by ';', each as type,amount,weight split by ',';

@@ -101,22 +101,22 @@ public class ShopTests
     public void J24_EachAdAsksGameADManagerAndThePaymentOfItsTagArrivesWithTheHostsClose()
     {
         // The town HUD's ad (untagged: the shop's ad reward), after a hero trial (tag UnlockTemp) so a stale tag
-        // does not swallow it, then the building coins (tag BuildCoin, paid twice).
+        // does not swallow it, then the building coins (tag BuildCoin, paid twice). No ad button before the host has an ad.
         string folder = TownSave();
         ES2.Save(new List<string> { "main01" }, Tag(folder, "FinishQuest"));
         ES2.Save(new Dictionary<string, int> { { "Atk1", 1 } }, Tag(folder, "TownBuildingLevel"));
         ES2.Save(new Dictionary<string, DateTime> { { "Atk1", DateTime.Now.AddHours(-1) } }, Tag(folder, "BuildingBonusTime"));
-        string output = GameRun.Play(Town + "send GameADManager loadVideoAd true\n"
+        string output = GameRun.Play(Town + "send AdShowButton OnSubmit\nsend GameADManager loadVideoAd true\n"
                                      + "tap Home\nframes 2\nsend UIMaid(Clone) Click\nframes 2\nsend obj_tempUnlock OnSubmit\n"
                                      + "send GameADManager closeVideoAd true\nframes 2\n"
-                                     + "send TownHud ClickADShowButton\nsend GameADManager closeVideoAd true\nframes 2\n"
+                                     + "send AdShowButton OnSubmit\nsend GameADManager closeVideoAd true\nframes 2\n"
                                      + "send QuestWinPanel OnClick\nframes 2\n"
                                      + "send TownHud ClickBuildCoinButton\nframes 2\nsend CollectAllCoinAd ClickShowAD\n"
                                      + "send GameADManager closeVideoAd true\nframes 2\n", folder);
         Assert.DoesNotContain("exception", output);
-        InOrder(output, "new SelectCharacterPanel", "text UIManager/Canvas/SelectCharacterPanel/CharacterNameText: Maid, the Swift",
-                "analytics tutorial_step value=SwitchCharacter", "new QuestWinPanel",
-                "text UIManager/Canvas/QuestWinPanel/TitleText: Daily Gift", "new CollectAllCoinAd", "sound coin",
+        InOrder(output, "error no active object AdShowButton", "new SelectCharacterPanel",
+                "text UIManager/Canvas/SelectCharacterPanel/CharacterNameText: Maid, the Swift", "analytics tutorial_step value=SwitchCharacter",
+                "new QuestWinPanel", "text UIManager/Canvas/QuestWinPanel/TitleText: Daily Gift", "new CollectAllCoinAd", "sound coin",
                 "new QuestWinPanel");
         Assert.Equal("[\"maid\"]", Saved(folder, "TempUnlockCharacter").GetRawText().Replace(" ", "").Replace("\n", "").Replace("\r", ""));
         Assert.Equal("maid", Saved(folder, "CurrentSelectCharacter").GetString());
@@ -137,10 +137,11 @@ public class ShopTests
         else
             Assert.True(shopReward == 1 && coins == 500 + 2 * bonus && food == 11, shopReward + " " + coins + " " + food);
 
-        // An ad the host reports as not finished pays nothing.
+        // An ad the host reports as not finished pays nothing, and the button is back.
         string folder2 = TownSave();
-        string unfinished = GameRun.Play(Town + "send GameADManager loadVideoAd true\nsend TownHud ClickADShowButton\n"
-                                         + "send GameADManager closeVideoAd false\nframes 2\n", folder2);
+        string unfinished = GameRun.Play(Town + "send GameADManager loadVideoAd true\nframes 2\nsend AdShowButton OnSubmit\n"
+                                         + "send GameADManager closeVideoAd false\nframes 2\nsend AdShowButton OnSubmit\n", folder2);
+        Assert.DoesNotContain("error no active object", unfinished);
         Assert.DoesNotContain("new QuestWinPanel", unfinished);
         Assert.DoesNotContain("exception", unfinished);
         Assert.Equal(0, Saved(folder2, "TodayWatchAdsTimes").GetInt32());
