@@ -28,6 +28,8 @@ public class Player : GameActor
 	private int _earthDefense;
 	private int _waterDefense;
 	private int _fireDefense;
+	// The enemy the hero last went for: its counter (or ambush) is the hit that thorns return to.
+	private Enemy _foe;
 
 	/// <summary>
 	/// Endless bonuses are bought by level (the EndlessBuyAttr row of that level), except HP, which GameManager
@@ -283,6 +285,7 @@ public class Player : GameActor
 		{
 			CanTouch = false;
 			Enemy enemy = (Enemy)actor;
+			_foe = enemy;
 			// An ambusher strikes first unless the hero's equipment strikes first; the hero then attacks it.
 			if (enemy.IsAmbush() && !LevelEquipManager.Instance.IsFirstStrike())
 			{
@@ -429,6 +432,13 @@ public class Player : GameActor
 			dmg = 1;
 		}
 		ChangeHP(-dmg);
+		float thorn = LevelEquipManager.Instance.GetThornByDmg();
+		if (thorn > 0 && _foe != null)
+		{
+			// Thorns 0.1 on a hit of 12 cost the attacker 1 HP.
+			_foe.ChangeHP(-(int)(dmg * thorn));
+			_foe.UpdateHpText();
+		}
 		LevelEquipManager.Instance.ReduceDurability("BeHit");
 		SetAnimation(hitAnimationName, false);
 		GameEventDispatcher.Instance.Call(EventNames.UpdatePlayerHud, new EventArgs());

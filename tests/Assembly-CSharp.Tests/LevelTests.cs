@@ -193,6 +193,27 @@ public class LevelTests
     }
 
     [Fact]
+    public void J30_TheIronShieldsThornsCostAnEnemyATenthOfItsHitOnTheHero()
+    {
+        // The dynamic quest after the eight other quests starts on floor 8: its mantis (36 HP, attack 25) hits the hero,
+        // whose defence is 2 + 4 with the iron shield on, for 19 and loses (int)(19 * 0.1) = 1 HP more than the hero's 10.
+        string save = TutorialsDoneSave(f =>
+        {
+            ES2.Save(new List<string> { "main01", "main02", "main03", "main04", "main05", "side_grass_01", "side_item_bread", "side_grass_02" },
+                     Tag(f, "FinishQuest"));
+            SavedRun(f, 100, null, "side_dynamic_01", 8);
+            ES2.Save("iron_shield", Tag(f, "InGameShieldKey"));
+            ES2.Save(15, Tag(f, "InGameShieldDurability"));
+        });
+        string output = GameRun.Play(new Taps(EnterTown).Then("send MessageBox ClickYes\nframes 5").Map(5, 6).Cells(1, 3, 1, 2)
+            .Fight(1, 1).ToString(), save);
+
+        NoException(output);
+        InOrder(output, "text UIManager/Canvas/Hud/playerDefText: 6", "text LevelManager/Enemy_Mantis(Clone)/EnemyBar(Clone)/HpText: 26",
+                "text LevelManager/Enemy_Mantis(Clone)/EnemyBar(Clone)/HpText: 25", "text UIManager/Canvas/Hud/playerHpText: 81 / 100");
+    }
+
+    [Fact]
     public void J31_AnEndlessRunOfThreeFloorsIsWonWithItsScore()
     {
         string save = TutorialsDoneSave(f => ES2.Save(new List<string> { "main01", "main02", "main03", "main04", "main05" }, Tag(f, "FinishQuest")));
