@@ -548,17 +548,4 @@ public class Player : GameActor
 		CanTouch = true;
 		GameEventDispatcher.Instance.Call(EventNames.UpdatePlayerHud, new EventArgs());
 	}
-
-	/// <summary>
-	/// Leaving the game mid-level keeps the run, so the town offers to resume it; a tutorial, a lost or a won run
-	/// is not kept.
-	/// </summary>
-	void OnApplicationPause(bool pause)
-	{
-		if (pause && !GameManager.IsTutorialLevel && ActorHP > 0 && !UIManager.Instance.IsShowing(UINames.UI_GAMEOVER_PANEL)
-			&& !UIManager.Instance.IsShowing(UINames.UI_QUESTWIN_PANEL) && !UIManager.Instance.IsShowing(UINames.UI_ENDLESSWIN_PANEL))
-		{
-			SaveDataManager.Instance.SaveInGameData();
-		}
-	}
 }
