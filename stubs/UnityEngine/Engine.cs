@@ -312,7 +312,7 @@ namespace UnityStandIn
 
         // ---- calls by name ----
 
-        static MethodInfo Find(Type type, string name, int args)
+        internal static MethodInfo Find(Type type, string name, int args)
         {
             string key = type.FullName + ":" + name + ":" + args;
             if (methods.TryGetValue(key, out MethodInfo found)) return found;

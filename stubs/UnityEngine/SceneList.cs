@@ -1,5 +1,6 @@
-// Stand-in for Unity's scene and prefab files: plain-text lists, one object a line (`path Component ... field=value name[N]`),
-// read from Assets/Scenes/<scene>.txt and from the `[name]` sections of a bundle list.
+// Stand-in for Unity's scene and prefab files: plain-text lists, one object a line (`path Component ... field=value name[N]`;
+// an event field takes `Object/Path.Method`, Unity's persistent call), read from Assets/Scenes/<scene>.txt and from the
+// `[name]` sections of a bundle list.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,6 +8,7 @@ using System.IO;
 using System.Reflection;
 using System.Text;
 using UnityEngine;
+using UnityEngine.Events;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 
@@ -190,7 +192,9 @@ namespace UnityStandIn
                 MemberInfo m = Member(c.GetType(), key);
                 if (m == null) continue;
                 Type t = m is FieldInfo f ? f.FieldType : ((PropertyInfo)m).PropertyType;
-                object v = Value(value, t, objects);
+                object v = typeof(UnityEventBase).IsAssignableFrom(t)
+                    ? Persistent((UnityEventBase)(m is FieldInfo ef ? ef.GetValue(c) : ((PropertyInfo)m).GetValue(c)), value, objects)
+                    : Value(value, t, objects);
                 if (m is FieldInfo fi) fi.SetValue(c, v);
                 else ((PropertyInfo)m).SetValue(c, v);
                 return;
@@ -221,6 +225,18 @@ namespace UnityStandIn
             }
             if (typeof(Object).IsAssignableFrom(t)) return Reference(value, t, objects);
             return Serialization.Parse(value, t);
+        }
+
+        /// <summary>`onClick=Object/Path.Method`: the event calls that method of the first component of the object that has it.</summary>
+        static UnityEventBase Persistent(UnityEventBase e, string value, Dictionary<string, GameObject> objects)
+        {
+            int dot = value.LastIndexOf('.');
+            string method = value.Substring(dot + 1);
+            Component target = dot > 0 && objects.TryGetValue(value.Substring(0, dot), out GameObject go)
+                ? go.components.Find(c => Engine.Find(c.GetType(), method, 0) != null || Engine.Find(c.GetType(), method, 1) != null) : null;
+            if (target == null) throw new InvalidOperationException("No method " + value);
+            e.persistentCalls.Add(new PersistentCall { target = target, methodName = method });
+            return e;
         }
 
         /// <summary>An object of this list, else a bundle prefab, else an asset file under Assets, else a blank placeholder.</summary>

@@ -1,7 +1,9 @@
-// Stand-in for Unity's UI (UnityEngine.UI, UnityEngine.EventSystems, UnityEngine.Events): nothing is drawn; a Text prints
-// its changes; a Button or Toggle is pressed with the `send <object> OnSubmit` command; UI raycasts find nothing.
+// Stand-in for Unity's UI (UnityEngine.UI, UnityEngine.EventSystems, UnityEngine.Events): nothing is drawn; a Text
+// prints its changes; a Button or Toggle is pressed with the `send <object> OnSubmit` command; an event runs the
+// persistent calls its scene or prefab list sets, then the listeners added by code; UI raycasts find nothing.
 using System;
 using System.Collections.Generic;
+using UnityStandIn;
 
 namespace UnityEngine.Events
 {
@@ -14,11 +16,27 @@ namespace UnityEngine.Events
     {
         [NonSerialized]
         internal List<Delegate> listeners = new List<Delegate>();
+        internal List<PersistentCall> persistentCalls = new List<PersistentCall>();
 
         public void RemoveAllListeners()
         {
             listeners.Clear();
         }
+
+        /// <summary>Each persistent call gets the event's argument if its method takes one, else none.</summary>
+        internal void InvokePersistent(params object[] args)
+        {
+            foreach (PersistentCall call in persistentCalls.ToArray())
+                Engine.Call(call.target, call.methodName, Engine.Find(call.target.GetType(), call.methodName, args.Length) != null ? args : new object[0]);
+        }
+    }
+
+    /// <summary>A method of a component set on an event by a scene or prefab list (`onClick=Object/Path.Method`).</summary>
+    [Serializable]
+    internal class PersistentCall
+    {
+        public Component target;
+        public string methodName;
     }
 
     [Serializable]
@@ -31,6 +49,7 @@ namespace UnityEngine.Events
 
         public void Invoke()
         {
+            InvokePersistent();
             foreach (Delegate d in listeners.ToArray()) ((UnityAction)d)();
         }
     }
@@ -45,6 +64,7 @@ namespace UnityEngine.Events
 
         public void Invoke(T0 arg0)
         {
+            InvokePersistent(arg0);
             foreach (Delegate d in listeners.ToArray()) ((UnityAction<T0>)d)(arg0);
         }
     }

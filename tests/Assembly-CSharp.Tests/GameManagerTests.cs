@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
-using System.Text.Json;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
 using Xunit;
@@ -14,36 +12,23 @@ public class GameManagerTests
 {
     const string Town = "frames 60\nsend GameMain StartGame\nframes 5\n";
 
-    static List<string> AchievementKeys()
-    {
-        string table = File.ReadAllText(Path.Combine(GameRun.Repo, "001_Spine", "Assets", "Data", "AchievementList.json"));
-        using (JsonDocument doc = JsonDocument.Parse(table))
-            return doc.RootElement.GetProperty("_dataList").EnumerateArray().Select(r => r.GetProperty("key").GetString()).ToList();
-    }
-
     [Fact]
-    public void J21_EnteringTheTownUnlocksReachedAchievementsAndAClaimPaysItsDiamondsOnce()
+    public void J21_EnteringTheTownUnlocksReachedAchievementsAndTheClaimButtonPaysItsDiamondsOnce()
     {
         string folder = TownSave();
         ES2.Save(100, Tag(folder, "LevelResourceCoin"));
         ES2.Save(49, Tag(folder, "LevelResourceWood"));
-        string output = GameRun.Play(Town, folder);
+        string output = GameRun.Play(Town + "tap Balloon\nframes 2\nsend ClaimButton OnSubmit\nframes 2\nsend ClaimButton OnSubmit\n", folder);
 
-        Assert.Contains("scene Town", output);
         List<string> unlocked = ES2.LoadList<string>(Tag(folder, "UnlockedAchievement"));
         Assert.Contains("ach_resource_coin", unlocked);   // 100 of 100 coins
         Assert.DoesNotContain("ach_resource_wood", unlocked);   // 49 of 50 wood
-
-        // Every row unlocked: all are claimable and the newest row is the table's last, ach_endless (10 diamonds).
-        ES2.Save(AchievementKeys(), Tag(folder, "UnlockedAchievement"));
-        output = GameRun.Play(Town + "tap Balloon\nframes 2\nsend AchievementItem(Clone) ClaimAchievement\nframes 2\n", folder);
-
-        Assert.Contains("new AchievementPanel", output);
-        Assert.Contains("text UIManager/Canvas/TownHud/diamondText: 60", output);
-        Assert.Contains("new QuestWinPanel", output);
+        // The reached row's button pays once and is gone; no unreached row shows one.
+        InOrder(output, "scene Town", "new AchievementPanel", "text UIManager/Canvas/TownHud/diamondText: 55", "new QuestWinPanel",
+                "error no active object ClaimButton");
         Assert.DoesNotContain("exception", output);
-        Assert.Equal(60, ES2.Load<int>(Tag(folder, "TotalDiamonds")));
-        Assert.Equal(new List<string> { "ach_endless" }, ES2.LoadList<string>(Tag(folder, "RewardedAchievement")));
+        Assert.Equal(55, ES2.Load<int>(Tag(folder, "TotalDiamonds")));
+        Assert.Equal(new List<string> { "ach_resource_coin" }, ES2.LoadList<string>(Tag(folder, "RewardedAchievement")));
     }
 
     [Fact]
