@@ -1,5 +1,5 @@
-// Stand-in for Unity's UI (UnityEngine.UI, UnityEngine.EventSystems, UnityEngine.Events): nothing is drawn; a Text
-// prints its changes; a Button or Toggle is pressed with the `send <object> OnSubmit` command; an event runs the
+// Stand-in for Unity's UI (UnityEngine.UI, UnityEngine.EventSystems, UnityEngine.Events): nothing is drawn; a Text or
+// Toggle prints its changes; a Button or Toggle is pressed with the `send <object> OnSubmit` command; an event runs the
 // persistent calls its scene or prefab list sets, then the listeners added by code; UI raycasts find nothing.
 using System;
 using System.Collections.Generic;
@@ -183,7 +183,18 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
-        public bool isOn { get; set; }
+        bool m_IsOn;
+
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set
+            {
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                if (go.live && go.activeInHierarchy) Output.Line("toggle " + transform.Path + ": " + value);
+            }
+        }
 
         /// <summary>A tap on the toggle: it flips and tells its listeners.</summary>
         public virtual void OnSubmit(BaseEventData eventData)

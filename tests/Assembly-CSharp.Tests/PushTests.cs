@@ -19,9 +19,9 @@ public class PushTests
         Play("frames 1\n", folder);
         ES2.Save(DateTime.Now.Date.AddDays(1), Tag(folder, "LastOfferDate"));
 
-        string output = Play("frames 60\nsend GameManager SwitchPush\nsend GameManager SwitchPush\n", folder);
+        string output = Play("frames 60\nsend GameMain OpenSetting\nsend PushToggle OnSubmit\nsend PushToggle OnSubmit\n", folder);
 
-        string afterOff = output.Substring(output.IndexOf("text GameMain/LanguageText", StringComparison.Ordinal));
+        string afterOff = output.Substring(output.IndexOf("toggle UIManager/Canvas/SettingPanel/PushToggle: False", StringComparison.Ordinal));
         Assert.StartsWith("push cancel all", afterOff.Substring(afterOff.IndexOf('\n') + 1));
         Assert.Equal(new[] { "Your town misses you!", "Your town misses you!", "Your special offer ends soon!", "A special offer is waiting." },
                      Scheduled(output));

@@ -80,19 +80,22 @@ public class TitleTests
     public void J6_SettingSwitchesPersistAndMusicSoundAndPushFollowThem()
     {
         string folder = GameRun.NewSaveFolder();
-        string output = GameRun.Play(Title + "send GameMain OpenSetting\nsend GameManager SwitchMusic\nsend GameManager SwitchSound\n"
-                                     + "send GameManager SwitchPush\nsend GameManager SwitchDrag\nsend SettingPanel Close\nframes 2\n"
+        string output = GameRun.Play(Title + "send GameMain OpenSetting\nsend MusicToggle OnSubmit\nsend SoundToggle OnSubmit\n"
+                                     + "send PushToggle OnSubmit\nsend DragToggle OnSubmit\nsend SettingPanel Close\nframes 2\n"
                                      + "send GameMain OpenSetting\nkey Escape\nframes 2\nsend SettingPanel Close\n", folder);
-        InOrder(output, "music title", "sound open", "new SettingPanel", "push cancel all", "new SettingPanel",
-                "error no active object SettingPanel");
+        InOrder(output, "music title", "sound open", "new SettingPanel", "toggle UIManager/Canvas/SettingPanel/MusicToggle: False",
+                "push cancel all", "new SettingPanel", "error no active object SettingPanel");
         Assert.Equal(1, output.Split("sound ").Length - 1);
         Assert.DoesNotContain("new MessageBox", output);
         foreach (string tag in new[] { "MusicOn", "SoundOn", "PushOn", "RoleCenterOn" })
             Assert.False(Saved(folder, tag).GetBoolean(), tag);
 
-        string again = GameRun.Play(Title + "send GameMain OpenSetting\nsend GameManager SwitchMusic\nsend GameManager SwitchPush\n"
+        string again = GameRun.Play(Title + "send GameMain OpenSetting\nsend MusicToggle OnSubmit\nsend PushToggle OnSubmit\n"
                                     + "send GameMain StartComic\nframes 2\n", folder);
-        InOrder(again, "scene Main", "new SettingPanel", "scene Comic", "music grass");
+        InOrder(again, "scene Main", "new SettingPanel", "toggle SettingPanel(Clone)/MusicToggle: False",
+                "toggle SettingPanel(Clone)/SoundToggle: False", "toggle SettingPanel(Clone)/PushToggle: False",
+                "toggle SettingPanel(Clone)/DragToggle: False", "toggle UIManager/Canvas/SettingPanel/MusicToggle: True",
+                "scene Comic", "music grass");
         Assert.Contains("\npush 2", again.Substring(again.IndexOf("new SettingPanel")));
         Assert.DoesNotContain("music title", again);
         Assert.DoesNotContain("sound ", again);
@@ -102,7 +105,7 @@ public class TitleTests
         Assert.False(Saved(folder, "RoleCenterOn").GetBoolean());
 
         ES2.Save(new List<string> { "InGameLevel" }, Path.Combine(folder, "savedata.txt") + "?tag=FinishTutorialStep");
-        string town = GameRun.Play(Title + "send GameMain StartGame\nframes 30\nsend TownHud OpenSettingPanel\nsend GameManager SwitchSound\n", folder);
+        string town = GameRun.Play(Title + "send GameMain StartGame\nframes 30\nsend TownHud OpenSettingPanel\nsend SoundToggle OnSubmit\n", folder);
         InOrder(town, "scene Town", "new TownHud", "new SettingPanel");
         Assert.True(Saved(folder, "SoundOn").GetBoolean());
     }
