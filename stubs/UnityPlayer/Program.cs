@@ -48,13 +48,21 @@ public static class Program
         {
             case "frames": Engine.RunFrames(int.Parse(c[1])); break;
             case "seconds": Engine.RunFrames((int)Math.Round(float.Parse(c[1], CultureInfo.InvariantCulture) / UnityEngine.Time.Step)); break;
-            case "send": Engine.Send(c[1], c[2], c.Length > 3 ? c[3] : null); break;
+            case "send": Send(c[1], c[2], c.Length > 3 ? c[3] : null); break;
             case "tap": Engine.Tap(c[1]); break;
             case "click": Engine.Click(float.Parse(c[1], CultureInfo.InvariantCulture), float.Parse(c[2], CultureInfo.InvariantCulture)); break;
             case "key": Engine.Key(c[1]); break;
             case "quit": UnityEngine.Application.Quit(); break;
             default: Output.Line("error unknown command: " + c[0]); break;
         }
+    }
+
+    /// <summary>A tapped button or a message from the phone's host: neither reaches the persistent root GameManager.</summary>
+    static void Send(string objectName, string method, string arg)
+    {
+        UnityEngine.GameObject go = UnityEngine.GameObject.Find(objectName);
+        if (go != null && go.GetComponent<GameManager>() != null) Output.Line("error send refused: " + objectName + " is the persistent root");
+        else Engine.Send(objectName, method, arg);
     }
 
     /// <summary>The shipped 001_Spine/Assets: under the current folder, else above the program's own folder.</summary>

@@ -32,14 +32,15 @@ public class GameManagerTests
     }
 
     [Fact]
-    public void J23_APurchaseOnTheUnpaidStoreGrantsNothingAndSaysSo()
+    public void J23_AnOfferOnTheUnpaidStoreGrantsNothingAndSaysSoAndNoTypedCommandReachesGameManager()
     {
-        string folder = GameRun.NewSaveFolder();
-        string output = GameRun.Play("frames 60\nsend GameManager Purchase iap_bundle_05\nframes 2\n", folder);
+        string folder = TownSave();
+        string output = GameRun.Play(Town + "send GameManager OnIAPSuccess 2\nsend GameManager ChangeDiamonds 7\nsend TownHud OpenOfferPanel\n"
+                                     + "frames 2\nsend OfferPanel PurchaseOffer\nframes 2\n", folder);
 
-        Assert.Contains("purchase store ready 12 products", output);
-        Assert.Contains("purchase com.game.iap_bundle_05 failed PaymentDeclined", output);
-        Assert.Contains("warning [Warn] IAP purchase of com.game.iap_bundle_05 failed: PaymentDeclined", output);
+        InOrder(output, "purchase store ready 12 products", "error send refused: GameManager is the persistent root",
+                "error send refused: GameManager is the persistent root", "new OfferPanel", "purchase com.game.offer_new_user failed PaymentDeclined",
+                "warning [Warn] IAP purchase of com.game.offer_new_user failed: PaymentDeclined");
         Assert.DoesNotContain("new QuestWinPanel", output);
         Assert.Equal(50, ES2.Load<int>(Tag(folder, "TotalDiamonds")));
         Assert.Equal(0, ES2.Load<int>(Tag(folder, "PurchasedDiamond")));
@@ -51,7 +52,7 @@ public class GameManagerTests
     public void J23_WhenTheTestPaysTheStoreTheRowIsGrantedAndShown()
     {
         string folder = TownSave();
-        string output = PlayPaid(Town + "send GameManager Purchase iap_bundle_05\nframes 2\n", folder);
+        string output = PlayPaid(Town + "send TownHud OpenIAPPanel\nframes 2\nsend IAPItem2(Clone) PurchaseIap\nframes 2\n", folder);
 
         Assert.Contains("purchase com.game.iap_bundle_05 paid $0.01", output);
         Assert.Contains("new QuestWinPanel", output);
