@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Reflection;
-using System.Text.Json;
 using UnityEngine.Purchasing;
 using UnityEngine.Purchasing.Security;
 using Xunit;
@@ -14,47 +12,35 @@ public class GameManagerTests
 {
     const string Town = "frames 60\nsend GameMain StartGame\nframes 5\n";
 
-    static List<string> AchievementKeys()
-    {
-        string table = File.ReadAllText(Path.Combine(GameRun.Repo, "001_Spine", "Assets", "Data", "AchievementList.json"));
-        using (JsonDocument doc = JsonDocument.Parse(table))
-            return doc.RootElement.GetProperty("_dataList").EnumerateArray().Select(r => r.GetProperty("key").GetString()).ToList();
-    }
-
     [Fact]
-    public void J21_EnteringTheTownUnlocksReachedAchievementsAndAClaimPaysItsDiamondsOnce()
+    public void J21_EnteringTheTownUnlocksReachedAchievementsAndTheClaimButtonPaysItsDiamondsOnce()
     {
         string folder = TownSave();
         ES2.Save(100, Tag(folder, "LevelResourceCoin"));
         ES2.Save(49, Tag(folder, "LevelResourceWood"));
-        string output = GameRun.Play(Town, folder);
+        string output = GameRun.Play(Town + "tap Balloon\nframes 2\nsend ClaimButton OnSubmit\nframes 2\nsend ClaimButton OnSubmit\n", folder);
 
-        Assert.Contains("scene Town", output);
         List<string> unlocked = ES2.LoadList<string>(Tag(folder, "UnlockedAchievement"));
         Assert.Contains("ach_resource_coin", unlocked);   // 100 of 100 coins
         Assert.DoesNotContain("ach_resource_wood", unlocked);   // 49 of 50 wood
-
-        // Every row unlocked: all are claimable and the newest row is the table's last, ach_endless (10 diamonds).
-        ES2.Save(AchievementKeys(), Tag(folder, "UnlockedAchievement"));
-        output = GameRun.Play(Town + "tap Balloon\nframes 2\nsend AchievementItem(Clone) ClaimAchievement\nframes 2\n", folder);
-
-        Assert.Contains("new AchievementPanel", output);
-        Assert.Contains("text UIManager/Canvas/TownHud/diamondText: 60", output);
-        Assert.Contains("new QuestWinPanel", output);
+        // The reached row's button pays once and is gone; no unreached row shows one.
+        InOrder(output, "scene Town", "new AchievementPanel", "text UIManager/Canvas/TownHud/diamondText: 55", "new QuestWinPanel",
+                "error no active object ClaimButton");
         Assert.DoesNotContain("exception", output);
-        Assert.Equal(60, ES2.Load<int>(Tag(folder, "TotalDiamonds")));
-        Assert.Equal(new List<string> { "ach_endless" }, ES2.LoadList<string>(Tag(folder, "RewardedAchievement")));
+        Assert.Equal(55, ES2.Load<int>(Tag(folder, "TotalDiamonds")));
+        Assert.Equal(new List<string> { "ach_resource_coin" }, ES2.LoadList<string>(Tag(folder, "RewardedAchievement")));
     }
 
     [Fact]
-    public void J23_APurchaseOnTheUnpaidStoreGrantsNothingAndSaysSo()
+    public void J23_AnOfferOnTheUnpaidStoreGrantsNothingAndSaysSoAndNoTypedCommandReachesGameManager()
     {
-        string folder = GameRun.NewSaveFolder();
-        string output = GameRun.Play("frames 60\nsend GameManager Purchase iap_bundle_05\nframes 2\n", folder);
+        string folder = TownSave();
+        string output = GameRun.Play(Town + "send GameManager OnIAPSuccess 2\nsend GameManager ChangeDiamonds 7\nsend TownHud OpenOfferPanel\n"
+                                     + "frames 2\nsend OfferPanel PurchaseOffer\nframes 2\n", folder);
 
-        Assert.Contains("purchase store ready 12 products", output);
-        Assert.Contains("purchase com.game.iap_bundle_05 failed PaymentDeclined", output);
-        Assert.Contains("warning [Warn] IAP purchase of com.game.iap_bundle_05 failed: PaymentDeclined", output);
+        InOrder(output, "purchase store ready 12 products", "error send refused: GameManager is the persistent root",
+                "error send refused: GameManager is the persistent root", "new OfferPanel", "purchase com.game.offer_new_user failed PaymentDeclined",
+                "warning [Warn] IAP purchase of com.game.offer_new_user failed: PaymentDeclined");
         Assert.DoesNotContain("new QuestWinPanel", output);
         Assert.Equal(50, ES2.Load<int>(Tag(folder, "TotalDiamonds")));
         Assert.Equal(0, ES2.Load<int>(Tag(folder, "PurchasedDiamond")));
@@ -66,7 +52,7 @@ public class GameManagerTests
     public void J23_WhenTheTestPaysTheStoreTheRowIsGrantedAndShown()
     {
         string folder = TownSave();
-        string output = PlayPaid(Town + "send GameManager Purchase iap_bundle_05\nframes 2\n", folder);
+        string output = PlayPaid(Town + "send TownHud OpenIAPPanel\nframes 2\nsend IAPItem2(Clone) PurchaseIap\nframes 2\n", folder);
 
         Assert.Contains("purchase com.game.iap_bundle_05 paid $0.01", output);
         Assert.Contains("new QuestWinPanel", output);
