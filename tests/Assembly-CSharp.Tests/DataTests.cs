@@ -44,10 +44,12 @@ public class DataTests
     [Fact]
     public void TextFollowsTheLanguageAndAMissingIdShowsItsKey()
     {
-        string output = GameRun.Play("frames 60\nkey Escape\nsend MessageBox ClickNo\nsend GameMain SelectLanguage fr\nkey Escape\n");
+        string output = GameRun.Play("frames 60\nkey Escape\nsend MessageBox ClickNo\nsend GameMain OpenChooseLanguage\nsend GameMain SelectLanguage fr\nkey Escape\n");
 
-        int switched = output.IndexOf("text GameMain/LanguageText: Français", StringComparison.Ordinal);
-        Assert.True(switched > output.IndexOf("text UIManager/Canvas/MessageBox/TitleText: Quit", StringComparison.Ordinal), output);
-        Assert.Contains("text UIManager/Canvas/MessageBox/TitleText: ids_quit_game_title", output.Substring(switched));
+        GameRun.InOrder(output, "text UIManager/Canvas/MessageBox/TitleText: Quit", "text GameMain/LanguageText: Français",
+                        "text UIManager/Canvas/MessageBox/TitleText: Quitter", "text UIManager/Canvas/MessageBox/DesText: Voulez-vous quitter le jeu ?");
+        LocalizationTable table = new LocalizationTable { _content = new[] { new LocalizationTable.LocalizationPair("ids_quit", "Quitter") } };
+        table.Build();
+        Assert.Equal("ids_wait", table["ids_wait"]);
     }
 }
