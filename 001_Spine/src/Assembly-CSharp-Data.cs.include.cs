@@ -219,16 +219,19 @@ public class UIQuestWinPanel : UIPanel
         ButtonText.text = L10n.Table["ids_victory"];
         int itemIndex = 0;
         bool multyCoin = false;
+        // showRes is false when no level runs (an item quest handed in from town): no level coin or food then.
+        int levelCoin = showRes ? LevelManager.Instance.GetLevelCoin() : 0;
+        int levelFood = showRes ? LevelManager.Instance.GetLevelFood() : 0;
         // Reward kinds are laid out in fixed order into slots 0, 1, 2; itemIndex is the next free
         // slot. The second argument of SetItem picks the icon inside the slot's array.
-        if (info.RewardCoin > 0 || LevelManager.Instance.GetLevelCoin() > 0)
+        if (info.RewardCoin > 0 || levelCoin > 0)
         {
-            SetItem(itemIndex, 0, string.Format("{0}{1}{2}", string.Empty, info.RewardCoin + LevelManager.Instance.GetLevelCoin(), SaveDataManager.Instance.CoinMultiple > 1 ? (" * " + SaveDataManager.Instance.CoinMultiple) : string.Empty));
+            SetItem(itemIndex, 0, string.Format("{0}{1}{2}", string.Empty, info.RewardCoin + levelCoin, SaveDataManager.Instance.CoinMultiple > 1 ? (" * " + SaveDataManager.Instance.CoinMultiple) : string.Empty));
             if (itemIndex == 0)
             {
               // The coin slot stores the full string length, including any multiplier suffix,
               // unlike the other kinds.
-              firstInfoTextLength = string.Format("{0}{1}", info.RewardCoin + LevelManager.Instance.GetLevelCoin(), SaveDataManager.Instance.CoinMultiple > 1 ? (" * " + SaveDataManager.Instance.CoinMultiple) : string.Empty).Length;
+              firstInfoTextLength = string.Format("{0}{1}", info.RewardCoin + levelCoin, SaveDataManager.Instance.CoinMultiple > 1 ? (" * " + SaveDataManager.Instance.CoinMultiple) : string.Empty).Length;
             }
             if (itemIndex == 1)
             {
@@ -306,9 +309,9 @@ public class UIQuestWinPanel : UIPanel
         }
         // Eggs take a slot but never set a text length, so a slot filled by eggs keeps the length
         // from an earlier call.
-        if (LevelManager.Instance.GetLevelFood() > 0)
+        if (levelFood > 0)
         {
-            int eggNum = LevelManager.Instance.GetLevelFood();
+            int eggNum = levelFood;
             SetItem(itemIndex, 4, eggNum.ToString());
 
             itemIndex++;
@@ -336,6 +339,15 @@ public class UIQuestWinPanel : UIPanel
             ResObject.SetActive(false);
         }
 
+        Invoke("ShowStar1", 0.1f);
+        Invoke("ShowStar2", 0.45f);
+        Invoke("ShowStar3", 0.8f);
+        // Without a level there is no level ad bonus to offer.
+        if (!showRes)
+        {
+            return;
+        }
+
 		float chance = DataManager.Instance.GetData<BasicSettingInfo>(DataManager.Instance.GetId<BasicSettingInfo>("LevelAdBonusChance")).GetFloatValue();
 		LevelManager.Instance.LevelWinAdRate = DataManager.Instance.GetData<BasicSettingInfo>(DataManager.Instance.GetId<BasicSettingInfo>("LevelAdBonusRate")).GetFloatValue();
 
@@ -360,10 +372,6 @@ public class UIQuestWinPanel : UIPanel
             SetAddButton(true);
 		}
 
-        Invoke("ShowStar1", 0.1f);
-        Invoke("ShowStar2", 0.45f);
-        Invoke("ShowStar3", 0.8f);
-        
     }
 
 	private void SetAddButton(bool activeState)

@@ -98,7 +98,9 @@ public class TownPanelTests
                 "new IconImage", "text UIManager/Canvas/QuestPanel/Reward1/RewardText1: " + bread.GetProperty("RewardCoin").GetInt32(),
                 "text UIManager/Canvas/QuestPanel/Reward2/RewardText2: " + bread.GetProperty("RewardFood").GetInt32(),
                 "text UIManager/Canvas/TownHud/foodText: " + food, "text UIManager/Canvas/TownHud/goldText: " + coins, "new QuestWinPanel",
+                "text UIManager/Canvas/QuestWinPanel/RewardText1: " + bread.GetProperty("RewardCoin").GetInt32(),
                 "new MissionPanel", "new QuestPanel", "new MessageBox", "text UIManager/Canvas/MessageBox/DesText: Need Bread");
+        NoException(output);
         Assert.Equal(coins, Saved(folder, "TotalCoins").GetInt32());
         Assert.Equal(food, Saved(folder, "TotalFood").GetInt32());
         Assert.Equal(new[] { 1, 0, 0, 0 }, JsonSerializer.Deserialize<int[]>(Saved(folder, "ProductItemListLvNum0")));
