@@ -175,7 +175,7 @@ public class UIRDPanel : UIPanel
 	/// Lays out stored goods one slot per unit, grouped by product and then by the LvNum buckets
 	/// 0..3. Bucket 0 sets no star, so it keeps whatever star the slot already shows. For example,
 	/// LvNum {2,1,0,0} fills two slots, then one slot with star 1. All unused slots are hidden and
-	/// all selection highlights are cleared.
+	/// all selection highlights are cleared; the copies already packed for the next game are marked.
 	/// </summary>
 	public void UpdateStorage()
 	{
@@ -221,6 +221,7 @@ public class UIRDPanel : UIPanel
 		{
 			StorageItem[i].SelectImage.SetActive(false);
 		}
+		UIStoragePanel.MarkInGameItems(StorageItem);
 	}
 
 	/// <summary>

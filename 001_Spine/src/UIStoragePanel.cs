@@ -81,6 +81,19 @@ public class UIStoragePanel : UIPanel
         for (int i = 0; i < StorageItem.Count; i++)
             StorageItem[i].SelectImage.SetActive(false);
 
+        MarkInGameItems(StorageItem);
+    }
+
+    /// <summary>
+    /// Marks the slots of the copies already packed for the next game; the workshop's storage uses it too. Marks
+    /// left from an earlier layout are cleared first.
+    /// </summary>
+    public static void MarkInGameItems(List<UICraftButton> StorageItem)
+    {
+        for (int i = 0; i < StorageItem.Count; i++)
+            if (StorageItem[i].IsMark())
+                StorageItem[i].MarkItem(false);
+
         //如果包裹有物品，則標記出來
         for (int i = 0; i < SaveDataManager.Instance.InGameItemList.Count; i++)
         {

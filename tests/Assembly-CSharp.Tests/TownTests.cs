@@ -133,7 +133,7 @@ public class TownTests
         string save = TutorialsDoneSave(f =>
         {
             ES2.Save(1, Tag(f, "ProductItemListCount"));
-            ES2.Save("sword", Tag(f, "ProductItemListName0"));
+            ES2.Save("bread", Tag(f, "ProductItemListName0"));
             ES2.Save(new[] { 19, 0, 0, 0 }, Tag(f, "ProductItemListLvNum0"));
             ES2.Save(1, Tag(f, "BlacksmithOrderItemListCount"));
             ES2.Save("sword", Tag(f, "BlacksmithOrderItemListName0"));
@@ -141,27 +141,31 @@ public class TownTests
             ES2.Save(DateTime.Now.AddMinutes(-5), Tag(f, "BlacksmithOrderItemListDateTime0"));
         });
 
-        // The storage holds 20 (DefaultStorage), so with it full the newest slot is the picked-up sword.
-        const string slot = "RDPanel/StorageObj/ScrollGridTransform/CraftButton(Clone)";
+        // The storage holds 20 (DefaultStorage), so with it full the newest slot is the picked-up sword, the only one:
+        // packed in the StoragePanel, the workshop's AddToGame unpacks it, packs it again, and DeleteOrderItem unpacks it.
+        const string slot = "RDPanel/StorageObj/ScrollGridTransform/CraftButton(Clone)", storage = "send RDPanel OpenUI StoragePanel\n";
         string output = GameRun.Play(EnterTown +
-            "tap Blacksmith\nframes 2\nsend RDPanel PlaceOrderItem\nsend RDPanel PiceUpItem\n" +
-            "send RDPanel ShowStorage\nsend " + slot + " OnClick\nsend RDPanel AddToGame\n" +
-            "send RDPanel OpenUI StoragePanel\nsend StoragePanel ClosePanel\nsend RDPanel OpenUI StoragePanel\nsend StoragePanel ClosePanel\n" +
-            "send " + slot + " OnClick\nsend RDPanel DeleteOrderItem\nsend RDPanel OpenUI StoragePanel\nsend StoragePanel ClosePanel\n" +
+            "tap Blacksmith\nframes 2\nsend RDPanel PlaceOrderItem\nsend RDPanel PiceUpItem\n" + storage +
+            "send StoragePanel/ScrollGridTransform/CraftButton(Clone) OnClick\nsend StoragePanel ClosePanel\nsend RDPanel ShowStorage\n" +
+            "send " + slot + " OnClick\nsend RDPanel AddToGame\n" + storage + "send StoragePanel ClosePanel\n" +
+            "send " + slot + " OnClick\nsend RDPanel AddToGame\n" + storage + "send StoragePanel ClosePanel\n" +
+            "send " + slot + " OnClick\nsend RDPanel DeleteOrderItem\n" + storage + "send StoragePanel ClosePanel\n" +
             "send RDPanel ClosePanel\ntap Cafe\nframes 2\nsend RDPanel PlaceOrderItem\nframes 2\n", save);
 
         NoException(output);
         InOrder(output, "new RDPanel", "text UIManager/Canvas/RDPanel/ItemNameText: Sword",
                 "text UIManager/Canvas/TownHud/woodText: 48", "text UIManager/Canvas/TownHud/metalText: 45",
                 "log [Debug] Add Product Item: sword   lv:0   num:1",
-                "text UIManager/Canvas/StoragePanel/TitleText: Prepare (1/8)", "text UIManager/Canvas/StoragePanel/TitleText: Prepare (1/8)",
-                "log [Debug] Delete Product Item: sword   lv:0   num:1", "text UIManager/Canvas/StoragePanel/TitleText: Prepare (0/8)",
+                "text UIManager/Canvas/StoragePanel/TitleText: Prepare (1/8)", "text UIManager/Canvas/StoragePanel/TitleText: Prepare (0/8)",
+                "text UIManager/Canvas/StoragePanel/TitleText: Prepare (1/8)", "log [Debug] Delete Product Item: sword   lv:0   num:1",
+                "text UIManager/Canvas/StoragePanel/TitleText: Prepare (0/8)",
                 "text UIManager/Canvas/RDPanel/ItemNameText: Bread", "text UIManager/Canvas/TownHud/foodText: 8");
         Assert.DoesNotContain("Out of capacity", output);
         Assert.Equal(48, Load<int>(save, "TotalWood"));    // sword: wood 2, metal 5
         Assert.Equal(45, Load<int>(save, "TotalMetal"));
         Assert.Equal(8, Load<int>(save, "TotalFood"));     // bread: food 2
         Assert.Equal(new[] { 19, 0, 0, 0 }, Load<int[]>(save, "ProductItemListLvNum0"));
+        Assert.Equal(new[] { 0, 0, 0, 0 }, Load<int[]>(save, "ProductItemListLvNum1"));
         Assert.Equal(1, Load<Dictionary<string, int>>(save, "RecipeOrderNumDict")["sword"]);
         Assert.Equal(1, Load<int>(save, "BlacksmithOrderItemListCount"));
         Assert.Equal(1, Load<int>(save, "BlacksmithOrderItemListIndex0"));
