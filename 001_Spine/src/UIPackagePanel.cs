@@ -20,8 +20,13 @@ public class UIPackagePanel : MonoBehaviour
 
     public void UpdatePanel()
     {
-        // propCount is 0, so every slot is hidden on each refresh.
-        int propCount = 0;
+        // One slot a prop of the level's bag, with its count; the slots past them are hidden.
+        var props = LevelPropsManager.Instance.GetPropList();
+        int propCount = props.Count;
+        for (int i = 0; i < propCount; i++)
+        {
+            itemButton[i].SetName(props[i].name, props[i].ItemCount());
+        }
         for (int i = propCount; i < itemButton.Length; i++)
         {
             itemButton[i].Hide();

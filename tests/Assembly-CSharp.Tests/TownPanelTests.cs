@@ -260,15 +260,25 @@ public class TownPanelTests
     public void J28_RatePromptAfterTheFourthMainQuestCreditsFromTheSettingsAndThePackageInALevel()
     {
         string folder = TownSave(save => ES2.Save(new List<string> { "main01", "main02", "main03" }, Tag(save, "FinishQuest")));
-        string output = GameRun.Play(ToTown + ToLevel + "send Hud OpenPackagePanel\nframes 2\nsend PackagePanel SelectProp 0\nsend PackagePanel ThrowAwayProp\n"
-            + "send PackagePanel ClosePanel\nframes 2\nsend PackagePanel ClosePanel\nsend Hud OpenCheatPanel\nframes 2\nsend CheatPanel GameWin\nframes 5\n"
+        // Two keys from the cheats are listed in the package, described and thrown away; the game is left mid-level.
+        string output = GameRun.Play(ToTown + ToLevel + "send Hud OpenCheatPanel\nframes 2\nsend CheatPanel AddKey 2\nsend CheatPanel ClosePanel\n"
+            + "send Hud OpenPackagePanel\nframes 2\nsend PackagePanel SelectProp 0\nsend PackagePanel ThrowAwayProp\n"
+            + "send PackagePanel ClosePanel\nframes 2\nsend PackagePanel ClosePanel\nquit\n", folder);
+        InOrder(output, "scene Game", "analytics quest_start value=main04", "new PackagePanel", "text UIManager/Canvas/PackagePanel/Item0/numText: 2",
+                "text UIManager/Canvas/PackagePanel/PropDesText: Des: key    Count: 2", "log [Debug] Use Prop: key 2",
+                "error no active object PackagePanel");
+        Assert.DoesNotContain("exception", output);
+        Assert.Equal(0, Saved(folder, "InGamPropListCount").GetInt32());
+
+        // The town resumes the kept run, which is won.
+        output = GameRun.Play(ToTown + "send MessageBox ClickYes\nframes 10\nsend Hud OpenCheatPanel\nframes 2\nsend CheatPanel GameWin\nframes 5\n"
             + "send QuestWinPanel OnClick\nframes 40\nsend RatePanel GiveStar 3\nsend RatePanel RateUs\nframes 2\nsend RatePanel RateUs\n"
             + "send TownHud OpenSettingPanel\nframes 2\nsend SettingPanel OpenUI CreditsPanel\nseconds 30\nsend CreditsPanel ClosePanel\nframes 2\n"
             + "send CreditsPanel ClosePanel\n", folder);
 
-        InOrder(output, "scene Game", "analytics quest_start value=main04", "new PackagePanel", "error no active object PackagePanel",
-                "new QuestWinPanel", "analytics quest_success value=main04", "scene Town", "new TownHud", "new RatePanel", "sound close",
-                "error no active object RatePanel", "new SettingPanel", "new CreditsPanel", "sound close", "error no active object CreditsPanel");
+        InOrder(output, "scene Game", "new QuestWinPanel", "analytics quest_success value=main04", "scene Town", "new TownHud", "new RatePanel",
+                "sound close", "error no active object RatePanel", "new SettingPanel", "new CreditsPanel", "sound close",
+                "error no active object CreditsPanel");
         Assert.Equal(1, output.Split("new RatePanel").Length - 1);
         Assert.DoesNotContain("exception", output);
         JsonElement main04 = Row("QuestList", "main04");
