@@ -417,11 +417,21 @@ public class GameTown : MonoBehaviour
 
     public void UpdateBuildingLevel()
     {
+        GameEventDispatcher.Instance.Call(EventNames.UpdateTownBuilding, new EventArgs());
     }
 
 
     public void UpdateActorEmotion()
     {
+        // The townsfolk stand in FgObject; each workshop's actor shows its research bubble.
+        foreach (Transform child in FgObject.transform)
+        {
+            TownActor actor = child.GetComponent<TownActor>();
+            if (actor != null)
+            {
+                actor.UpdateEmotion();
+            }
+        }
     }
 	
 }

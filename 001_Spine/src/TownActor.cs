@@ -317,7 +317,7 @@ public class TownActor : MonoBehaviour {
 	/// Emotion index 0 means idle, 1 means research done and 2 means research running with the time
 	/// left shown.
 	/// </summary>
-	void UpdateEmotion() {
+	public void UpdateEmotion() {
 		if (townActorType == TownActorType.home) {
 			if (SaveDataManager.Instance.IsHomeResearchComplete ()) {
 				SetEmotion (1);

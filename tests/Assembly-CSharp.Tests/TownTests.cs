@@ -29,6 +29,8 @@ public class TownTests
             ES2.Save(new List<string> { "main01" }, Tag(f, "FinishQuest"));
             ES2.Save(new Dictionary<string, int> { { "Atk1", 2 } }, Tag(f, "TownBuildingLevel"));
             ES2.Save(true, Tag(f, "IsInGame"));
+            ES2.Save("axe", Tag(f, "BlackSmithCurrentResearch"));
+            ES2.Save(DateTime.Now.AddHours(2).AddMinutes(5), Tag(f, "BlackSmithResearchEndTime"));
         });
 
         string output = GameRun.Play(EnterTown + "seconds 0.2\nsend MessageBox ClickNo\ntap Atk1/Building\nframes 2\n", save);
@@ -40,6 +42,7 @@ public class TownTests
                 "new UpgradeBuildingPanel", "text UIManager/Canvas/UpgradeBuildingPanel/NameText: Attack Tower 1",
                 "text UIManager/Canvas/UpgradeBuildingPanel/CoinText: 300");
         Assert.Contains("text GameTown(Clone)/Fg/Atk2/Building/LockText: main02", output);
+        Assert.Contains("text GameTown(Clone)/Fg/Blacksmith/TimeText: 2h", output);   // the research timer bubble
         Assert.DoesNotContain("Atk1/Building/LockText", output);
         NoException(output);
         Assert.False(Load<bool>(save, "IsInGame"));
