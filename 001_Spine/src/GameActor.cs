@@ -318,66 +318,75 @@ public class GameActor : MonoBehaviour
 		}
 		else
 		{
-			yield return new WaitForSeconds(GetCurrentAnimationLength());
-			LevelManager.Instance.GetPlayer().CanTouch = true;
+			yield return PlayDeath();
+		}
+	}
 
-			// 奇異裝置
-			if(actorType == ActorType.res || actorType == ActorType.prop)
-			{
-				EventAction();
+	/// <summary>
+	/// The end of an actor that a hit, or the thorns of the hero it struck, took to 0 HP: the hero may act again, and an
+	/// enemy dies and drops its loot and coins.
+	/// </summary>
+	public IEnumerator PlayDeath()
+	{
+		yield return new WaitForSeconds(GetCurrentAnimationLength());
+		LevelManager.Instance.GetPlayer().CanTouch = true;
+
+		// 奇異裝置
+		if(actorType == ActorType.res || actorType == ActorType.prop)
+		{
+			EventAction();
+		}
+		else 
+		{
+			// True means drops are handed out. Non-enemies always drop, and enemies only when
+			// the roll is below dropPercent.
+			bool cantLoot = true;
+			if(actorType == ActorType.enemy)
+			{        
+				OnDead();
+				var per = Random.Range(0,100);
+				// 沒掉落道具
+				if(per >= dropPercent){ cantLoot = false; }
 			}
-			else 
-			{
-				// True means drops are handed out. Non-enemies always drop, and enemies only when
-				// the roll is below dropPercent.
-				bool cantLoot = true;
-				if(actorType == ActorType.enemy)
-				{        
-					OnDead();
-					var per = Random.Range(0,100);
-					// 沒掉落道具
-					if(per >= dropPercent){ cantLoot = false; }
-				}
-				var dropType = new string[5];
-				var dropNum = new int[5];
-				var num = 0;
-				if(cantLoot){
-					for(var i=0; i<dropPropType.Length; i++)
+			var dropType = new string[5];
+			var dropNum = new int[5];
+			var num = 0;
+			if(cantLoot){
+				for(var i=0; i<dropPropType.Length; i++)
+				{
+					// Items the inventory refuses are collected for the tile frame, up to 5
+					// entries.
+					if(!LevelPropsManager.Instance.AddProp(dropPropType[i], dropPropNum[i], -1, true))
 					{
-						// Items the inventory refuses are collected for the tile frame, up to 5
-						// entries.
-						if(!LevelPropsManager.Instance.AddProp(dropPropType[i], dropPropNum[i], -1, true))
+						dropType[num] = dropPropType[i];
+						dropNum[num] = dropPropNum[i];
+						num ++;
+						if(num >= 5)
 						{
-							dropType[num] = dropPropType[i];
-							dropNum[num] = dropPropNum[i];
-							num ++;
-							if(num >= 5)
-							{
-								Log.Error("Drop type out of range!!!");
-								break;
-							}
+							Log.Error("Drop type out of range!!!");
+							break;
 						}
 					}
 				}
-				if(num > 0){
-					LevelManager.Instance.CreatePropFrame(num, dropType, dropNum, actorCell.GetTile().PosRow, actorCell.GetTile().PosCol);
-				}
-				// Coin
-				if(actorType == ActorType.enemy){
-					var value1 = int.Parse(dropCoins[0]);
-					var value2 = int.Parse(dropCoins[1]);
-					// The integer upper bound is exclusive. ["3","8"] yields 3–7, and equal bounds
-					// yield that value.
-					var value = Random.Range(value1, value2);
-					if(value > 0)
-					{
-						LevelManager.Instance.AddLevelCoin(value);
-					}
-				}
-
-				//Destroy
-				DestroyMe(num == 0);
 			}
+			if(num > 0){
+				LevelManager.Instance.CreatePropFrame(num, dropType, dropNum, actorCell.GetTile().PosRow, actorCell.GetTile().PosCol);
+			}
+			// Coin
+			if(actorType == ActorType.enemy){
+				var value1 = int.Parse(dropCoins[0]);
+				var value2 = int.Parse(dropCoins[1]);
+				// The integer upper bound is exclusive. ["3","8"] yields 3–7, and equal bounds
+				// yield that value.
+				var value = Random.Range(value1, value2);
+				if(value > 0)
+				{
+					LevelManager.Instance.AddLevelCoin(value);
+				}
+			}
+
+			//Destroy
+			DestroyMe(num == 0);
 		}
 	}
 

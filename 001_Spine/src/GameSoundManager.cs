@@ -2,7 +2,8 @@ using UnityEngine;
 
 /// <summary>
 /// Plays the game's music and sounds by name: the music loops at SoundManager.globalMusicVolume, which SaveDataManager's
-/// music switch sets, and sounds play while its sound switch is on.
+/// music switch sets, and sounds play while its sound switch is on. The music has the top priority (0); a loop sound rolls
+/// on the looping sound source until StopEffectSound, and one-shot sounds play once.
 /// </summary>
 public class GameSoundManager : MonoBehaviour
 {
@@ -27,7 +28,9 @@ public class GameSoundManager : MonoBehaviour
         __inst = this;
         _music = gameObject.AddComponent<AudioSource>();
         _music.loop = true;
+        _music.priority = 0;
         _sound = gameObject.AddComponent<AudioSource>();
+        _sound.loop = true;
     }
 
     void Update()

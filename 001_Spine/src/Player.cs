@@ -435,7 +435,7 @@ public class Player : GameActor
 		float thorn = LevelEquipManager.Instance.GetThornByDmg();
 		if (thorn > 0 && _foe != null)
 		{
-			// Thorns 0.1 on a hit of 12 cost the attacker 1 HP.
+			// Thorns 0.1 on a hit of 12 cost the attacker 1 HP; a foe taken to 0 dies after its strike.
 			_foe.ChangeHP(-(int)(dmg * thorn));
 			_foe.UpdateHpText();
 		}
@@ -459,6 +459,12 @@ public class Player : GameActor
 			yield break;
 		}
 		SetAnimation(idleAnimationName, true);
+		if (_foe != null && _foe.ActorHP <= 0)
+		{
+			// The thorns took the foe to 0: its death ends the round and gives the hero input back.
+			_foe.StartCoroutine(_foe.PlayDeath());
+			yield break;
+		}
 		if (enemy != null)
 		{
 			Attack(enemy.GetActorCell());

@@ -108,6 +108,8 @@ namespace UnityEngine
 
         public bool loop { get; set; }
 
+        public int priority { get; set; } = 128;
+
         public float volume
         {
             get { return _volume; }
@@ -138,7 +140,9 @@ namespace UnityEngine
 
         void Heard(AudioClip c)
         {
-            if (volume > 0f) Output.Line((loop ? "music " : "sound ") + (c == null ? "stop" : c.name));
+            if (volume <= 0f) return;
+            if (priority == 0) Output.Line("music " + (c == null ? "stop" : c.name));
+            else Output.Line("sound " + (c == null ? "stop" : c.name + (loop ? " loop" : "")));
         }
     }
 

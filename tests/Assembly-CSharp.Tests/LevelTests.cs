@@ -142,7 +142,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J30_AQuestIsWalkedFoughtLootedAndLeftFloorByFloorThenWonAndPaid()
+    public void J30_AQuestIsWalkedFoughtLootedAndLeftFloorByFloorThenWonAndPaidWithTheAdBonus()
     {
         // main01 taken up again on its first floor with full HP (the town offers the kept run).
         string save = TutorialsDoneSave(f => SavedRun(f, 100, null));
@@ -153,9 +153,13 @@ public class LevelTests
             // grass_02, 6 x 6: the hunter's quest; the trap's item is used from the bag and the craft panel looked at; the exit.
             .Map(6, 6).Cell(2, 3).Then("send EventPanel ClickTakeQuest").Cells(4, 2, 4, 1)
             .Then("send Hud ClickProp 0\nsend UsePropPanel UseProp\nframes 2\nsend Hud OpenCraftPanel\nframes 2\nsend CraftPanel ClosePanel\nframes 2")
-            .Cell(4, 0).Then("send MessageBox ClickYes\nframes 30");
+            .Cell(4, 0).Then("send GameADManager loadVideoAd true\nsend MessageBox ClickYes\nframes 30")
+            // The remote settings always offer the level ad bonus: a watched ad rolls the coins up by half.
+            .Then("send AdButton OnSubmit\nsend GameADManager closeVideoAd true\nframes 60");
+        string remote = Path.Combine(save, "remote.json");
+        File.WriteAllText(remote, "{\"LevelAdBonusChance\": 1}");
 
-        string output = GameRun.Play(play.ToString(), save);
+        string output = GameRun.Play(play.ToString(), save, 0, "--remote", remote);
 
         NoException(output);
         InOrder(output, "scene Game", "log [Debug] Enter Level: grass_01", Entered(0, 3), "new EventPanel",
@@ -165,9 +169,11 @@ public class LevelTests
                 "text UIManager/Canvas/MessageBox/DesText: Go on?", "text UIManager/Canvas/Hud/levelIDText: 2 / 2",
                 "log [Debug] Enter Level: grass_02", "log [Debug] Add quest: MonsterLeft", Entered(4, 1), "new UsePropPanel",
                 "log [Debug] Do Use Action: iron_skin   Level: 0", "new CraftPanel", "text UIManager/Canvas/MessageBox/DesText: Go on?", "new QuestWinPanel", "analytics quest_success value=main01");
-        int levelCoin = LastLevelCoin(output);
-        Assert.Contains("text UIManager/Canvas/QuestWinPanel/RewardText1: " + (100 + levelCoin) + "\n", output);
-        Assert.Equal(500 + 100 + levelCoin, Load<int>(save, "TotalCoins"));
+        int levelCoin = LastLevelCoin(output), bonus = (100 + levelCoin) / 2;
+        InOrder(output, "text UIManager/Canvas/QuestWinPanel/RewardText1: " + (100 + levelCoin), "text UIManager/Canvas/QuestWinPanel/AdCoins: +" + bonus,
+                "music stop", "sound coin_roll loop",
+                "text UIManager/Canvas/QuestWinPanel/RewardText1: " + (100 + levelCoin + bonus), "sound stop");
+        Assert.Equal(500 + 100 + levelCoin + bonus, Load<int>(save, "TotalCoins"));
         Assert.Equal(50 + 5, Load<int>(save, "TotalDiamonds"));
         Assert.Equal(50 + 10, Load<int>(save, "TotalWood"));
         Assert.Contains("main01", Load<List<string>>(save, "FinishQuest"));
@@ -193,11 +199,11 @@ public class LevelTests
     }
 
     [Fact]
-    public void J30_TheIronShieldsThornsCostAnEnemyATenthOfItsHitOnTheHero()
+    public void J30_TheIronShieldsThornsCostAnEnemyATenthOfItsHitOnTheHeroAndKillOneTheyTakeTo0()
     {
         // The dynamic quest after the eight other quests starts on floor 8: its mantis (36 HP, attack 25) hits the hero,
         // whose defence is 2 + 4 with the iron shield on, for 19 and loses (int)(19 * 0.1) = 1 HP more than the hero's 10.
-        string save = TutorialsDoneSave(f =>
+        Func<string> save = () => TutorialsDoneSave(f =>
         {
             ES2.Save(new List<string> { "main01", "main02", "main03", "main04", "main05", "side_grass_01", "side_item_bread", "side_grass_02" },
                      Tag(f, "FinishQuest"));
@@ -205,12 +211,29 @@ public class LevelTests
             ES2.Save("iron_shield", Tag(f, "InGameShieldKey"));
             ES2.Save(15, Tag(f, "InGameShieldDurability"));
         });
-        string output = GameRun.Play(new Taps(EnterTown).Then("send MessageBox ClickYes\nframes 5").Map(5, 6).Cells(1, 3, 1, 2)
-            .Fight(1, 1).ToString(), save);
+        Taps play = new Taps(EnterTown).Then("send MessageBox ClickYes\nframes 5").Map(5, 6).Cells(1, 3, 1, 2).Fight(1, 1);
+        string output = GameRun.Play(play.ToString(), save());
 
         NoException(output);
         InOrder(output, "text UIManager/Canvas/Hud/playerDefText: 6", "text LevelManager/Enemy_Mantis(Clone)/EnemyBar(Clone)/HpText: 26",
                 "text LevelManager/Enemy_Mantis(Clone)/EnemyBar(Clone)/HpText: 25", "text UIManager/Canvas/Hud/playerHpText: 81 / 100");
+
+        // Thorns of 3 on a copy of the data take the mantis from 26 to 0 on its counter: it dies then, and the hero
+        // walks onto its cell with the next tap.
+        string data = Path.Combine(NewSaveFolder(), "Assets");
+        foreach (string file in Directory.GetFiles(Path.Combine(Repo, "001_Spine", "Assets"), "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(data, Path.GetRelativePath(Path.Combine(Repo, "001_Spine", "Assets"), file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        string equip = Path.Combine(data, "Data", "EquipList.json");
+        File.WriteAllText(equip, File.ReadAllText(equip).Replace("\"ThornByDmg\",\"fun2Para1\":0.1", "\"ThornByDmg\",\"fun2Para1\":3"));
+        output = GameRun.Play(play.Cell(1, 1).ToString(), save(), 0, "--data", data);
+
+        NoException(output);
+        InOrder(output, "text LevelManager/Enemy_Mantis(Clone)/EnemyBar(Clone)/HpText: 26",
+                "text LevelManager/Enemy_Mantis(Clone)/EnemyBar(Clone)/HpText: 0", "text UIManager/Canvas/Hud/playerHpText: 81 / 100", "sound death", "log [Debug] Remove Enemy!   Now Enemy left: 0", Entered(1, 1));
     }
 
     [Fact]
