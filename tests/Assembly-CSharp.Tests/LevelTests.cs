@@ -220,10 +220,10 @@ public class LevelTests
 
         // Thorns of 3 on a copy of the data take the mantis from 26 to 0 on its counter: it dies then, and the hero
         // walks onto its cell with the next tap.
-        string data = Path.Combine(NewSaveFolder(), "Assets");
-        foreach (string file in Directory.GetFiles(Path.Combine(Repo, "001_Spine", "Assets"), "*", SearchOption.AllDirectories))
+        string assets = Path.Combine(Repo, "001_Spine", "Assets"), data = Path.Combine(NewSaveFolder(), "Assets");
+        foreach (string file in Directory.GetFiles(assets, "*", SearchOption.AllDirectories))
         {
-            string copy = Path.Combine(data, Path.GetRelativePath(Path.Combine(Repo, "001_Spine", "Assets"), file));
+            string copy = Path.Combine(data, Path.GetRelativePath(assets, file));
             Directory.CreateDirectory(Path.GetDirectoryName(copy));
             File.Copy(file, copy);
         }
