@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Setting values are stored as text; int.Parse and float.Parse throw if the string does not fit
@@ -13,8 +14,8 @@ public class BasicSettingInfo : DataItemInfo
     }
     public float GetFloatValue()
     {
-        // Parsed with the current culture, so the decimal separator depends on the device locale.
-        return float.Parse(Value);
+        // Table values are written with a decimal point, whatever the device locale.
+        return float.Parse(Value, CultureInfo.InvariantCulture);
     }
 
 }

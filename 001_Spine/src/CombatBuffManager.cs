@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CombatBuffManager : MonoBehaviour {
 	
@@ -74,7 +75,7 @@ public class CombatBuffManager : MonoBehaviour {
 		if(cbi.action == "EleDefBuff"){
 			buff.buffActionPara = cbi.actionPara.key;
 		}else{
-			buff.buffPara = float.Parse(cbi.actionPara.key);
+			buff.buffPara = float.Parse(cbi.actionPara.key, CultureInfo.InvariantCulture);
 		}
 		// actionPara.val must parse as an int and, except for EleDefBuff, actionPara.key as a
 		// float, or a FormatException is thrown before the buff is added.
@@ -103,7 +104,7 @@ public class CombatBuffManager : MonoBehaviour {
 		if(cbi.action == "EleDefBuff"){
 			buff.buffActionPara = cbi.actionPara.key;
 		}else{
-			buff.buffPara = float.Parse(cbi.actionPara.key);
+			buff.buffPara = float.Parse(cbi.actionPara.key, CultureInfo.InvariantCulture);
 		}
 		buff.buffPara2 = int.Parse (cbi.actionPara.val);
 		buff.buffType = cbi.action;

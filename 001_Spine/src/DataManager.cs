@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class DataManager : DataQueryCenter {
 
@@ -615,7 +616,7 @@ public class DataManager : DataQueryCenter {
         int id = GetId<BasicSettingInfo>(key);
         BasicSettingInfo itemInfo = GetData<BasicSettingInfo>(id);
 	    if(itemInfo != null){
-		    return float.Parse(itemInfo.Value);
+		    return float.Parse(itemInfo.Value, CultureInfo.InvariantCulture);
 	    }
         return 0.0f;
     }

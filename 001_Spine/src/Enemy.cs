@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using Spine.Unity;
+using System.Globalization;
 
 /// <summary>
 /// Monster actor. HP and attack come from the level tables times the per-monster mods, and the
@@ -105,13 +106,13 @@ public class Enemy : GameActor
 			// The multiplier applies only on the first berserk hit. For example, 20 attack with
 			// val "1.5" becomes 30 once, and later hits only refresh the bar.
 			if(_haveBerserk == false){
-				ActorAttack = (int)(ActorAttack * float.Parse(_beHit.val));
+				ActorAttack = (int)(ActorAttack * float.Parse(_beHit.val, CultureInfo.InvariantCulture));
 			}
 			_haveBerserk = true;
 			UpdateAtkText();
 
 		}else if(IsDmgByAtk(_beHit.key)){
-			StartCoroutine(LevelManager.Instance.GetPlayer().EnemyBeHitPlayer((int)(ActorAttack * float.Parse(_beHit.val))));
+			StartCoroutine(LevelManager.Instance.GetPlayer().EnemyBeHitPlayer((int)(ActorAttack * float.Parse(_beHit.val, CultureInfo.InvariantCulture))));
 		}
 	}
 
@@ -132,7 +133,7 @@ public class Enemy : GameActor
 				if(IsDmgByAtk(_onDead.key)){
 					// Input is locked before the death strike lands.
 					LevelManager.Instance.GetPlayer().CanTouch = false;
-					LevelManager.Instance.GetPlayer().PlayerBeHit((int)(ActorAttack * float.Parse(_onDead.val)), elementType);
+					LevelManager.Instance.GetPlayer().PlayerBeHit((int)(ActorAttack * float.Parse(_onDead.val, CultureInfo.InvariantCulture)), elementType);
 				}else if(IsHaveBuff(_onDead.key)){
 					var buffId = DataManager.Instance.GetId<CombatBuffInfo>(_onDead.val);
 					var buffInfo = DataManager.Instance.GetData<CombatBuffInfo>(buffId);
@@ -184,21 +185,21 @@ public class Enemy : GameActor
 
 		//攻擊2 怪物固定造成傷害給玩家
 		if(IsDmgByAtk(_onAttack2.key)){
-			LevelManager.Instance.GetPlayer().PlayerBeEnemy2Hit((int)(ActorAttack * float.Parse(_onAttack2.val)), elementType);
+			LevelManager.Instance.GetPlayer().PlayerBeEnemy2Hit((int)(ActorAttack * float.Parse(_onAttack2.val, CultureInfo.InvariantCulture)), elementType);
 		}
 
 		// This is the combined damage of attack 1 and the HP-loss term, sent only if positive.
 		var atk = 0;
 		//攻擊1 怪物造成傷害給玩家
 		if(IsDmgByAtk(_onAttack1.key)){
-			atk += (int)(ActorAttack * float.Parse(_onAttack1.val));
+			atk += (int)(ActorAttack * float.Parse(_onAttack1.val, CultureInfo.InvariantCulture));
 		}
 
 		//攻擊2 怪物流逝的血量造成傷害給玩家
 		if(IsDmgByHpLoss(_onAttack2.key)){
 			// lastChangeHp is negative after damage, so subtracting it adds. With attack 20 at val
 			// 1.0 and a last hit of -10 at val 0.5, atk is 20 + 5 = 25.
-			atk -= (int)(lastChangeHp * float.Parse(_onAttack2.val));
+			atk -= (int)(lastChangeHp * float.Parse(_onAttack2.val, CultureInfo.InvariantCulture));
 		}
 
 		//攻擊1 怪物造成傷害給玩家
@@ -219,7 +220,7 @@ public class Enemy : GameActor
 		}else if(IsLeech(_onAttack2.key)){
 			// Heals by a fraction of this attack's combined damage. When atk is 0 it heals
 			// nothing.
-			var dmg = (int)(atk * float.Parse(_onAttack2.val));
+			var dmg = (int)(atk * float.Parse(_onAttack2.val, CultureInfo.InvariantCulture));
 			ChangeHP(dmg);
 			UpdateHpText();
 
@@ -268,13 +269,13 @@ public class Enemy : GameActor
 		PlayAttackAnimation();
 		//攻擊2 怪物固定造成傷害給玩家
 		if(IsDmgByAtk(_onAttack2.key)){
-			LevelManager.Instance.GetPlayer().PlayerBeEnemy2Hit((int)(ActorAttack * float.Parse(_onAttack2.val)), elementType);
+			LevelManager.Instance.GetPlayer().PlayerBeEnemy2Hit((int)(ActorAttack * float.Parse(_onAttack2.val, CultureInfo.InvariantCulture)), elementType);
 		}
 
 		var atk = 0;
 		//攻擊1 怪物造成傷害給玩家
 		if(IsDmgByAtk(_onAttack1.key)){
-			atk += (int)(ActorAttack * float.Parse(_onAttack1.val));
+			atk += (int)(ActorAttack * float.Parse(_onAttack1.val, CultureInfo.InvariantCulture));
 		}
 
 		if(atk > 0){
@@ -291,7 +292,7 @@ public class Enemy : GameActor
 
 		//攻擊2 怪物吸血
 		}else if(IsLeech(_onAttack2.key)){
-			var dmg = (int)(atk * float.Parse(_onAttack2.val));
+			var dmg = (int)(atk * float.Parse(_onAttack2.val, CultureInfo.InvariantCulture));
 			ChangeHP(dmg);
 			UpdateHpText();
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /* EventArgsStr3Int
  * 三个字符串参数，一个整形参数
@@ -69,7 +70,7 @@ public class EventArgs1Float : EventArgs
 	{
 		int n = 1;
 		if (parameters != null && parameters.Length >= n) {
-			arg = (float)Convert.ToDouble (parameters [0]);
+			arg = (float)Convert.ToDouble (parameters [0], CultureInfo.InvariantCulture);
 		} else {
 			Log.Error ("{0} need {1} parameter(s) to instantiated", GetType().ToString(), n);
 		}
@@ -99,7 +100,7 @@ public class EventArgs2Float : EventArgs
 		int n = 2;
 		if (parameters != null && parameters.Length >= n) {
 			for (int i = 0; i < n; i++) {
-				args [i] = (float)Convert.ToDouble (parameters [i]);
+				args [i] = (float)Convert.ToDouble (parameters [i], CultureInfo.InvariantCulture);
 			}
 		} else {
 			Log.Error ("{0} need {1} parameter(s) to instantiated", GetType().ToString(), n);
@@ -130,7 +131,7 @@ public class EventArgs3Float : EventArgs
 		int n = 3;
 		if (parameters != null && parameters.Length >= n) {
 			for (int i = 0; i < n; i++) {
-				args [i] = (float)Convert.ToDouble (parameters [i]);
+				args [i] = (float)Convert.ToDouble (parameters [i], CultureInfo.InvariantCulture);
 			}
 		} else {
 			Log.Error ("{0} need {1} parameter(s) to instantiated", GetType().ToString(), n);
@@ -164,7 +165,7 @@ public class EventArgsFloatArray : EventArgs
 		args = new float[parameters.Length];
 		for(int i = 0; i < parameters.Length; i ++)
 		{
-			args[i] = (float)Convert.ToDouble(parameters[i]);
+			args[i] = (float)Convert.ToDouble(parameters[i], CultureInfo.InvariantCulture);
 		}
 	}
 
@@ -196,7 +197,7 @@ public class EventArgs1Int1Float1Str : EventArgs
 		if(parameters != null && parameters.Length >= n)
 		{
 			e0 = Convert.ToInt32(parameters[0]);
-			e1 = (float)Convert.ToDouble(parameters[1]);
+			e1 = (float)Convert.ToDouble(parameters[1], CultureInfo.InvariantCulture);
 			e2 = parameters[2];
 		}
 		else
@@ -246,7 +247,7 @@ public class EventArgs1Float2Int : EventArgs
 		int n = 1 + 2;
 		if(parameters != null && parameters.Length >= n)
 		{
-			arg = (float)Convert.ToDouble(parameters[0]);
+			arg = (float)Convert.ToDouble(parameters[0], CultureInfo.InvariantCulture);
 			args[0] = Convert.ToInt32(parameters[1]);
 			args[1] = Convert.ToInt32(parameters[2]);
 		}

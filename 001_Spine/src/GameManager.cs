@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
+using System.Globalization;
 
 /// <summary>
 /// The game's central state on the persistent root: the current run, ad and gacha settings, achievements and purchases.
@@ -242,7 +243,7 @@ public class GameManager : MonoBehaviour
         }
         else if (shopInfo.FunctionType == "QuestCDPercent")
         {
-            SaveDataManager.Instance.SetQuestCDPercent(float.Parse(shopInfo.FunctionPara));
+            SaveDataManager.Instance.SetQuestCDPercent(float.Parse(shopInfo.FunctionPara, CultureInfo.InvariantCulture));
         }
         else if (shopInfo.FunctionType == "StartResource")
         {

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Per-run item bag. Each entry is one ProductItem per item name, holding counts by star level.
@@ -286,7 +287,7 @@ public class LevelPropsManager : MonoBehaviour {
 				}else if(action == "HpAddPer"){
 					// actionPara is a fraction of max HP. For example, 0.25 with a max HP of 400
 					// heals 100, and the cast truncates toward zero.
-					float hpRadio = float.Parse(para);
+					float hpRadio = float.Parse(para, CultureInfo.InvariantCulture);
 					int value = (int)(LevelManager.Instance.GetPlayer().GetMaxHp() * hpRadio);
 					LevelManager.Instance.GetPlayer().ChangeHP(value);
 					GameEventDispatcher.Instance.Call(EventNames.UpdatePlayerHud, new EventArgs());

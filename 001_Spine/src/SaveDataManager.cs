@@ -2,6 +2,7 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 
 public class SaveDataManager : MonoBehaviour
 {
@@ -3648,7 +3649,7 @@ public class SaveDataManager : MonoBehaviour
             {
                 if (HaveLearnedBlackSmith(data.key) || data.Learned)
                 {
-                    speed += float.Parse(data.ReseachPara);
+                    speed += float.Parse(data.ReseachPara, CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -3668,7 +3669,7 @@ public class SaveDataManager : MonoBehaviour
             {
                 if (HaveLearnedCarpenter(data.key) || data.Learned)
                 {
-                    speed += float.Parse(data.ReseachPara);
+                    speed += float.Parse(data.ReseachPara, CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -3688,7 +3689,7 @@ public class SaveDataManager : MonoBehaviour
             {
                 if (HaveLearnedTailor(data.key) || data.Learned)
                 {
-                    speed += float.Parse(data.ReseachPara);
+                    speed += float.Parse(data.ReseachPara, CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -3708,7 +3709,7 @@ public class SaveDataManager : MonoBehaviour
             {
                 if (HaveLearnedCook(data.key) || data.Learned)
                 {
-                    speed += float.Parse(data.ReseachPara);
+                    speed += float.Parse(data.ReseachPara, CultureInfo.InvariantCulture);
                 }
             }
         }
@@ -3728,7 +3729,7 @@ public class SaveDataManager : MonoBehaviour
             {
                 if (HaveLearnedAlchemy(data.key) || data.Learned)
                 {
-                    speed += float.Parse(data.ReseachPara);
+                    speed += float.Parse(data.ReseachPara, CultureInfo.InvariantCulture);
                 }
             }
         }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using System.Globalization;
 
 public class UIHudPanel : UIPanel
 {
@@ -881,7 +882,7 @@ public class UIHudPanel : UIPanel
                 // 本劫
                 if (tmpInfo.Function == "AtkChangeEnemy")
                 {
-                    float tmpDuration = float.Parse(tmpInfo.FunctionPara[0]);
+                    float tmpDuration = float.Parse(tmpInfo.FunctionPara[0], CultureInfo.InvariantCulture);
                     tmpDamage = int.Parse(tmpInfo.FunctionPara[1]);
                     LevelManager.Instance.ElementalAtkReady(
                         tmpInfo.Function,
@@ -893,7 +894,7 @@ public class UIHudPanel : UIPanel
                 }
                 else if (tmpInfo.Function == "LeechAndCurseAtk")
                 {
-                    float tmpRate = float.Parse(tmpInfo.FunctionPara[2]);
+                    float tmpRate = float.Parse(tmpInfo.FunctionPara[2], CultureInfo.InvariantCulture);
                     int tmpTurn = int.Parse(tmpInfo.FunctionPara[3]);
                     // Unity's integer Random.Range excludes its upper bound, so the +1 makes the
                     // second parameter inclusive. For example, parameters "5" and "8" give 5 to 8.
@@ -908,8 +909,8 @@ public class UIHudPanel : UIPanel
                 }
                 else if (tmpInfo.Function == "AttackWithPet")
                 {
-                    float tmpMin = float.Parse(tmpInfo.FunctionPara[0]);
-                    float tmpMaxRate = float.Parse(tmpInfo.FunctionPara[1]);
+                    float tmpMin = float.Parse(tmpInfo.FunctionPara[0], CultureInfo.InvariantCulture);
+                    float tmpMaxRate = float.Parse(tmpInfo.FunctionPara[1], CultureInfo.InvariantCulture);
                     // The fallback of 1 applies when a relic uses AttackWithPet with no pet
                     // present.
                     int tmpPetAtk = 1;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
+using System.Globalization;
 
 /// <summary>
 /// Panel that spends the player's EP on one relic's power, either at once or after a target is
@@ -52,13 +53,13 @@ public class UIRelicsPanel : UIPanel
                 var count = 0;
                 if (_relicInfo.Function == "AtkChangeEnemy")
                 {
-                    float value = float.Parse(_relicInfo.FunctionPara[0]);
+                    float value = float.Parse(_relicInfo.FunctionPara[0], CultureInfo.InvariantCulture);
                     count = int.Parse(_relicInfo.FunctionPara[1]);
                     LevelManager.Instance.ElementalAtkReady(_relicInfo.Function, count, true, _relicInfo.EpCost, value, 0);
                 }
                 else if (_relicInfo.Function == "LeechAndCurseAtk")
                 {
-                    float value = float.Parse(_relicInfo.FunctionPara[2]);
+                    float value = float.Parse(_relicInfo.FunctionPara[2], CultureInfo.InvariantCulture);
                     var curse = int.Parse(_relicInfo.FunctionPara[3]);
                     // Random.Range with ints excludes the upper bound, hence the +1; para "2","4"
                     // yields 2, 3 or 4.

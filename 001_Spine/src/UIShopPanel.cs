@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using System.Globalization;
 
 /// <summary>
 /// Diamond shop. It lists DataManager's shop rows and applies a bought row's FunctionType through
@@ -84,7 +85,7 @@ public class UIShopPanel : UIPanel
         }
         else if (info.FunctionType == "QuestCDPercent")
         {
-            SaveDataManager.Instance.SetQuestCDPercent(float.Parse(info.FunctionPara));
+            SaveDataManager.Instance.SetQuestCDPercent(float.Parse(info.FunctionPara, CultureInfo.InvariantCulture));
             analyticeEvent = AnalyticeEvent.hc_use_quest_cd;
         }
         else if (info.FunctionType == "StartResource")

@@ -30,6 +30,12 @@ public static class GameRun
 
     public static string Play(string commands, string persistent = null, int seed = 0, params string[] options)
     {
+        return PlayIn(null, commands, persistent, seed, options);
+    }
+
+    /// <summary>Plays on a phone whose locale (LANG) is the one given, e.g. "de_DE.UTF-8"; null keeps this machine's.</summary>
+    public static string PlayIn(string locale, string commands, string persistent = null, int seed = 0, params string[] options)
+    {
         persistent = persistent ?? NewSaveFolder();
         string script = Path.Combine(persistent, "..", Path.GetFileName(persistent) + ".script");
         File.WriteAllText(script, commands);
@@ -46,6 +52,7 @@ public static class GameRun
         foreach (string option in options)
             start.ArgumentList.Add(option);
         start.Environment["UNITY_TEMPORARY_CACHE_PATH"] = Path.Combine(persistent, "cache");
+        if (locale != null) start.Environment["LC_ALL"] = locale;
         using (Process p = Process.Start(start))
         {
             var error = p.StandardError.ReadToEndAsync();

@@ -159,7 +159,8 @@ public class LevelTests
         string remote = Path.Combine(save, "remote.json");
         File.WriteAllText(remote, "{\"LevelAdBonusChance\": 1}");
 
-        string output = GameRun.Play(play.ToString(), save, 0, "--remote", remote);
+        // On a phone set to German (a decimal comma) the tables' ratios still read as written: the bonus rate is 0.5.
+        string output = GameRun.PlayIn("de_DE.UTF-8", play.ToString(), save, 0, "--remote", remote);
 
         NoException(output);
         InOrder(output, "scene Game", "log [Debug] Enter Level: grass_01", Entered(0, 3), "new EventPanel",
