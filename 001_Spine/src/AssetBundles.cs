@@ -58,7 +58,7 @@ public class AssetBundles : BaseAssetBundlesManager
 
     /// <summary>
     /// Returns 1 once the bundle is loaded and -1 for an unknown name. Otherwise it reports the
-    /// first entry in the download list, or 0 if that entry has no request yet.
+    /// bundle's own entry in the download list, or 0 if it has no request yet.
     /// </summary>
     public float Progress(string name)
     {
@@ -69,8 +69,8 @@ public class AssetBundles : BaseAssetBundlesManager
                 return 1.0f;
             if (_downloadList.Count > 0)
             {
-                var download = _downloadList[0];
-                if (download.www != null)
+                var download = _downloadList.Find(d => GetAssetBundleName(d.path) == name);
+                if (download != null && download.www != null)
                     return download.www.progress;
             }
             return 0.0f;

@@ -102,6 +102,9 @@ public class BaseAssetBundlesManager : BehaviourEx
     // is downloading
     protected bool                                                  _downloading = false;
 
+    // the coroutine that drains the download list
+    protected Coroutine                                             _downloadCoroutine;
+
     // download time out
     protected float                                                 _downloadTimeout = 0.0f;
 
@@ -390,8 +393,10 @@ public class BaseAssetBundlesManager : BehaviourEx
     // stop download
     protected void StopDownload()
     {
-        // A running DownloadCoroutine leaves its loop at its next check and clears the queue
-        // again.
+        // A running DownloadCoroutine is stopped where it waits, so it never resumes on the
+        // cleared queue and records.
+        if (_downloadCoroutine != null)
+            StopCoroutine(_downloadCoroutine);
         _downloading = false;
         _downloadTimeout = 0.0f;
         _downloadList.Clear();
@@ -440,6 +445,7 @@ public class BaseAssetBundlesManager : BehaviourEx
                         result = CheckDownloadResult(record, downloadwww);
                         // Read after the yield, so a null www here would throw.
                         error = downloadwww.error;
+                        downloadwww.Dispose();
                     }
                 }
                 else
@@ -506,8 +512,8 @@ public class BaseAssetBundlesManager : BehaviourEx
         DownloadResponse[] responses = new DownloadResponse[]
         {
             DownloadResponse.Continue,
-            DownloadResponse.Abort,
             DownloadResponse.Retry,
+            DownloadResponse.Abort,
             DownloadResponse.Skip,
             DownloadResponse.Abort,
             DownloadResponse.Continue,
@@ -576,7 +582,7 @@ public class BaseAssetBundlesManager : BehaviourEx
         // Only one coroutine drains the queue; later requests just append.
         if (!_downloading)
         {
-            StartCoroutine(DownloadCoroutine());
+            _downloadCoroutine = StartCoroutine(DownloadCoroutine());
         }
     }
 
@@ -615,9 +621,16 @@ public class BaseAssetBundlesManager : BehaviourEx
         {
             if(ab.ready == true)
             {
-                // This only creates the enumerator and never starts it, so the bundle stays
-                // unloaded here.
-                DownloadAssetBundle(ab.name, ab.hash, ab.extra == null ? 0 : ab.extra.crc, (string name, WWW www) => { });
+                // The cached copy is loaded from its path first, then the asset from it.
+                StartCoroutine(DownloadAssetBundle(Path.Combine(_assetbundleRootPath, ab.name), ab.hash, ab.extra == null ? 0 : ab.extra.crc, (string name, WWW www) =>
+                {
+                    www.Dispose();
+                    if (ab.assetbundle != null)
+                        StartCoroutine(LoadAssetAsync(ab.assetbundle, assetname, callback));
+                    else
+                        callback(null);
+                }));
+                return;
             }
             else
             {
@@ -627,7 +640,6 @@ public class BaseAssetBundlesManager : BehaviourEx
             }
         }
 
-        // ab.assetbundle may still be null at this point, and the inner coroutine would then fail.
         StartCoroutine(LoadAssetAsync(ab.assetbundle, assetname, callback));
     }
 

@@ -209,7 +209,7 @@ namespace UnityEngine
     }
 
     /// <summary>Reads local files only (file:// or a plain path); anything else fails with an error.</summary>
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         readonly string file;
         AssetBundle bundle;
@@ -240,6 +240,11 @@ namespace UnityEngine
         public override bool keepWaiting
         {
             get { return false; }
+        }
+
+        /// <summary>A local read holds nothing to free.</summary>
+        public void Dispose()
+        {
         }
 
         public string url { get; private set; }

@@ -300,6 +300,12 @@ namespace UnityEngine
             return r.handle;
         }
 
+        public void StopCoroutine(Coroutine routine)
+        {
+            foreach (Routine r in routines)
+                if (r.handle == routine) r.Stop();
+        }
+
         public void StopAllCoroutines()
         {
             foreach (Routine r in routines) r.Stop();

@@ -396,6 +396,19 @@ public class LibraryTests
         bundles.LoadAssetAsync<GameObject>("ui", "Panel", go => panel = go);
         Engine.RunFrames(1);
         Assert.Equal("Panel", panel.name);
+
+        // Listed again, the bundles are cached but not loaded: an asset loads from its cached bundle.
+        bundles.SetupLocalResources();
+        Engine.RunFrames(1);
+        Assert.Equal(0f, bundles.Progress("ui"));
+        panel = null;
+        bundles.LoadAssetAsync<GameObject>("ui", "Panel", go => panel = go);
+        Engine.RunFrames(2);
+        Assert.Equal("Panel", panel.name);
+
+        // A download without a network is tried again; one the server refuses stops the queue.
+        Assert.Equal(BaseAssetBundlesManager.DownloadResponse.Retry, BaseAssetBundlesManager.DefaultResponse("fx", BaseAssetBundlesManager.DownloadResult.NoNetwork, ""));
+        Assert.Equal(BaseAssetBundlesManager.DownloadResponse.Abort, BaseAssetBundlesManager.DefaultResponse("fx", BaseAssetBundlesManager.DownloadResult.CanNotConnect, "404"));
         Assert.DoesNotContain("error", screen.ToString());
         Assert.DoesNotContain("exception", screen.ToString());
     }
