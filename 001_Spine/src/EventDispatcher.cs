@@ -44,17 +44,16 @@ public class EventDispatcher : BehaviourEx
         foreach (EventRecord r in list)
         {
             // Delegate equality compares target and method, so the same method on the same
-            // instance cannot be registered twice under one key.
+            // instance cannot be registered twice under one key, whatever its priority.
             if (r.evt == e)
             {
                 Log.Error("{0}:same action {1} has been registered.", e, key);
                 return;
             }
-            else if (r.priority > priority)
+            else if (r.priority <= priority)
             {
-                break;
+                ++pos;
             }
-            ++pos;
         }
 
         EventRecord record = new EventRecord();
@@ -90,20 +89,27 @@ public class EventDispatcher : BehaviourEx
     {
         if (_events.ContainsKey(key))
         {
-            // The lock flag is not reset if a handler throws, leaving the key permanently refusing
-            // Register and Unregister.
+            // The lock is given back as it was, even when a handler throws, so a nested Call of the
+            // same key leaves it held for the outer one.
+            bool wasLocked = _events[key].locked;
             _events[key].locked = true;
             List<EventRecord> list = _events[key].list;
-            foreach (EventRecord record in list)
+            try
             {
-                // Returning true consumes the event; lower-priority (higher number) handlers are
-                // skipped.
-                if (record.evt(eargs))
+                foreach (EventRecord record in list)
                 {
-                    break;
+                    // Returning true consumes the event; lower-priority (higher number) handlers
+                    // are skipped.
+                    if (record.evt(eargs))
+                    {
+                        break;
+                    }
                 }
             }
-            _events[key].locked = false;
+            finally
+            {
+                _events[key].locked = wasLocked;
+            }
         }
     }
 }

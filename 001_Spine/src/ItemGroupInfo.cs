@@ -5,8 +5,7 @@ public class ItemGroupInfo : DataItemInfo
 
     public void PickFromGroup(int count, ref int[] buff, int start)
     {
-        int[] result_buff = new int[count];
-        group.RandomPick(count, ref result_buff, 0);
+        group.RandomPick(count, ref buff, start);
     }
 
     /// <summary>

@@ -43,7 +43,7 @@ public class Log : BehaviourEx
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
-		if (__inst == null)
+		if (__inst == this)
 		{
 			__inst = null;
 		}

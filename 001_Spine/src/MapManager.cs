@@ -379,10 +379,13 @@ public class MapManager : MonoBehaviour {
         // Odd rows are shifted left by 0.715, so they get a larger x offset before dividing by the
         // cell width.
         float vy = v.x + ((col % 2 == 1) ? 1.43f : 0.715f);
+        // Left of the first column is outside too; the cast alone would truncate it to column 0.
+        if (vy < 0)
+        {
+            return null;
+        }
         int row = (int)(vy / 1.43f);
         
-        // The check runs after the casts, so a negative vy truncates to column 0 instead of being
-        // rejected.
         if (col < 0 || row < 0 || col >= _mapRowNum || row >= _mapColNum)
         {
             return null;

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 public class Model
 {
 	//internal unique ID
-	private ModelPool _pool;
+	internal ModelPool _pool;
 	private int _id;
 
 	public Model()
@@ -39,13 +39,15 @@ public class ModelPool
 
 	public virtual void AddToPool(Model newElement)
 	{
+		newElement._pool = this;
 		newElement.Release();
 		_pool.Add(newElement);
 	}
 
 	public virtual T Get<T> () where T : Model, new()
 	{
-		if (_pool.Count == 0)
+		int at = _pool.FindLastIndex(m => m is T);
+		if (at < 0)
 		{
 			T newElem = CreateNewElement<T>() as T;
 			if (newElem == null)
@@ -54,9 +56,10 @@ public class ModelPool
 				return null;
 			}
 			AddToPool(newElem);
+			at = _pool.Count - 1;
 		}
-		T obj = _pool[_pool.Count - 1] as T;
-		_pool.RemoveAt(_pool.Count - 1);
+		T obj = _pool[at] as T;
+		_pool.RemoveAt(at);
 		obj.Init();
 		return obj;
 	}

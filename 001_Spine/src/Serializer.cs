@@ -37,11 +37,13 @@ public class Serializer
 		bool result = false;
 		try
         {
-			using (FileStream fs = new FileStream(path, FileMode.Create))
+			// Serialized in memory first, so a failure leaves an existing file as it was.
+			using (MemoryStream ms = new MemoryStream())
 			{
-				if (fs != null)
+				result = Serialize_binary(obj, ms);
+				if (result)
 				{
-					result = Serialize_binary(obj, fs);
+					File.WriteAllBytes(path, ms.ToArray());
 				}
 			}
 		}
@@ -81,8 +83,8 @@ public class Serializer
 			{
 				if (ms != null)
 				{
-					Serialize_binary (obj, ms);
-					size = ms.Position;
+					if (Serialize_binary (obj, ms))
+						size = ms.Position;
 				}
 			}
 		}

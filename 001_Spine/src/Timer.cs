@@ -78,10 +78,10 @@ public class Timer
 
 	void Trigger()
 	{
+		_triggered = true;
 		if (_callback != null)
 		{
 			_callback();
 		}
-		_triggered = true;
 	}
 }

@@ -39,7 +39,7 @@ public class LevelTests
             return this;
         }
 
-        public Taps Cell(int row, int col)
+        public Taps Cell(int row, double col)
         {
             double camX = ((_cols - 1) * 1.43 - 0.715) / 2, camY = -(_rows - 1) * 0.97 / 2;
             double size = Math.Max((_rows + 1) * 0.97 / 2, (_cols + 1) * 1.43 / 2 * 1920 / 1080);
@@ -151,7 +151,8 @@ public class LevelTests
             .Map(5, 6).Cell(0, 4).Then("send EventPanel ClickTakeQuest").Cells(1, 3, 1, 2).Fight(1, 1).Cells(2, 3, 3, 4, 4, 3, 4, 3, 4, 2, 4, 1)
             .Then("send MessageBox ClickYes\nframes 5")
             // grass_02, 6 x 6: the hunter's quest; the trap's item is used from the bag and the craft panel looked at; the exit.
-            .Map(6, 6).Cell(2, 3).Then("send EventPanel ClickTakeQuest").Cells(4, 2, 4, 1)
+            // A tap left of the exit, off the map, is no step.
+            .Map(6, 6).Cell(2, 3).Then("send EventPanel ClickTakeQuest").Cells(4, 2, 4, 1).Cell(4, -0.6)
             .Then("send Hud ClickProp 0\nsend UsePropPanel UseProp\nframes 2\nsend Hud OpenCraftPanel\nframes 2\nsend CraftPanel ClosePanel\nframes 2")
             .Cell(4, 0).Then("send GameADManager loadVideoAd true\nsend MessageBox ClickYes\nframes 30")
             // The remote settings always offer the level ad bonus: a watched ad rolls the coins up by half.
@@ -170,6 +171,8 @@ public class LevelTests
                 "text UIManager/Canvas/MessageBox/DesText: Go on?", "text UIManager/Canvas/Hud/levelIDText: 2 / 2",
                 "log [Debug] Enter Level: grass_02", "log [Debug] Add quest: MonsterLeft", Entered(4, 1), "new UsePropPanel",
                 "log [Debug] Do Use Action: iron_skin   Level: 0", "new CraftPanel", "text UIManager/Canvas/MessageBox/DesText: Go on?", "new QuestWinPanel", "analytics quest_success value=main01");
+        int floor2 = output.IndexOf("Enter Level: grass_02");
+        Assert.True(output.IndexOf("DesText: Go on?", floor2) > output.IndexOf("new CraftPanel", floor2));
         int levelCoin = LastLevelCoin(output), bonus = (100 + levelCoin) / 2;
         InOrder(output, "text UIManager/Canvas/QuestWinPanel/RewardText1: " + (100 + levelCoin), "text UIManager/Canvas/QuestWinPanel/AdCoins: +" + bonus,
                 "music stop", "sound coin_roll loop",

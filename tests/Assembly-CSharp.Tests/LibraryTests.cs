@@ -170,6 +170,11 @@ public class LibraryTests
             int[] three = new int[3];
             group.RandomPick(3, ref three);
             Assert.Equal(3, three.Distinct().Count());
+
+            int[] items = new int[3];
+            new ItemGroupInfo { group = group }.PickFromGroup(2, ref items, 1);
+            Assert.Equal(0, items[0]);
+            Assert.Equal(2, items.Skip(1).Intersect(new[] { 1, 2, 3, 4, 5 }).Count());
         }
         Assert.Equal(5, group.Length);
     }
@@ -215,6 +220,21 @@ public class LibraryTests
         Assert.InRange(size, 1, buffer.Length);
         Dictionary<string, SerializableTime> fromMemory = (Dictionary<string, SerializableTime>)Serializer.DeserializeFromMemory(buffer, (int)size);
         Assert.Equal(time.ToDateTime(), fromMemory["start"].ToDateTime());
+    }
+
+    [Fact]
+    public void ASaveThatFailsPartwayLeavesTheFileItWouldHaveReplaced()
+    {
+        Isolated(nameof(FailedSaveRun));
+    }
+
+    static void FailedSaveRun(string root)
+    {
+        Boot(root);
+        string path = Path.Combine(root, "saved.bin");
+        Assert.True(Serializer.SerializeToFile("kept", path, false));
+        Assert.False(Serializer.SerializeToFile(new List<object> { "lost", new MemoryStream() }, path, true));
+        Assert.Equal("kept", Serializer.DeserializeFromFile(path));
     }
 
     [Fact]
@@ -294,6 +314,10 @@ public class LibraryTests
         }
     }
 
+    class Other : Model
+    {
+    }
+
     [Fact]
     public void ModelPoolMakesWhenEmptyAndReusesTheLastReturnedModel()
     {
@@ -304,13 +328,18 @@ public class LibraryTests
         Assert.NotEqual(a.ID, b.ID);
         Assert.Equal((2, 1), (a.inits, a.releases));
 
-        pool.AddToPool(a);
-        pool.AddToPool(b);
+        Assert.True(a.Recycle());
+        Assert.True(b.Recycle());
         Assert.Equal(2, a.releases);
         Assert.Same(b, pool.Get<Counted>());
         Assert.Same(a, pool.Get<Counted>());
         Assert.Equal(3, a.inits);
+
+        // A model of another kind waiting in the pool is kept for a Get of its own kind.
+        Other other = pool.Get<Other>();
+        Assert.True(other.Recycle());
         Assert.NotSame(a, pool.Get<Counted>());
+        Assert.Same(other, pool.Get<Other>());
     }
 
     // ---- Log ----
