@@ -111,8 +111,7 @@ public class UIQuestWinPanel : UIPanel
 	{
 		if(_playIconEffect)
 		{
-			// Once the target is reached the loop sound is stopped every frame while
-			// _playIconEffect stays true.
+			// Once the target is reached the loop sound is stopped and the roll ends.
 			if(_currentCoin < _targetCoin)
 			{
 				int iDiff = _targetCoin - _currentCoin;
@@ -128,6 +127,8 @@ public class UIQuestWinPanel : UIPanel
 			else
 			{
 				GameSoundManager.Instance.StopEffectSound();
+				_playIconEffect = false;
+				EffectIcon.SetActive(false);
 			}
 		}
         if (Input.GetKeyDown(KeyCode.Escape))

@@ -176,7 +176,9 @@ public class BehaviourExPool : BehaviourEx {
         //处理完位置，由Get来断开父子关系，这些操作有些啰嗦，但是源代码都放在一起时候方便理解
         T newToolBar = toolObj.GetComponent<T>();
 
-        // Null when the prefab has no component of type T.
+        // Null when the prefab has no component of type T; the clone is then not kept.
+        if (newToolBar == null)
+            GameObject.Destroy(toolObj);
         return newToolBar;
     }
 }

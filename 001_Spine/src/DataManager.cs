@@ -369,8 +369,8 @@ public class DataManager : DataQueryCenter {
 
 		List<ResearchBlackSmithInfo> black = GetBlacksmithRecipe();
 		for(int i=0; i<black.Count; i++){
-			// The blacksmith list goes in first, so it needs no duplicate check of its own.
-			retList.Add(black[i].ReseachPara);
+			if(!retList.Contains(black[i].ReseachPara))
+				retList.Add(black[i].ReseachPara);
 		}
 		List<ResearchCarpenterInfo> carp = GetCarpenterRecipe();
 		for(int i=0; i<carp.Count; i++){

@@ -67,9 +67,8 @@ public class GachaSaveDataManager
         {
             _lastADDate = ES2.Load<DateTime>(path);
 
-            // Reset when the day of the year differs; the same date in another year is not told
-            // apart.
-            if (_lastADDate.DayOfYear != DateTime.Now.DayOfYear)
+            // Reset when the date differs, the same day of another year included.
+            if (_lastADDate.Date != DateTime.Now.Date)
             {
                 //next day clear
                 _oneDayCount = 0;
@@ -204,8 +203,8 @@ public class GachaSaveDataManager
             showList.Add(pair.Key);
         }
 
-        // Retries until a drawn key is on the wheel; if no pooled key is on it, this never ends.
-        while (string.IsNullOrEmpty(result))
+        // Retries until a drawn key is on the wheel; with no pooled key on it, nothing is drawn.
+        while (string.IsNullOrEmpty(result) && _poolList.Exists(showList.Contains))
         {
             int index = UnityEngine.Random.Range(0, _poolList.Count);
             var key = _poolList[index];

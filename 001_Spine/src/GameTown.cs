@@ -49,6 +49,7 @@ public class GameTown : MonoBehaviour
 
 	private bool IgnoreTouch = false;
 	private Vector3 _lastVec;
+	private bool _pressOnGui;
 
 	void Awake() 
 	{
@@ -262,12 +263,14 @@ public class GameTown : MonoBehaviour
 
         // Mouse calls also see a single touch on mobile. Presses that start over UI never begin a
         // drag.
-        if (Input.GetMouseButtonDown(0) && !CheckGuiRaycastObjects())
+        if (Input.GetMouseButtonDown(0))
+            _pressOnGui = CheckGuiRaycastObjects();
+        if (Input.GetMouseButtonDown(0) && !_pressOnGui)
         {
             _lastVec = Input.mousePosition;
             IgnoreTouch = false;
         }
-        else if (Input.GetMouseButton(0) && !CheckGuiRaycastObjects() &&
+        else if (Input.GetMouseButton(0) && !_pressOnGui && !CheckGuiRaycastObjects() &&
                  SaveDataManager.Instance.HaveFinishTutorial("OpenQuestPanel"))
         {
             RaycastHit2D hitInfo = Physics2D.Raycast(Camera.main.ScreenToWorldPoint(Input.mousePosition), Vector2.zero);

@@ -73,11 +73,11 @@ public class LevelPropsManager : MonoBehaviour {
 			int currNum = (itemNum + item.maxStack - 1) / item.maxStack;
 			propsNum += currNum;
 		}
-		// A new item type always costs exactly one slot, even if addNum is larger than its
-		// maxStack. For example, adding 10 of a new type with maxStack 3 is counted as 1 slot, not
-		// 4.
+		// A new item type takes the slots its amount needs: adding 10 of a new type with
+		// maxStack 3 takes 4.
 		if (!haveSameType) {
-			propsNum ++;
+			ItemInfo addItem = DataManager.Instance.GetData<ItemInfo> (DataManager.Instance.GetId<ItemInfo> (addType));
+			propsNum += (addNum + addItem.maxStack - 1) / addItem.maxStack;
 		}
 		// The bag is full only when slots would exceed capacity. Reaching exactly
 		// GamePackageCapacity is still allowed.
@@ -164,12 +164,12 @@ public class LevelPropsManager : MonoBehaviour {
 				}else{
 					_levelPropList[i].DelItem(num); 
 				}
-				// The panel event fires before the emptied entry is removed, so listeners may
-				// still see a zero-count entry. The return also comes after the removal, so the
-				// shifted index is never read again.
-				GameEventDispatcher.Instance.Call(EventNames.UpdatePropPanel, new EventArgs());
+				// The emptied entry is removed before the panel event, so listeners never see a
+				// zero-count entry. The return comes after the removal, so the shifted index is
+				// never read again.
 				if(_levelPropList[i].ItemCount () <= 0)
 					_levelPropList.RemoveAt(i);
+				GameEventDispatcher.Instance.Call(EventNames.UpdatePropPanel, new EventArgs());
 				return;
 			}
 		}

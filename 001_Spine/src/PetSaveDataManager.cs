@@ -129,7 +129,7 @@ public class PetSaveDataManager
             savePetDataItem = GetPetDataItem(petID);
             savePetDataItem.curExp += addNum;
             int starMaxExp = 0;
-            // Stars above 4 leave the threshold at 0, so exp never matches it again.
+            // Stars above 4 leave the threshold at 0.
             switch (savePetDataItem.curStar)
             {
                 case 0:
@@ -143,9 +143,9 @@ public class PetSaveDataManager
                 case 4:
                     starMaxExp = petInfo.Lv4Exp; break;
             }
-            // The test is equality, so an addNum that jumps past the threshold never levels up. At
-            // MaxStar, exp is kept and the max-pet count goes up.
-            if (savePetDataItem.curExp == starMaxExp)
+            // Reaching or passing the threshold levels up, below MaxStar only. At MaxStar, exp is
+            // kept and the max-pet count goes up.
+            if (savePetDataItem.curStar < petInfo.MaxStar && savePetDataItem.curExp >= starMaxExp)
             {
                 savePetDataItem.curStar += 1;
                 if (savePetDataItem.curStar < petInfo.MaxStar)

@@ -260,7 +260,7 @@ public class TownActor : MonoBehaviour {
 						Cost = info.Lv2Cost;
 					else if (level == 2)
 						Cost = info.Lv3Cost;
-					if (SaveDataManager.Instance.TotalCoins >= Cost) {
+					if (SaveDataManager.Instance.TotalCoins >= Cost && Cost > 0) {
 						return true;
 					}
 				}

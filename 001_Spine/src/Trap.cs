@@ -195,9 +195,9 @@ public class Trap : GameActor {
     if (GameManager.IsEndlessLevel) {
       com = _difficultyBase + _difficultyPerLevel * (LevelManager.Instance.GetEndlessCurrentLevel() + 1);
     }
-    // Unity's integer Random.Range excludes the upper bound, so the roll lies in 1..com-1. The
-    // stat must be at least the roll to succeed.
-    int random = UnityEngine.Random.Range (1, com);
+    // Unity's integer Random.Range excludes the upper bound, so the roll lies in 1..com and a
+    // stat of test succeeds test times in com, the percentage GetPercent shows.
+    int random = UnityEngine.Random.Range (1, com + 1);
     int test = 0;
     if (_conditionType == "AtkCurrent") {
       test = LevelManager.Instance.GetPlayer().ActorAttack;

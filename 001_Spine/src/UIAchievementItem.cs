@@ -277,9 +277,9 @@ public class UIAchievementItem : MonoBehaviour
                 tempNum = SaveDataManager.PetSaveManager.LoadAchiveMaxPet();
             }
 
-            // This is integer arithmetic: 3 of 10 gives 3*100/10 = 30, and 1 of 3 gives 33.
-            // AchieveCount must be non-zero or the division throws.
-            FillTransform.localScale = new Vector3(tempNum*100/info.AchieveCount, FillTransform.localScale.y, 1);
+            // The fill's x scale is the share done: 3 of 10 gives 0.3. AchieveCount must be
+            // non-zero.
+            FillTransform.localScale = new Vector3((float)tempNum/info.AchieveCount, FillTransform.localScale.y, 1);
             BarText.text = string.Empty + tempNum + "/" + info.AchieveCount;
         }
 	}

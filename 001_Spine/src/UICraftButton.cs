@@ -270,7 +270,7 @@ public class UICraftButton : MonoBehaviour
     }
     public  bool OnChoseItem(EventArgs args)
     {
-        if (SelectImage != null && _iconImage.gameObject.activeSelf)
+        if (SelectImage != null)
         {
             SelectImage.SetActive(false);
         }

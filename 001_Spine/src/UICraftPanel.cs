@@ -96,8 +96,7 @@ public class UICraftPanel : UIPanel
     }
 
     /// <summary>
-    /// Tints each button by whether the level holds enough wood, metal, silk and gem; food cost is
-    /// not checked here.
+    /// Tints each button by whether the level holds enough wood, metal, silk, food and gem.
     /// </summary>
     public void UpdatePanel()
     {
@@ -116,6 +115,10 @@ public class UICraftPanel : UIPanel
                 continue;
             }
             if (info.SilkCost > LevelManager.Instance.GetLevelSilk())
+            {
+                continue;
+            }
+            if (info.FoodCost > LevelManager.Instance.GetLevelFood())
             {
                 continue;
             }

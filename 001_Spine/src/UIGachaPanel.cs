@@ -80,7 +80,11 @@ public class UIGachaPanel : UIPanel
 
     void SetFreeBtn(bool canUse)
     {
-        tex_watch.text = L10n.Table["ids_gacha_free"];
+        // While the free spin waits, the label keeps the countdown.
+        if (canUse)
+        {
+            tex_watch.text = L10n.Table["ids_gacha_free"];
+        }
         btn_watch.interactable = canUse;
     }
 
@@ -208,8 +212,7 @@ public class UIGachaPanel : UIPanel
     }
 
     /// <summary>
-    /// isGachaing is never reset on a failed ad, so the button and close both stay blocked until
-    /// the panel is rebuilt.
+    /// A failed ad frees the spin and close buttons again.
     /// </summary>
     void WatchADBack(bool success)
     {
@@ -220,6 +223,10 @@ public class UIGachaPanel : UIPanel
             _resultChangeCount = 0;
             _normalChange = false;
             _resultChange = true;
+        }
+        else
+        {
+            isGachaing = false;
         }
     }
 

@@ -33,15 +33,14 @@ public class UIGetBuildCoin : UIPanel
 		GameADManager.Instance.PlayHeyzapWithTag ("BuildCoin", PlayHeyZapCall);
 	}
 	/// <summary>
-	/// The complete flag is ignored, so the close, the event and the x2 win panel run however the
-	/// ad ended.
+	/// A finished ad pays double; one that did not finish pays the plain take.
 	/// </summary>
 	void PlayHeyZapCall (bool complete)
 	{
 		Close ();
-		GameEventDispatcher.Instance.Call (EventNames.UpateBuildCoin, new EventArgs1Int (1));
+		GameEventDispatcher.Instance.Call (EventNames.UpateBuildCoin, new EventArgs1Int (complete ? 1 : 0));
 
-		ShowWinPanel (true);
+		ShowWinPanel (complete);
 	}
 	void ShowWinPanel (bool doubleCount)
 	{

@@ -200,6 +200,7 @@ public class UIHudPanel : UIPanel
         // 更新装备栏
         UpdateEquip(new EventArgs());
         // 更新泰拉栏
+        _relicButtonImage = RelicButton.GetComponent<Image>();
         if (LevelManager.Instance.GetPlayer().Relic == "")
         {
             RelicButton.SetActive(false);
@@ -209,12 +210,12 @@ public class UIHudPanel : UIPanel
             int tmpID = DataManager.Instance.GetId<RelicsInfo>(LevelManager.Instance.GetPlayer().Relic);
             Sprite tmpIcon = GameManager.myLoadedAssetBundle.LoadAsset<Sprite>(DataManager.Instance.GetData<RelicsInfo>(tmpID).iconName);
             relicImage.sprite = tmpIcon;
-            _relicButtonImage = RelicButton.GetComponent<Image>();
             _relicCost = DataManager.Instance.GetData<RelicsInfo>(tmpID).EpCost;
         }
         // 宠物泰拉更新
         if (PetRelicButton != null)
         {
+            _petRelicButtonImage = PetRelicButton.GetComponent<Image>();
             if (LevelManager.Instance.GetPetController() != null)
             {
                 if (LevelManager.Instance.GetPetController().Relic == "")
@@ -226,7 +227,6 @@ public class UIHudPanel : UIPanel
                     int tmpID = DataManager.Instance.GetId<RelicsInfo>(LevelManager.Instance.GetPetController().Relic);
                     Texture2D tmpIcon = GameManager.myLoadedAssetBundle.LoadAsset<Texture2D>(LevelManager.Instance.GetPetController().RelicIcon);
                     petRelicImage.texture = tmpIcon;
-                    _petRelicButtonImage = PetRelicButton.GetComponent<Image>();
                     _petRelicCost = DataManager.Instance.GetData<RelicsInfo>(tmpID).EpCost;
                     PetRelicButton.SetActive(true);
                 }

@@ -53,8 +53,8 @@ public class UIList : BehaviourEx
 		if(content != null && grid != null)
 		{
 			Vector2 contentSize = content.sizeDelta;
-			int row = grid.transform.childCount / grid.constraintCount;
-			if((grid.transform.childCount % grid.constraintCount) > 0)
+			int row = _itemList.Count / grid.constraintCount;
+			if((_itemList.Count % grid.constraintCount) > 0)
 			{
 				row ++;
 			}

@@ -144,7 +144,7 @@ public class UIMissionButton : MonoBehaviour
         // above an hour it shows hours and minutes, so 3725 gives "1:2".
         int tempTime = ((int)t) + 1;
 
-        if (tempTime <= 60) //1min
+        if (tempTime < 60) //1min
             return (tempTime < 10 ? "00:0": "00:") + tempTime;
         if (tempTime <= 60 * 60) //1time
             return string.Empty + (tempTime / 60) + ":" + (tempTime % 60);

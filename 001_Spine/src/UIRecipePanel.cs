@@ -113,6 +113,10 @@ public class UIRecipePanel : UIPanel
         RecipeTitleText.text = L10n.Table[item.ItemName];
         RecipeDesText.text = L10n.Table[item.ItemDes];
         CoinAndButton.SetActive(true);
+        for (int i = 0; i < BstarOBj.Length; i++)
+        {
+            BstarOBj[i].SetActive(true);
+        }
         if (info.Learned || SaveDataManager.Instance.HaveLearnedRecipe(_curSelectName))
         {
             PromptText.text = L10n.Table[info.UpgradeIds];

@@ -32,6 +32,9 @@ public class UIResearchCompletePanel : UIPanel
         Silk.SetActive(false);
         Food.SetActive(false);
         Gem.SetActive(false);
+        StarParticle1.SetActive(false);
+        StarParticle2.SetActive(false);
+        StarParticle3.SetActive(false);
          if (researchType == "building_level")
 		{
 			BuildingUp.SetActive(true);
@@ -83,8 +86,7 @@ public class UIResearchCompletePanel : UIPanel
         Invoke("ShowStar3", 0.8f);
 	}
 	/// <summary>
-	/// Stars are only switched on here, so a star shown once stays on until something else turns it
-	/// off.
+	/// Stars are switched on here; Init hides them again for the next showing.
 	/// </summary>
 	private void ShowStar1()
 	{

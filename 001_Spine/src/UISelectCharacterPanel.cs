@@ -325,7 +325,7 @@ public class UISelectCharacterPanel : UIPanel
                     else
                     {
                         bool testState = false;
-                        if (GameADManager.Instance.CheckHeyzapState(true) || testState)
+                        if (tex_tempCDTime && (GameADManager.Instance.CheckHeyzapState(true) || testState))
                         {
                             int questIndex = DataManager.Instance.GetId<QuestLevelInfo>(Info.TrailQuest);
                             QuestLevelInfo questInfo = DataManager.Instance.GetData<QuestLevelInfo>(questIndex);

@@ -253,10 +253,15 @@ public class UITowmHudPanel : MonoBehaviour
                 TalkObject.SetActive(false);
         }
         else if (!SaveDataManager.Instance.HaveFinishTutorial("SwitchCharacter") &&
-                 SaveDataManager.Instance.HaveUnlockCharacter("maid") && UIManager.Instance.GetCurUICount() <= 1)
+                 SaveDataManager.Instance.HaveUnlockCharacter("maid"))
         {
-            TalkObject.SetActive(true);
-            TalkText.text = L10n.Table["tutorial_town_04"];
+            if (UIManager.Instance.GetCurUICount() <= 1)
+            {
+                TalkObject.SetActive(true);
+                TalkText.text = L10n.Table["tutorial_town_04"];
+            }
+            else
+                TalkObject.SetActive(false);
         }
         else if (!SaveDataManager.Instance.HaveFinishTutorial("OpenEndlessPanel") &&
                  SaveDataManager.Instance.HavePassLevel("main05"))

@@ -81,6 +81,24 @@ public static class GameRun
         return TownSave(progress, TownTutorialsDone);
     }
 
+    /// <summary>A copy of the shipped Assets whose tables (Data/table.json) have each text given replaced.</summary>
+    public static string AssetsCopy(params (string table, string text, string replacement)[] edits)
+    {
+        string assets = Path.Combine(Repo, "001_Spine", "Assets"), data = Path.Combine(NewSaveFolder(), "Assets");
+        foreach (string file in Directory.GetFiles(assets, "*", SearchOption.AllDirectories))
+        {
+            string copy = Path.Combine(data, Path.GetRelativePath(assets, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(copy));
+            File.Copy(file, copy);
+        }
+        foreach (var edit in edits)
+        {
+            string table = Path.Combine(data, "Data", edit.table + ".json");
+            File.WriteAllText(table, File.ReadAllText(table).Replace(edit.text, edit.replacement));
+        }
+        return data;
+    }
+
     /// <summary>ES2's identifier of a tag in the game's save file.</summary>
     public static string Tag(string folder, string tag)
     {

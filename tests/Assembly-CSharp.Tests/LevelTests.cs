@@ -224,20 +224,28 @@ public class LevelTests
 
         // Thorns of 3 on a copy of the data take the mantis from 26 to 0 on its counter: it dies then, and the hero
         // walks onto its cell with the next tap.
-        string assets = Path.Combine(Repo, "001_Spine", "Assets"), data = Path.Combine(NewSaveFolder(), "Assets");
-        foreach (string file in Directory.GetFiles(assets, "*", SearchOption.AllDirectories))
-        {
-            string copy = Path.Combine(data, Path.GetRelativePath(assets, file));
-            Directory.CreateDirectory(Path.GetDirectoryName(copy));
-            File.Copy(file, copy);
-        }
-        string equip = Path.Combine(data, "Data", "EquipList.json");
-        File.WriteAllText(equip, File.ReadAllText(equip).Replace("\"ThornByDmg\",\"fun2Para1\":0.1", "\"ThornByDmg\",\"fun2Para1\":3"));
+        string data = AssetsCopy(("EquipList", "\"ThornByDmg\",\"fun2Para1\":0.1", "\"ThornByDmg\",\"fun2Para1\":3"));
         output = GameRun.Play(play.Cell(1, 1).ToString(), save(), 0, "--data", data);
 
         NoException(output);
         InOrder(output, "text LevelManager/Enemy_Mantis(Clone)/EnemyBar(Clone)/HpText: 26",
                 "text LevelManager/Enemy_Mantis(Clone)/EnemyBar(Clone)/HpText: 0", "text UIManager/Canvas/Hud/playerHpText: 81 / 100", "sound death", "log [Debug] Remove Enemy!   Now Enemy left: 0", Entered(1, 1));
+    }
+
+    [Fact]
+    public void J30_AHeroAndAPetWithoutARelicPlayTheLevel()
+    {
+        // A copy of the data whose heroes and cat carry no relic; the cat is taken along.
+        string data = AssetsCopy(("CharacterList", "\"Relic1\":\"heal\"", "\"Relic1\":\"\""), ("PetList", "\"Relic\":\"pet_bite\"", "\"Relic\":\"\""));
+        string save = TutorialsDoneSave(f =>
+        {
+            SavedRun(f, 100, null);
+            ES2.Save("pet_cat", Tag(f, "CurWithPet"));
+        });
+        string output = GameRun.Play(new Taps(EnterTown).Then("send MessageBox ClickYes\nframes 5").Map(5, 6).Cell(0, 4).ToString(), save, 0, "--data", data);
+
+        NoException(output);
+        InOrder(output, "log [Debug] Enter Level: grass_01", Entered(0, 3));
     }
 
     [Fact]
