@@ -350,8 +350,7 @@ public class UICraftPanel : UIPanel
                     // Re-runs the selection handler so the have/need counts and button colour
                     // reflect the spent materials.
                     OnChoseItem(new EventArgs1Str(_curSelectName));
-                    // Only the single-material branch counts the craft in save data and checks the
-                    // craft achievement.
+                    // Every branch counts the craft in save data and checks the craft achievement.
                     SaveDataManager.Instance.AddCraftItem();
 
                     GameManager.Instance.CheckCraftItemAchievement();
@@ -374,6 +373,8 @@ public class UICraftPanel : UIPanel
                     LevelManager.Instance.UseLevelGain(_itemName[1], _itemCount[1]);
 
                     OnChoseItem(new EventArgs1Str(_curSelectName));
+                    SaveDataManager.Instance.AddCraftItem();
+                    GameManager.Instance.CheckCraftItemAchievement();
                 }
                 else
                 {
@@ -396,6 +397,8 @@ public class UICraftPanel : UIPanel
                     LevelManager.Instance.UseLevelGain(_itemName[2], _itemCount[2]);
 
                     OnChoseItem(new EventArgs1Str(_curSelectName));
+                    SaveDataManager.Instance.AddCraftItem();
+                    GameManager.Instance.CheckCraftItemAchievement();
                 }
                 else
                 {
@@ -419,6 +422,8 @@ public class UICraftPanel : UIPanel
                     LevelManager.Instance.UseLevelGain(_itemName[3], _itemCount[3]);
 
                     OnChoseItem(new EventArgs1Str(_curSelectName));
+                    SaveDataManager.Instance.AddCraftItem();
+                    GameManager.Instance.CheckCraftItemAchievement();
                 }
                 else
                 {

@@ -233,19 +233,26 @@ public class LevelTests
     }
 
     [Fact]
-    public void J30_AHeroAndAPetWithoutARelicPlayTheLevel()
+    public void J30_AHeroAndPetWithoutARelicPlayAndABreadOfTwoMaterialsIsCraftedAndCounted()
     {
-        // A copy of the data whose heroes and cat carry no relic; the cat is taken along.
-        string data = AssetsCopy(("CharacterList", "\"Relic1\":\"heal\"", "\"Relic1\":\"\""), ("PetList", "\"Relic\":\"pet_bite\"", "\"Relic\":\"\""));
+        // A copy of the data whose heroes and cat carry no relic and whose bread (the first recipe, chosen as the craft
+        // panel opens) takes a wood besides its 2 food; the cat is taken along on a run holding 3 wood and 3 food.
+        string data = AssetsCopy(("CharacterList", "\"Relic1\":\"heal\"", "\"Relic1\":\"\""), ("PetList", "\"Relic\":\"pet_bite\"", "\"Relic\":\"\""),
+                                 ("CraftList", "\"bread\",\"CraftTime\":30,\"WoodCost\":0", "\"bread\",\"CraftTime\":30,\"WoodCost\":1"));
         string save = TutorialsDoneSave(f =>
         {
             SavedRun(f, 100, null);
+            ES2.Save(3, Tag(f, "InGameWood"));
+            ES2.Save(3, Tag(f, "InGameFood"));
             ES2.Save("pet_cat", Tag(f, "CurWithPet"));
         });
-        string output = GameRun.Play(new Taps(EnterTown).Then("send MessageBox ClickYes\nframes 5").Map(5, 6).Cell(0, 4).ToString(), save, 0, "--data", data);
+        string output = GameRun.Play(new Taps(EnterTown).Then("send MessageBox ClickYes\nframes 5").Map(5, 6).Cell(0, 4)
+            .Then("send Hud OpenCraftPanel\nframes 2\nsend CraftPanel CombineItem\nframes 2").ToString(), save, 0, "--data", data);
 
         NoException(output);
-        InOrder(output, "log [Debug] Enter Level: grass_01", Entered(0, 3));
+        InOrder(output, "log [Debug] Enter Level: grass_01", Entered(0, 3), "new CraftPanel", "text UIManager/Canvas/Hud/woodText: 2",
+                "text UIManager/Canvas/Hud/foodText: 1");
+        Assert.Equal(1, Load<int>(save, "CraftItemCount"));
     }
 
     [Fact]
