@@ -173,8 +173,8 @@ public class UIRDPanel : UIPanel
 
 	/// <summary>
 	/// Lays out stored goods one slot per unit, grouped by product and then by the LvNum buckets
-	/// 0..3. Bucket 0 sets no star, so it keeps whatever star the slot already shows. For example,
-	/// LvNum {2,1,0,0} fills two slots, then one slot with star 1. All unused slots are hidden and
+	/// 0..3, each slot set to its bucket's star. For example, LvNum {2,1,0,0} fills two plain
+	/// slots, then one slot with star 1. All unused slots are hidden and
 	/// all selection highlights are cleared; the copies already packed for the next game are marked.
 	/// </summary>
 	public void UpdateStorage()
@@ -187,6 +187,7 @@ public class UIRDPanel : UIPanel
 			{
 				int proId = DataManager.Instance.GetId<ItemInfo>(SaveDataManager.Instance.ProductItemList[i].name);
 				ItemInfo iteminfo = DataManager.Instance.GetData<ItemInfo>(proId);
+				StorageItem[num].SetStar(0);
 				StorageItem[num++].SetName(SaveDataManager.Instance.ProductItemList[i].name , iteminfo.iconName, false);
 			}
 			for( int j=0; j<SaveDataManager.Instance.ProductItemList[i].LvNum[1]; j++)

@@ -182,6 +182,25 @@ public class TownTests
         Assert.Equal(1, Load<int>(save, "BlacksmithOrderItemListIndex0"));
         Assert.Equal(1, Load<int>(save, "CookOrderItemListCount"));
         Assert.Equal("bread", Load<string>(save, "CookOrderItemListName0"));
+
+        // The full storage's last slot shows a star-1 bread, deleted; the sword then picked up fills the slot, plain, and
+        // deleted from there it is the plain sword.
+        string starred = TutorialsDoneSave(f =>
+        {
+            ES2.Save(1, Tag(f, "ProductItemListCount"));
+            ES2.Save("bread", Tag(f, "ProductItemListName0"));
+            ES2.Save(new[] { 19, 1, 0, 0 }, Tag(f, "ProductItemListLvNum0"));
+            ES2.Save(1, Tag(f, "BlacksmithOrderItemListCount"));
+            ES2.Save("sword", Tag(f, "BlacksmithOrderItemListName0"));
+            ES2.Save(0, Tag(f, "BlacksmithOrderItemListIndex0"));
+            ES2.Save(DateTime.Now.AddMinutes(-5), Tag(f, "BlacksmithOrderItemListDateTime0"));
+        });
+        output = GameRun.Play(EnterTown + "tap Blacksmith\nframes 2\nsend RDPanel ShowStorage\nsend " + slot + " OnClick\nsend RDPanel DeleteOrderItem\n" +
+            "send RDPanel PiceUpItem\nsend RDPanel ShowStorage\nsend " + slot + " OnClick\nsend RDPanel DeleteOrderItem\nframes 2\n", starred);
+
+        NoException(output);
+        InOrder(output, "log [Debug] Delete Product Item: bread   lv:1   num:1", "log [Debug] Add Product Item: sword   lv:0   num:1",
+                "log [Debug] Delete Product Item: sword   lv:0   num:1");
     }
 
     [Fact]
