@@ -22,8 +22,15 @@ public class UIMissionPanel : UIPanel
 
         MissionName.text = L10n.Table[data.QuestNameIds];
               
-        // Each quest that gets placed is removed from this pool so it cannot fill two slots.
+        // Each quest that gets placed is removed from this pool so it cannot fill two slots. Saved
+        // non-event quests keep their slots (slot 1 may go to a special side level), so they leave
+        // the pool before any slot draws.
         List<string> QuestList = DataManager.Instance.GetActiveQuest();
+        for (int i = GameManager.SpecialSideLevel != "none" ? 2 : 1; i < MissionButton.Length; i++)
+        {
+            if (SaveDataManager.Instance.MissionKey[i - 1] != string.Empty && DataManager.Instance.GetData<QuestLevelInfo>(DataManager.Instance.GetId<QuestLevelInfo>(SaveDataManager.Instance.MissionKey[i - 1])).EventId == string.Empty)
+                QuestList.Remove(SaveDataManager.Instance.MissionKey[i - 1]);
+        }
         for (int i = 1; i < MissionButton.Length; i++)
         {
             // While a special side level is active, slot 1 takes the first active quest whose

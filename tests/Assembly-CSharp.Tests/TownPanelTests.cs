@@ -108,13 +108,14 @@ public class TownPanelTests
         Assert.Equal(new[] { "side_dynamic_01", "side_grass_01", "side_grass_02" },
                      new[] { 1, 2, 3 }.Select(i => Saved(folder, "MissionKey" + i).GetString()).OrderBy(k => k));
 
-        // A side quest won a moment ago waits for its refresh time; the main quest starts its level.
+        // A side quest won a moment ago waits for its refresh time; the main quest starts its level. The empty slot
+        // draws the one side quest that no slot keeps.
         string waiting = TownSave(save =>
         {
             ES2.Save("side_item_bread", Tag(save, "MissionKey0"));
             ES2.Save("side_grass_01", Tag(save, "MissionKey1"));
             ES2.Save(string.Empty, Tag(save, "MissionKey2"));
-            ES2.Save(string.Empty, Tag(save, "MissionKey3"));
+            ES2.Save("side_dynamic_01", Tag(save, "MissionKey3"));
             ES2.Save(DateTime.Now, Tag(save, "MissionRefreshTime0"));
             ES2.Save(DateTime.Now.AddHours(2).AddSeconds(30), Tag(save, "MissionRefreshTime1"));
             ES2.Save(DateTime.Now, Tag(save, "MissionRefreshTime2"));
@@ -132,6 +133,7 @@ public class TownPanelTests
         Assert.DoesNotContain("exception", started);
         Assert.DoesNotContain("error no active object", started);
         Assert.Equal("side_grass_01", Saved(waiting, "MissionKey1").GetString());
+        Assert.Equal("side_grass_02", Saved(waiting, "MissionKey2").GetString());
         List<string> steps = JsonSerializer.Deserialize<List<string>>(Saved(waiting, "FinishTutorialStep"));
         Assert.Contains("StartLevel", steps);
         Assert.Contains("OpenMission", steps);
