@@ -63,8 +63,8 @@ public class GameADManager : MonoBehaviour
     #region callback
 
     /// <summary>
-    /// Only a completed ad pays out; an incomplete one still falls through to restart the
-    /// background music.
+    /// Only a completed ad pays out; an incomplete one is reported as failed to a waiting callback
+    /// and still falls through to restart the background music.
     /// </summary>
     private void ADCallBackCommon(string adState,string adTag)
     {
@@ -131,6 +131,12 @@ public class GameADManager : MonoBehaviour
                     ADCallBackLevelResult();
                 }
             }
+        }
+        else if (heyzapCall != null)
+        {
+            // An ad that did not finish is reported to the one that asked for it, once.
+            heyzapCall.Invoke(false);
+            heyzapCall = null;
         }
 
         //播放背景音乐

@@ -137,14 +137,23 @@ public class ShopTests
         else
             Assert.True(shopReward == 1 && coins == 500 + 2 * bonus && food == 11, shopReward + " " + coins + " " + food);
 
-        // An ad the host reports as not finished pays nothing, and the button is back.
+        // An ad the host reports as not finished pays nothing, and the button is back; for the building coins it is the
+        // plain take.
         string folder2 = TownSave();
+        ES2.Save(new List<string> { "main01" }, Tag(folder2, "FinishQuest"));
+        ES2.Save(new Dictionary<string, int> { { "Atk1", 1 } }, Tag(folder2, "TownBuildingLevel"));
+        ES2.Save(new Dictionary<string, DateTime> { { "Atk1", DateTime.Now.AddHours(-1) } }, Tag(folder2, "BuildingBonusTime"));
         string unfinished = GameRun.Play(Town + "send GameADManager loadVideoAd true\nframes 2\nsend AdShowButton OnSubmit\n"
-                                         + "send GameADManager closeVideoAd false\nframes 2\nsend AdShowButton OnSubmit\n", folder2);
+                                         + "send GameADManager closeVideoAd false\nframes 2\nsend AdShowButton OnSubmit\n"
+                                         + "send TownHud ClickBuildCoinButton\nframes 2\nsend CollectAllCoinAd ClickShowAD\n"
+                                         + "send GameADManager closeVideoAd false\nframes 2\n", folder2);
         Assert.DoesNotContain("error no active object", unfinished);
-        Assert.DoesNotContain("new QuestWinPanel", unfinished);
+        Assert.DoesNotContain("new QuestWinPanel", unfinished.Substring(0, unfinished.IndexOf("new CollectAllCoinAd")));
         Assert.DoesNotContain("exception", unfinished);
         Assert.Equal(0, Saved(folder2, "TodayWatchAdsTimes").GetInt32());
+        int plain = Shown(unfinished);
+        Assert.Contains("RewardText4: " + plain + "\n", unfinished);
+        Assert.Equal(500 + plain, Saved(folder2, "TotalCoins").GetInt32());
     }
 
     [Fact]
