@@ -185,6 +185,31 @@ public class LevelTests
     }
 
     [Fact]
+    public void J30_OnAGermanPhoneItemsAndBuffsReadTheirRatiosAsWritten()
+    {
+        // A kept run at 60 HP with the attack buff (0.2 and +2) and a meat pie (a quarter of max HP) and a rage draught
+        // (the attack buff again) in the bag: attack 10 * 1.2 + 2, and 25 HP healed.
+        string save = TutorialsDoneSave(f =>
+        {
+            SavedRun(f, 60, "meat_pie");
+            ES2.Save(2, Tag(f, "InGamPropListCount"));
+            ES2.Save("rage_draught", Tag(f, "InGamPropName1"));
+            ES2.Save(new[] { 1, 0, 0, 0 }, Tag(f, "InGamPropLvNum1"));
+            ES2.Save(1, Tag(f, "InGamBuffListCount"));
+            ES2.Save("AtkUp", Tag(f, "InGamBuffKey0"));
+            ES2.Save(3, Tag(f, "InGamBuffRemain0"));
+            ES2.Save(0f, Tag(f, "InGamBuffPara0"));
+        });
+        string output = GameRun.PlayIn("de_DE.UTF-8", EnterTown + "send MessageBox ClickYes\nframes 5\nsend Hud ClickProp 0\nsend UsePropPanel UseProp\nframes 2\n"
+                                       + "send Hud ClickProp 0\nsend UsePropPanel UseProp\nframes 2\n", save);
+
+        NoException(output);
+        InOrder(output, "text UIManager/Canvas/Hud/playerAtkText: 14", "log [Debug] Do Use Action: meat_pie   Level: 0",
+                "text UIManager/Canvas/Hud/playerHpText: 85 / 100", "log [Debug] Do Use Action: rage_draught   Level: 0");
+        Assert.DoesNotContain("playerAtkText: 32", output);
+    }
+
+    [Fact]
     public void J30_DyingShowsTheGameOverPanelAndDiamondsReviveTheHero()
     {
         // A run left with 1 HP; the town offers it again, and the spike trap then fails.
