@@ -141,16 +141,18 @@ public class TownTests
     [Fact]
     public void J15_WorkshopOrdersTakeMaterialsAndFinishedOnesGoToStorageAndThePackOnce()
     {
-        string save = TutorialsDoneSave(f =>
+        // Breads of each star in storage, and a sword ordered at the blacksmith five minutes ago.
+        Func<int[], string> breadsAndASword = breads => TutorialsDoneSave(f =>
         {
             ES2.Save(1, Tag(f, "ProductItemListCount"));
             ES2.Save("bread", Tag(f, "ProductItemListName0"));
-            ES2.Save(new[] { 19, 0, 0, 0 }, Tag(f, "ProductItemListLvNum0"));
+            ES2.Save(breads, Tag(f, "ProductItemListLvNum0"));
             ES2.Save(1, Tag(f, "BlacksmithOrderItemListCount"));
             ES2.Save("sword", Tag(f, "BlacksmithOrderItemListName0"));
             ES2.Save(0, Tag(f, "BlacksmithOrderItemListIndex0"));
             ES2.Save(DateTime.Now.AddMinutes(-5), Tag(f, "BlacksmithOrderItemListDateTime0"));
         });
+        string save = breadsAndASword(new[] { 19, 0, 0, 0 });
 
         // The storage holds 20 (DefaultStorage), so with it full the newest slot is the picked-up sword, the only one:
         // packed in the StoragePanel, the workshop's AddToGame unpacks it, packs it again, and DeleteOrderItem unpacks it.
@@ -185,16 +187,7 @@ public class TownTests
 
         // The full storage's last slot shows a star-1 bread, deleted; the sword then picked up fills the slot, plain, and
         // deleted from there it is the plain sword.
-        string starred = TutorialsDoneSave(f =>
-        {
-            ES2.Save(1, Tag(f, "ProductItemListCount"));
-            ES2.Save("bread", Tag(f, "ProductItemListName0"));
-            ES2.Save(new[] { 19, 1, 0, 0 }, Tag(f, "ProductItemListLvNum0"));
-            ES2.Save(1, Tag(f, "BlacksmithOrderItemListCount"));
-            ES2.Save("sword", Tag(f, "BlacksmithOrderItemListName0"));
-            ES2.Save(0, Tag(f, "BlacksmithOrderItemListIndex0"));
-            ES2.Save(DateTime.Now.AddMinutes(-5), Tag(f, "BlacksmithOrderItemListDateTime0"));
-        });
+        string starred = breadsAndASword(new[] { 19, 1, 0, 0 });
         output = GameRun.Play(EnterTown + "tap Blacksmith\nframes 2\nsend RDPanel ShowStorage\nsend " + slot + " OnClick\nsend RDPanel DeleteOrderItem\n" +
             "send RDPanel PiceUpItem\nsend RDPanel ShowStorage\nsend " + slot + " OnClick\nsend RDPanel DeleteOrderItem\nframes 2\n", starred);
 
