@@ -2,7 +2,7 @@ using System;
 using Xunit;
 using static GameRun;
 
-// J1 boot and J2 title, through scene 0 as the start program runs it.
+// Boot and title, through scene 0 as the start program runs it.
 public class BootTests
 {
     [Fact]

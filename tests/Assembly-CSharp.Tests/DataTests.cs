@@ -6,7 +6,7 @@ using System.Text.Json;
 using Xunit;
 using static GameRun;
 
-// J9 tables and J10 text, over the shipped Assets as the boot scene wires them.
+// Tables and text, over the shipped Assets as the boot scene wires them.
 public class DataTests
 {
     static JsonElement Rows(string table)

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// J33: the dispatcher the whole game talks through.
+// The dispatcher the whole game talks through.
 public class EventDispatcherTests
 {
     [Fact]

@@ -7,13 +7,13 @@ using UnityEngine.Purchasing.Security;
 using Xunit;
 using static GameRun;
 
-// J21 achievements, J23 purchases, J36 receipt keys: GameManager with IAPManager and the billing stand-in.
+// Achievements, purchases and receipt keys: GameManager with IAPManager and the billing stand-in.
 public class GameManagerTests
 {
     const string Town = "frames 60\nsend GameMain StartGame\nframes 5\n";
 
     [Fact]
-    public void J21_EnteringTheTownUnlocksReachedAchievementsAndTheClaimButtonPaysItsDiamondsOnce()
+    public void EnteringTheTownUnlocksReachedAchievementsAndTheClaimButtonPaysItsDiamondsOnce()
     {
         string folder = TownSave();
         ES2.Save(100, Tag(folder, "LevelResourceCoin"));
@@ -32,7 +32,7 @@ public class GameManagerTests
     }
 
     [Fact]
-    public void J23_AnOfferOnTheUnpaidStoreGrantsNothingAndSaysSoAndNoTypedCommandReachesGameManager()
+    public void AnOfferOnTheUnpaidStoreGrantsNothingAndSaysSoAndNoTypedCommandReachesGameManager()
     {
         string folder = TownSave();
         string output = GameRun.Play(Town + "send GameManager OnIAPSuccess 2\nsend GameManager ChangeDiamonds 7\nsend TownHud OpenOfferPanel\n"
@@ -49,7 +49,7 @@ public class GameManagerTests
     }
 
     [Fact]
-    public void J23_WhenTheTestPaysTheStoreTheRowIsGrantedAndShown()
+    public void WhenTheTestPaysTheStoreTheRowIsGrantedAndShown()
     {
         string folder = TownSave();
         string output = PlayPaid(Town + "send TownHud OpenIAPPanel\nframes 2\nsend IAPItem2(Clone) PurchaseIap\nframes 2\n", folder);
@@ -65,7 +65,7 @@ public class GameManagerTests
     }
 
     [Fact]
-    public void J36_TheTanglesAreTheValidatorsKeysUndecodedAndPassOnlyTheStoresReceipts()
+    public void TheTanglesAreTheValidatorsKeysUndecodedAndPassOnlyTheStoresReceipts()
     {
         byte[] google = GooglePlayTangle.Data();
         byte[] apple = AppleTangle.Data();

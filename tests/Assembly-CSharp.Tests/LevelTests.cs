@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static GameRun;
 
-// J29–J32: levels in the "Game" scene, reached from the title (tutorial) or the town (quests, endless, resume) and
+// Levels in the "Game" scene, reached from the title (tutorial) or the town (quests, endless, resume) and
 // played by clicks on the map cells. The quest and endless floors are laid out by UnityEngine.Random from the start
 // program's seed (0) and the shipped tables; the routes below follow those layouts.
 public class LevelTests
@@ -111,7 +111,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J29_TheTutorialIsPlayedByTapsThroughBothFloorsToTutorialWin()
+    public void TheTutorialIsPlayedByTapsThroughBothFloorsToTutorialWin()
     {
         string save = GameRun.NewSaveFolder();
         Taps play = new Taps("frames 30\nsend GameMain StartTutorial\nframes 5\n").Map(6, 6)
@@ -142,7 +142,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J30_AQuestIsWalkedFoughtLootedAndLeftFloorByFloorThenWonAndPaidWithTheAdBonus()
+    public void AQuestIsWalkedFoughtLootedAndLeftFloorByFloorThenWonAndPaidWithTheAdBonus()
     {
         // main01 taken up again on its first floor with full HP (the town offers the kept run).
         string save = TutorialsDoneSave(f => SavedRun(f, 100, null));
@@ -185,7 +185,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J30_OnAGermanPhoneItemsAndBuffsReadTheirRatiosAsWritten()
+    public void OnAGermanPhoneItemsAndBuffsReadTheirRatiosAsWritten()
     {
         // A kept run at 60 HP with the attack buff (0.2 and +2) and a meat pie (a quarter of max HP) and a rage draught
         // (the attack buff again) in the bag: attack 10 * 1.2 + 2, and 25 HP healed.
@@ -210,7 +210,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J30_DyingShowsTheGameOverPanelAndDiamondsReviveTheHero()
+    public void DyingShowsTheGameOverPanelAndDiamondsReviveTheHero()
     {
         // A run left with 1 HP; the town offers it again, and the spike trap then fails.
         string save = TutorialsDoneSave(f => SavedRun(f, 1, null));
@@ -228,7 +228,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J30_TheIronShieldsThornsCostAnEnemyATenthOfItsHitOnTheHeroAndKillOneTheyTakeTo0()
+    public void TheIronShieldsThornsCostAnEnemyATenthOfItsHitOnTheHeroAndKillOneTheyTakeTo0()
     {
         // The dynamic quest after the eight other quests starts on floor 8: its mantis (36 HP, attack 25) hits the hero,
         // whose defence is 2 + 4 with the iron shield on, for 19 and loses (int)(19 * 0.1) = 1 HP more than the hero's 10.
@@ -258,7 +258,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J30_AHeroAndPetWithoutARelicPlayAndABreadOfTwoMaterialsIsCraftedAndCounted()
+    public void AHeroAndPetWithoutARelicPlayAndABreadOfTwoMaterialsIsCraftedAndCounted()
     {
         // A copy of the data whose heroes and cat carry no relic and whose bread (the first recipe, chosen as the craft
         // panel opens) takes a wood besides its 2 food; the cat is taken along on a run holding 3 wood and 3 food.
@@ -281,7 +281,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J31_AnEndlessRunOfThreeFloorsIsWonWithItsScore()
+    public void AnEndlessRunOfThreeFloorsIsWonWithItsScore()
     {
         string save = TutorialsDoneSave(f => ES2.Save(new List<string> { "main01", "main02", "main03", "main04", "main05" }, Tag(f, "FinishQuest")));
         Taps play = new Taps(EnterTown)
@@ -318,7 +318,7 @@ public class LevelTests
     }
 
     [Fact]
-    public void J32_QuittingMidLevelKeepsTheRunAndTheTownResumesItWithHpAndEp()
+    public void QuittingMidLevelKeepsTheRunAndTheTownResumesItWithHpAndEp()
     {
         // A kept run with 60 HP: the hero heals with the relic (EP 10 -> 7), walks a cell and the game is left.
         string save = TutorialsDoneSave(f => SavedRun(f, 60, null));

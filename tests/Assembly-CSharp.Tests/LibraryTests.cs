@@ -9,7 +9,7 @@ using UnityEngine;
 using UnityStandIn;
 using Xunit;
 
-// J34: the library parts the jobs rest on. Plain rules are called directly; a test that needs frames, scenes or the
+// The library parts the jobs rest on. Plain rules are called directly; a test that needs frames, scenes or the
 // engine's statics runs its own engine in a fresh collectible AssemblyLoadContext, on a temp data folder of its own.
 public class LibraryTests
 {

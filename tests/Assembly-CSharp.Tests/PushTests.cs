@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static GameRun;
 
-// J35: reminders go to the phone's notification service while push is on.
+// Reminders go to the phone's notification service while push is on.
 public class PushTests
 {
     static string[] Scheduled(string output)

@@ -5,7 +5,7 @@ using UnityStandIn;
 using Xunit;
 using static GameRun;
 
-// J8: the save game, kept through ES2 in persistentDataPath and read back when the game starts again.
+// The save game, kept through ES2 in persistentDataPath and read back when the game starts again.
 public class SaveTests
 {
     const string Town = "frames 60\nsend GameMain StartGame\nframes 5\n";

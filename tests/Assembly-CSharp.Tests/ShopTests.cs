@@ -5,7 +5,7 @@ using System.Text.Json;
 using Xunit;
 using static GameRun;
 
-// J22 shop, J24 rewarded ads, J25 pets, J26 gacha: in the town, through scene 0 as the start program runs it.
+// The shop, rewarded ads, pets and the gacha: in the town, through scene 0 as the start program runs it.
 public class ShopTests
 {
     const string Town = "frames 60\nsend GameMain StartGame\nframes 5\n";
@@ -21,7 +21,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J22_TheShopListsItsRowsBuysThemWithDiamondsAndGivesTheDailyGiftsOnceADay()
+    public void TheShopListsItsRowsBuysThemWithDiamondsAndGivesTheDailyGiftsOnceADay()
     {
         string folder = TownSave();
         ES2.Save(300, Tag(folder, "TotalDiamonds"));
@@ -98,7 +98,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J24_EachAdAsksGameADManagerAndThePaymentOfItsTagArrivesWithTheHostsClose()
+    public void EachAdAsksGameADManagerAndThePaymentOfItsTagArrivesWithTheHostsClose()
     {
         // The town HUD's ad (untagged: the shop's ad reward), after a hero trial (tag UnlockTemp) so a stale tag
         // does not swallow it, then the building coins (tag BuildCoin, paid twice). No ad button before the host has an ad.
@@ -157,7 +157,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J25_TheNestListsThePetsHatchesTheChosenOneWithAnEggAndTheTownShowsThePetTakenAlong()
+    public void TheNestListsThePetsHatchesTheChosenOneWithAnEggAndTheTownShowsThePetTakenAlong()
     {
         string folder = TownSave();
         string output = GameRun.Play(Town + "tap obj_Pet\ntap Nest\nframes 2\nsend pet_dog ClickItem\n"
@@ -199,7 +199,7 @@ public class ShopTests
     }
 
     [Fact]
-    public void J26_TheGachaSaveKeepsTheFreeDrawAndTheAdDrawsPerDay()
+    public void TheGachaSaveKeepsTheFreeDrawAndTheAdDrawsPerDay()
     {
         // Nothing in the program opens UIGachaPanel; its save manager is made at boot: the free draw is backdated ten
         // days (ready), no ad draws used; a new day clears the ad count.

@@ -5,14 +5,14 @@ using System.Text.Json;
 using Xunit;
 using static GameRun;
 
-// J3 language, J4 start, J5 comic, J6 settings, J7 agreement: the title and comic screens, through scene 0 as the start
+// Language, start, comic, settings and agreement: the title and comic screens, through scene 0 as the start
 // program runs it.
 public class TitleTests
 {
     const string Title = "frames 60\n";
 
     [Fact]
-    public void J3_EachLanguageIsStoredLoadedAndShownByLogoLabelAndLocalizedTexts()
+    public void EachLanguageIsStoredLoadedAndShownByLogoLabelAndLocalizedTexts()
     {
         string folder = GameRun.NewSaveFolder();
         string[] langs = { "chs", "cht", "fr", "de", "ru", "en" };
@@ -43,7 +43,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void J4_StartGoesToTheComicOnAFirstRunAndToTownOnceTheTutorialLevelIsFinished()
+    public void StartGoesToTheComicOnAFirstRunAndToTownOnceTheTutorialLevelIsFinished()
     {
         string folder = GameRun.NewSaveFolder();
         string first = GameRun.Play(Title + "send GameMain StartGame\nframes 2\n", folder);
@@ -61,7 +61,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void J5_TheComicShowsTheHintOnTheFirstTapAndStartsTheTutorialOnTheSecondOrAfterFifteenSeconds()
+    public void TheComicShowsTheHintOnTheFirstTapAndStartsTheTutorialOnTheSecondOrAfterFifteenSeconds()
     {
         string tapped = GameRun.Play(Title + "send GameMain StartComic\nframes 2\nsend ComicScene onClick\nsend ComicScene onClick\nframes 2\n");
         InOrder(tapped, "scene Comic", "music grass", "new comic_scene", "analytics play_comic", "scene Game");
@@ -77,7 +77,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void J6_SettingSwitchesPersistAndMusicSoundAndPushFollowThem()
+    public void SettingSwitchesPersistAndMusicSoundAndPushFollowThem()
     {
         string folder = GameRun.NewSaveFolder();
         string output = GameRun.Play(Title + "send GameMain OpenSetting\nsend MusicToggle OnSubmit\nsend SoundToggle OnSubmit\n"
@@ -111,7 +111,7 @@ public class TitleTests
     }
 
     [Fact]
-    public void J7_TheAgreementPlaysOnlyWhileTickedStoresTheAgreementSignsInAndOpensItsLinks()
+    public void TheAgreementPlaysOnlyWhileTickedStoresTheAgreementSignsInAndOpensItsLinks()
     {
         string folder = GameRun.NewSaveFolder();
         string output = (string)GameContext.Run(typeof(TitleTests), nameof(AgreementInside), folder);

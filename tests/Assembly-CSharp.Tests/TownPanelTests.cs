@@ -6,7 +6,7 @@ using System.Text.Json;
 using Xunit;
 using static GameRun;
 
-// J17 heroes, J19 missions, J20 endless setup, J27 cheats, J28 rate, credits and package: the panels the town's home,
+// Heroes, missions, endless setup, cheats, rate, credits and package: the panels the town's home,
 // entrances and HUD open, reached from the title as a player reaches them, through the start program.
 public class TownPanelTests
 {
@@ -23,7 +23,7 @@ public class TownPanelTests
     }
 
     [Fact]
-    public void J17_HeroesAreBoughtWithCoinsOrDiamondsUpgradedWithDiamondsAndSelected()
+    public void HeroesAreBoughtWithCoinsOrDiamondsUpgradedWithDiamondsAndSelected()
     {
         string folder = TownSave(save => ES2.Save(100, Tag(save, "TotalDiamonds")));
         int coins = Setting("BaseCoin"), diamonds = 100;
@@ -78,7 +78,7 @@ public class TownPanelTests
     }
 
     [Fact]
-    public void J19_TheEntranceListsMissionsAnItemQuestTakesItsItemsAndALevelQuestStartsTheGame()
+    public void TheEntranceListsMissionsAnItemQuestTakesItsItemsAndALevelQuestStartsTheGame()
     {
         // The item quest (the special side level, pinned to slot 1) with three loaves in stock: two are handed in.
         string folder = TownSave(save =>
@@ -151,7 +151,7 @@ public class TownPanelTests
     }
 
     [Fact]
-    public void J20_EndlessSetupPicksDifficultyHeroAndBoughtAttributesThenStartsTheRunAndTheHeroCoolsDown()
+    public void EndlessSetupPicksDifficultyHeroAndBoughtAttributesThenStartsTheRunAndTheHeroCoolsDown()
     {
         string folder = TownSave(EndlessOpen(null));
         int coins = Setting("BaseCoin");
@@ -198,7 +198,7 @@ public class TownPanelTests
     }
 
     [Fact]
-    public void J27_TheTownCheatsAddResourcesAndFinishOrders()
+    public void TheTownCheatsAddResourcesAndFinishOrders()
     {
         string folder = TownSave(save =>
         {
@@ -232,7 +232,7 @@ public class TownPanelTests
     const string ToLevel = "tap Entrance\nframes 2\nsend Mission0 SelectMe\nframes 2\nsend QuestPanel ClickButton\nframes 10\n";
 
     [Fact]
-    public void J27_TheLevelCheatsChangeTheHeroItemsAndLootAndWinTheLevel()
+    public void TheLevelCheatsChangeTheHeroItemsAndLootAndWinTheLevel()
     {
         string folder = TownSave();
         string output = GameRun.Play(ToTown + ToLevel + "send Hud OpenCheatPanel\nframes 2\nsend CheatPanel AddDiamond\nsend CheatPanel AddCoin 50\n"
@@ -259,7 +259,7 @@ public class TownPanelTests
     }
 
     [Fact]
-    public void J28_RatePromptAfterTheFourthMainQuestCreditsFromTheSettingsAndThePackageInALevel()
+    public void RatePromptAfterTheFourthMainQuestCreditsFromTheSettingsAndThePackageInALevel()
     {
         string folder = TownSave(save => ES2.Save(new List<string> { "main01", "main02", "main03" }, Tag(save, "FinishQuest")));
         // Two keys from the cheats are listed in the package, described and thrown away; the game is left mid-level.

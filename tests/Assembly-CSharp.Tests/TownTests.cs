@@ -5,7 +5,7 @@ using System.Text.RegularExpressions;
 using Xunit;
 using static GameRun;
 
-// J11–J16, J18: the town, reached from the title (GameMain.StartGame) with tutorial "InGameLevel" finished.
+// The town, reached from the title (GameMain.StartGame) with tutorial "InGameLevel" finished.
 public class TownTests
 {
     const string EnterTown = "frames 40\nsend GameMain StartGame\nframes 30\n";
@@ -20,7 +20,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J11_TownShowsTheSavedResourcesAndBuildingLevelsAndOffersToResumeARun()
+    public void TownShowsTheSavedResourcesAndBuildingLevelsAndOffersToResumeARun()
     {
         string save = TutorialsDoneSave(f =>
         {
@@ -65,7 +65,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J12_DueBuildingBonusesPayTheTablesCoinsAndRestartTheirTimers()
+    public void DueBuildingBonusesPayTheTablesCoinsAndRestartTheirTimers()
     {
         DateTime due = DateTime.Now.AddHours(-1);
         string save = TutorialsDoneSave(f =>
@@ -92,7 +92,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J13_BuildingAndUpgradingPayTheTablesCostAndSaveTheLevel()
+    public void BuildingAndUpgradingPayTheTablesCostAndSaveTheLevel()
     {
         string save = TutorialsDoneSave(f =>
         {
@@ -121,7 +121,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J14_RecipesUpgradeAndUnlockForTheirCoinCost()
+    public void RecipesUpgradeAndUnlockForTheirCoinCost()
     {
         string save = TutorialsDoneSave(f => ES2.Save(new Dictionary<string, int> { { "Craft", 1 } }, Tag(f, "TownBuildingLevel")));
 
@@ -139,7 +139,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J15_WorkshopOrdersTakeMaterialsAndFinishedOnesGoToStorageAndThePackOnce()
+    public void WorkshopOrdersTakeMaterialsAndFinishedOnesGoToStorageAndThePackOnce()
     {
         // Breads of each star in storage, and a sword ordered at the blacksmith five minutes ago.
         Func<int[], string> breadsAndASword = breads => TutorialsDoneSave(f =>
@@ -197,7 +197,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J16_ResearchStartsIsSpedUpAndCompletesIntoLearned()
+    public void ResearchStartsIsSpedUpAndCompletesIntoLearned()
     {
         string save = TutorialsDoneSave(f => { });
 
@@ -222,7 +222,7 @@ public class TownTests
     }
 
     [Fact]
-    public void J18_TheStatueRaisesItsElementLevelsForCoins()
+    public void TheStatueRaisesItsElementLevelsForCoins()
     {
         string save = TutorialsDoneSave(f => ES2.Save(9, Tag(f, "StatueWindLevel")));
 
