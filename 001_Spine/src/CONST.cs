@@ -1,7 +1,7 @@
 public class CONST
 {
     /// <summary>
-    /// These are the grid cell width and height, likely in world units; nothing shown here uses
+    /// These are the grid cell width and height, likely in world units; Cell places its tile by
     /// them.
     /// </summary>
     public const float CELL_WIDTH = 1.43f;

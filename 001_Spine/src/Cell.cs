@@ -28,7 +28,7 @@ public class Cell : MonoBehaviour {
 		// Odd rows shift left by half a column width (0.715 of 1.43) to make the hex stagger.
 		float ox = (row & 1) == 0? 0: -0.715f;
 
-		_tileObj.transform.localPosition = new Vector3(col*1.43f + ox, -row*0.97f);
+		_tileObj.transform.localPosition = new Vector3(col*CONST.CELL_WIDTH + ox, -row*CONST.CELL_HEIGHT);
 		// The tile is positioned before parenting, so the offset is taken in world space before it
 		// is moved under this cell.
 		_tileObj.gameObject.transform.SetParent(transform);
