@@ -36,7 +36,7 @@ public class Enemy : GameActor
 		// The bar is parented to this enemy, and the built-in HpText is hidden because the bar
 		// shows HP and attack instead.
 		var obj = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("EnemyBar");
-		var instantiateObj = Instantiate(obj) as GameObject;
+		var instantiateObj = Instantiate(obj);
 		_enemyBar = instantiateObj.GetComponent<EnemyBar>();
 		_enemyBar.gameObject.transform.SetParent(transform);
 		transform.Find("HpText").gameObject.SetActive(false);
