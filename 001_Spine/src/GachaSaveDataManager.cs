@@ -125,8 +125,8 @@ public class GachaSaveDataManager
             // Seconds left before the free spin: GachaFreeInterval is in minutes, e.g. 30 gives
             // 1800 s; minus 1000 s elapsed leaves 800, never below 0.
             float inter = 60* GameManager.GachaFreeInterval;
-            float xiba = (float) (DateTime.Now - _lastFreeTime).TotalSeconds;
-            inter -= xiba;
+            float elapsed = (float) (DateTime.Now - _lastFreeTime).TotalSeconds;
+            inter -= elapsed;
             inter = UnityEngine.Mathf.Max(0, inter);
             return inter;
         }
