@@ -340,18 +340,18 @@ public class GameActor : MonoBehaviour
 		{
 			// True means drops are handed out. Non-enemies always drop, and enemies only when
 			// the roll is below dropPercent.
-			bool cantLoot = true;
+			bool canLoot = true;
 			if(actorType == ActorType.enemy)
 			{        
 				OnDead();
 				var per = Random.Range(0,100);
 				// 沒掉落道具
-				if(per >= dropPercent){ cantLoot = false; }
+				if(per >= dropPercent){ canLoot = false; }
 			}
 			var dropType = new string[5];
 			var dropNum = new int[5];
 			var num = 0;
-			if(cantLoot){
+			if(canLoot){
 				for(var i=0; i<dropPropType.Length; i++)
 				{
 					// Items the inventory refuses are collected for the tile frame, up to 5
