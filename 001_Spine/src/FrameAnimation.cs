@@ -16,10 +16,8 @@ public class FrameAnimation : BehaviourEx
 		base.Init(pool);
 		Material mat = new Material(_renderer.sharedMaterial);
 		_renderer.sharedMaterial = mat;
-		Vector2 startOffset = mat.mainTextureOffset;
-		Vector2 scale = mat.mainTextureScale;
-		_startOffset = startOffset;
-		_scale = scale;
+		_startOffset = mat.mainTextureOffset;
+		_scale = mat.mainTextureScale;
 		mat.mainTextureScale = _scale;
 	}
 	
