@@ -22,34 +22,34 @@ public class IAPItem : DataItem
 
     protected override DataItemInfo GetInfo()
     {
-        IAPInfo tempDelayInfo = new IAPInfo();
-        tempDelayInfo.IAPName = IAPName;
-        tempDelayInfo.IAPDes = IAPDes;
-        tempDelayInfo.IAPSuccessDes = IAPSuccessDes;
-        tempDelayInfo.IAPDiamond = IAPDiamond;
-        tempDelayInfo.IAPCoins = IAPCoins;
-        tempDelayInfo.IAPEggs = IAPEggs;
-        tempDelayInfo.IAPHeroes = IAPHeroes;
-        tempDelayInfo.IAPShopItems = IAPShopItems;
-        tempDelayInfo.DiscountRate = DiscountRate;
-        tempDelayInfo.ProductId = ProductId;
-        tempDelayInfo.GachaRate = GachaRate;
-        tempDelayInfo.GachaImg = GachaImg;
-        tempDelayInfo._onceGacha = _onceGacha;
+        IAPInfo info = new IAPInfo();
+        info.IAPName = IAPName;
+        info.IAPDes = IAPDes;
+        info.IAPSuccessDes = IAPSuccessDes;
+        info.IAPDiamond = IAPDiamond;
+        info.IAPCoins = IAPCoins;
+        info.IAPEggs = IAPEggs;
+        info.IAPHeroes = IAPHeroes;
+        info.IAPShopItems = IAPShopItems;
+        info.DiscountRate = DiscountRate;
+        info.ProductId = ProductId;
+        info.GachaRate = GachaRate;
+        info.GachaImg = GachaImg;
+        info._onceGacha = _onceGacha;
 
         // An exact, case-sensitive match. "once" sets IsOnce and clears IsOffer, and any other
         // value, including null, is passed through with IsOnce false.
         if (IsOffer == "once")
         {
-            tempDelayInfo.IsOnce = true;
-            tempDelayInfo.IsOffer = string.Empty;
+            info.IsOnce = true;
+            info.IsOffer = string.Empty;
         }
         else
         {
-            tempDelayInfo.IsOnce = false;
-            tempDelayInfo.IsOffer = IsOffer;
+            info.IsOnce = false;
+            info.IsOffer = IsOffer;
         }
 
-        return tempDelayInfo;
+        return info;
     }
 }
