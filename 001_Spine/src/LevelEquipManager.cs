@@ -465,7 +465,7 @@ using UnityEngine;
 						result += ArmorEquip == null ? 0 : (int)ArmorEquip.GetFunctionNum ("GoldGetInc");
 						result += ToolsEquip == null ? 0 : (int)ToolsEquip.GetFunctionNum ("GoldGetInc");
 				}
-				Log.Debug ("Extra Inc Type: " + type + "    Num: " + result, new object[0]);
+				Log.Debug ("Extra Inc Type: " + type + "    Num: " + result);
 				return result;
 		}
 
