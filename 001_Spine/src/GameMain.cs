@@ -30,7 +30,7 @@ public class GameMain : MonoBehaviour
         }
         // This assumes GameManager.myLoadedAssetBundle is already loaded before this scene wakes;
         // if it isn't, this line throws.
-        GameObject LoadingObj = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>(("Loading"));
+        GameObject LoadingObj = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("Loading");
         Instantiate(LoadingObj);
     }
 
