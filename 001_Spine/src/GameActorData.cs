@@ -89,7 +89,6 @@ public class ResInfo : DataItemInfo
     public ItemInfo GetNeedItemInfo(int index)
     {
         int id = DataManager.Instance.GetId<ItemInfo>(needItemList[index].key);
-        ItemInfo ii = DataManager.Instance.GetData<ItemInfo>(id);
-        return ii;
+        return DataManager.Instance.GetData<ItemInfo>(id);
     }
 }
