@@ -1090,7 +1090,7 @@ public class LevelManager : MonoBehaviour {
 		GameObject go = Instantiate (actorPrefab) as GameObject;
 		Prop actor = go.GetComponent<Prop> ();
 		actor.Init (count, name, num);
-		actor.SetCell ((int)x, (int)y, true);
+		actor.SetCell (x, y, true);
 		actor.SetOtherOrder ();
 		actor.gameObject.transform.SetParent (this.transform);
 	}
