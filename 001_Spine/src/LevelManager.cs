@@ -600,11 +600,11 @@ public class LevelManager : MonoBehaviour {
 				// The player object is created only once and reused on later floors.
 				if (gamePlayer == null) {
 					int rndIndex = DataManager.Instance.GetId<CharacterInfo> (info.val);
-					CharacterInfo enemyInfo = DataManager.Instance.GetData<CharacterInfo> (rndIndex);
-					UnityEngine.Object enemyPrefab = GameManager.myLoadedAssetBundle.LoadAsset<GameObject> (enemyInfo.prefab);
-					GameObject go = Instantiate (enemyPrefab) as GameObject;
+					CharacterInfo playerInfo = DataManager.Instance.GetData<CharacterInfo> (rndIndex);
+					UnityEngine.Object playerPrefab = GameManager.myLoadedAssetBundle.LoadAsset<GameObject> (playerInfo.prefab);
+					GameObject go = Instantiate (playerPrefab) as GameObject;
 					gamePlayer = go.GetComponent<Player> ();
-					gamePlayer.Init (enemyInfo);
+					gamePlayer.Init (playerInfo);
 					gamePlayer.gameObject.transform.SetParent (this.transform);
 					gamePlayer.gameObject.transform.localScale = new Vector3 (0.9f, 0.9f, 1);
 				}
@@ -845,8 +845,8 @@ public class LevelManager : MonoBehaviour {
 		if (gamePlayer == null) {
 			int playerIndex = DataManager.Instance.GetId<CharacterInfo> ( GameManager.IsEndlessLevel ? GameManager.EndlessChooseHero : SaveDataManager.Instance.CurrentSelectCharacter );
 			CharacterInfo playerInfo = DataManager.Instance.GetData<CharacterInfo> (playerIndex);
-			UnityEngine.Object enemyPrefab = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>(playerInfo.prefab);
-			GameObject go = Instantiate (enemyPrefab) as GameObject;
+			UnityEngine.Object playerPrefab = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>(playerInfo.prefab);
+			GameObject go = Instantiate (playerPrefab) as GameObject;
 			gamePlayer = go.GetComponent<Player> ();
 			gamePlayer.Init (playerInfo);
 			gamePlayer.gameObject.transform.SetParent (this.transform);
@@ -1134,8 +1134,8 @@ public class LevelManager : MonoBehaviour {
 		int playerIndex = DataManager.Instance.GetId<CharacterInfo> (GameManager.IsEndlessLevel ? GameManager.EndlessChooseHero : SaveDataManager.Instance.CurrentSelectCharacter);
 		CharacterInfo playerInfo = DataManager.Instance.GetData<CharacterInfo> (playerIndex);
 		if (gamePlayer == null) {
-			UnityEngine.Object enemyPrefab = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>(playerInfo.prefab);
-			GameObject go = Instantiate (enemyPrefab) as GameObject;
+			UnityEngine.Object playerPrefab = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>(playerInfo.prefab);
+			GameObject go = Instantiate (playerPrefab) as GameObject;
 			gamePlayer = go.GetComponent<Player> ();
 		}
 		gamePlayer.Init (playerInfo);
