@@ -364,7 +364,6 @@ public class MapManager : MonoBehaviour {
 
     /// <summary>
     /// Converts a world position to a cell, or returns null when the position is outside the grid.
-    /// Here "col" holds the row index and "row" holds the column index.
     /// </summary>
     public Cell GetCell(Vector3 v)
     {
@@ -375,23 +374,23 @@ public class MapManager : MonoBehaviour {
         {
             return null;
         }
-        int col = (int)(vx / 0.97f);
+        int row = (int)(vx / 0.97f);
         // Odd rows are shifted left by 0.715, so they get a larger x offset before dividing by the
         // cell width.
-        float vy = v.x + ((col % 2 == 1) ? 1.43f : 0.715f);
+        float vy = v.x + ((row % 2 == 1) ? 1.43f : 0.715f);
         // Left of the first column is outside too; the cast alone would truncate it to column 0.
         if (vy < 0)
         {
             return null;
         }
-        int row = (int)(vy / 1.43f);
+        int col = (int)(vy / 1.43f);
         
-        if (col < 0 || row < 0 || col >= _mapRowNum || row >= _mapColNum)
+        if (row < 0 || col < 0 || row >= _mapRowNum || col >= _mapColNum)
         {
             return null;
         }
 
-        return _cellObj[col, row];
+        return _cellObj[row, col];
     }
 
     public int GetMapRow()
