@@ -128,8 +128,7 @@ public class LevelQuestManager : MonoBehaviour
     {
         for (int i = 0; i < CurrentQuestList.Count; i++)
         {
-            // questType == 0 is UseRes, since Error is -1.
-            if (CurrentQuestList[i].questType == 0 && CurrentQuestList[i].TargetName == target)
+            if (CurrentQuestList[i].questType == QuestType.UseRes && CurrentQuestList[i].TargetName == target)
             {
                 Log.Debug("Continue quest: " + target);
                 // Counts down toward zero and can go below it; finished means TargetNum <= 0.
@@ -147,7 +146,7 @@ public class LevelQuestManager : MonoBehaviour
         {
             if (CurrentQuestList[i].questType == qt)
             {
-                if (CurrentQuestList[i].questType == 0 && CurrentQuestList[i].TargetName == targetName)//Res
+                if (CurrentQuestList[i].questType == QuestType.UseRes && CurrentQuestList[i].TargetName == targetName)//Res
                 {
                     if (CurrentQuestList[i].TargetNum <= 0)
                     {
