@@ -49,7 +49,7 @@ public class ModelPool
 		int at = _pool.FindLastIndex(m => m is T);
 		if (at < 0)
 		{
-			T newElem = CreateNewElement<T>() as T;
+			T newElem = CreateNewElement<T>();
 			if (newElem == null)
 			{
 				Log.Error("can not create new element for pool {0}", this.GetType().ToString());
