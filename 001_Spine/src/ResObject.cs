@@ -77,9 +77,9 @@ public class ResObject : GameActor
         needItemNum = new int[ri.needItemList.Length];
         for (int i = 0; i < needItemType.Length; i++)
         {
-            ItemInfo ItemInfo = ri.GetNeedItemInfo(i);
+            ItemInfo itemInfo = ri.GetNeedItemInfo(i);
             // Pair element has key in short.
-            needItemType[i] = ItemInfo.key;
+            needItemType[i] = itemInfo.key;
             needItemNum[i] = ri.needItemList[i].val;
         }
     }
