@@ -60,7 +60,7 @@ public class Trap : GameActor {
     ActorMaxHp = ActorHP;
     randomTime = UnityEngine.Random.Range(3, 6);
     SetNextAnimation(idleAnimationName, true, GetCurrentAnimationLength());
-    this.actorAnimation.state.Event += new Spine.AnimationState.TrackEntryEventDelegate(HandleEvent);
+    this.actorAnimation.state.Event += HandleEvent;
   }
 
   public void Init(TrapInfo ti) {
