@@ -158,29 +158,29 @@ public class Trap : GameActor {
   /// of 20 gives 80%.
   /// </summary>
   public int GetPercent() {
-    int com = _difficultyBase + _difficultyPerLevel * (LevelManager.Instance.GetCurrentLevel() + 1);
+    int difficulty = _difficultyBase + _difficultyPerLevel * (LevelManager.Instance.GetCurrentLevel() + 1);
     if (GameManager.IsEndlessLevel) {
-      com = _difficultyBase + _difficultyPerLevel * (LevelManager.Instance.GetEndlessCurrentLevel() + 1);
+      difficulty = _difficultyBase + _difficultyPerLevel * (LevelManager.Instance.GetEndlessCurrentLevel() + 1);
     }
-    int test = 0;
+    int stat = 0;
     if (_conditionType == "AtkCurrent") {
-      test = LevelManager.Instance.GetPlayer().ActorAttack;
+      stat = LevelManager.Instance.GetPlayer().ActorAttack;
     } else if (_conditionType == "HpCurrent") {
-      test = LevelManager.Instance.GetPlayer().ActorHP;
+      stat = LevelManager.Instance.GetPlayer().ActorHP;
     } else if (_conditionType == "EpCurrent") {
-      test = LevelManager.Instance.GetPlayer().ActorEP;
+      stat = LevelManager.Instance.GetPlayer().ActorEP;
     } else if (_conditionType == "DefCurrent") {
-      test = LevelManager.Instance.GetPlayer().ActorDefense;
+      stat = LevelManager.Instance.GetPlayer().ActorDefense;
     } else if (_conditionType == "WaterDefCurrent") {
-      test = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.water);
+      stat = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.water);
     } else if (_conditionType == "FireDefCurrent") {
-      test = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.fire);
+      stat = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.fire);
     } else if (_conditionType == "WindDefCurrent") {
-      test = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.wind);
+      stat = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.wind);
     } else if (_conditionType == "EarthDefCurrent") {
-      test = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.earth);
+      stat = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.earth);
     } 
-    int percent = test * 100 /com;
+    int percent = stat * 100 /difficulty;
     if (percent > 100) {
       percent = 100;
     }
@@ -191,31 +191,31 @@ public class Trap : GameActor {
   }
 
   public override bool IsRandomSuccess() {
-    int com = _difficultyBase + _difficultyPerLevel * (LevelManager.Instance.GetCurrentLevel() + 1);
+    int difficulty = _difficultyBase + _difficultyPerLevel * (LevelManager.Instance.GetCurrentLevel() + 1);
     if (GameManager.IsEndlessLevel) {
-      com = _difficultyBase + _difficultyPerLevel * (LevelManager.Instance.GetEndlessCurrentLevel() + 1);
+      difficulty = _difficultyBase + _difficultyPerLevel * (LevelManager.Instance.GetEndlessCurrentLevel() + 1);
     }
-    // Unity's integer Random.Range excludes the upper bound, so the roll lies in 1..com and a
-    // stat of test succeeds test times in com, the percentage GetPercent shows.
-    int random = UnityEngine.Random.Range (1, com + 1);
-    int test = 0;
+    // Unity's integer Random.Range excludes the upper bound, so the roll lies in 1..difficulty and a
+    // stat of N succeeds N times in difficulty, the percentage GetPercent shows.
+    int random = UnityEngine.Random.Range (1, difficulty + 1);
+    int stat = 0;
     if (_conditionType == "AtkCurrent") {
-      test = LevelManager.Instance.GetPlayer().ActorAttack;
+      stat = LevelManager.Instance.GetPlayer().ActorAttack;
     } else if (_conditionType == "HpCurrent") {
-      test = LevelManager.Instance.GetPlayer().ActorHP;
+      stat = LevelManager.Instance.GetPlayer().ActorHP;
     } else if (_conditionType == "EpCurrent") {
-      test = LevelManager.Instance.GetPlayer().ActorEP;
+      stat = LevelManager.Instance.GetPlayer().ActorEP;
     } else if (_conditionType == "DefCurrent") {
-      test = LevelManager.Instance.GetPlayer().ActorDefense;
+      stat = LevelManager.Instance.GetPlayer().ActorDefense;
     } else if (_conditionType == "WaterDefCurrent") {
-      test = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.water);
+      stat = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.water);
     } else if (_conditionType == "FireDefCurrent") {
-      test = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.fire);
+      stat = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.fire);
     } else if (_conditionType == "WindDefCurrent") {
-      test = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.wind);
+      stat = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.wind);
     } else if (_conditionType == "EarthDefCurrent") {
-      test = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.earth);
+      stat = LevelManager.Instance.GetPlayer().GetPlayerElementDefine(GameActor.ElementType.earth);
     } 
-    return (test >= random);
+    return (stat >= random);
   }
 }
