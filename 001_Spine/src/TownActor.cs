@@ -662,8 +662,8 @@ public class TownActor : MonoBehaviour {
 		GameSoundManager.Instance.PlayEffectSound("coin");
 		// The effect hides after 1 s.
 		Invoke ("HideBonusEffect", 1f);
-		GameObject actorObj = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("Effect_Interact");
-		GameObject coin = Instantiate(actorObj);
+		GameObject effectPrefab = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("Effect_Interact");
+		GameObject coin = Instantiate(effectPrefab);
 		coin.transform.position = BonusEffectObj.transform.position;
 		PlayerInteractEffect pie = coin.GetComponent<PlayerInteractEffect> ();
 		pie.Init ("coin","","" , "+" + add, new Color(49.0f/255.0f, 31.0f/255.0f, 4.0f/255.0f));
