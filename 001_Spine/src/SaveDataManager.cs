@@ -1787,7 +1787,7 @@ public class SaveDataManager : MonoBehaviour
     /// </summary>
     public int GetHomeStorage(string type)
     {
-        int sum = 0;
+        int cap = 0;
 
         for (int i = 0; i < DataManager.Instance.HomeListCount; i++)
         {
@@ -1798,15 +1798,15 @@ public class SaveDataManager : MonoBehaviour
                 if (HaveLearnedHome(rh.key) || rh.Learned)
                 {
                     int tmpLevel = int.Parse(rh.ReseachPara);
-                    if (tmpLevel > sum)
+                    if (tmpLevel > cap)
                     {
-                        sum = tmpLevel;
+                        cap = tmpLevel;
                     }
                 }
             }
         }
 
-        return sum;
+        return cap;
     }
 
     public bool HaveLearnedHome(string name)
