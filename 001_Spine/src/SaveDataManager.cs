@@ -3931,17 +3931,17 @@ public class SaveDataManager : MonoBehaviour
     {
         List<QuestLevelInfo> list = DataManager.Instance.GetMainQuest();
 
-        string tmp = list[0].key;
+        string nextLevel = list[0].key;
         for (int i = 1; i < list.Count; i++)
         {
             string preName = list[i].UnlockByQuest;
             if (FinishQuest.Contains(preName))
             {
-                tmp = list[i].key;
+                nextLevel = list[i].key;
             }
         }
 
-        return tmp;
+        return nextLevel;
     }
 
     public int GetProductItemCount(string name)
