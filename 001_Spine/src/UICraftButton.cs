@@ -107,10 +107,10 @@ public class UICraftButton : MonoBehaviour
             }
         }
     }
-    public void SetName(string name, string name2, bool isBlack = false)
+    public void SetName(string name, string iconName, bool isBlack = false)
     {
         ItemName = name;
-        Sprite s = Resources.Load<Sprite>("Icon/" + name2);
+        Sprite s = Resources.Load<Sprite>("Icon/" + iconName);
         _iconImage.sprite = s;
         var icon = _iconImage.gameObject.GetComponent<RectTransform>();
         if (s != null)
@@ -119,7 +119,7 @@ public class UICraftButton : MonoBehaviour
         }
         if (s == null)
         {
-            Log.Error("Can not find: " + name2);
+            Log.Error("Can not find: " + iconName);
         }
         // The icon is shown even when the sprite is missing.
         _iconImage.gameObject.SetActive(true);
@@ -161,8 +161,8 @@ public class UICraftButton : MonoBehaviour
         EndTime = time;
         _iconImage.gameObject.SetActive(true);
         NeedTimeText.gameObject.SetActive(true);
-        var qwe = DataManager.Instance.GetId<CraftInfo>(ItemName);
-        var craftData = DataManager.Instance.GetData<CraftInfo>(qwe);
+        var craftId = DataManager.Instance.GetId<CraftInfo>(ItemName);
+        var craftData = DataManager.Instance.GetData<CraftInfo>(craftId);
         // The start time is worked back from the end time using the order speed. A CraftTime of
         // 120 at speed 2 starts 60 s before the end.
         StartTime = EndTime.AddSeconds(-craftData.CraftTime / SaveDataManager.Instance.GetOrderSpeed(type));
