@@ -33,7 +33,7 @@ public class UICraftButton : MonoBehaviour
         // This needs GameManager.myLoadedAssetBundle, which StartGame fills before the scene
         // activates.
         var asset = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("IconImage");
-        var go = (GameObject)Instantiate(asset);
+        var go = Instantiate(asset);
         go.transform.SetParent(transform);
         // Earlier siblings draw first, so the icon sits behind the stars, the marks and the timer.
         go.transform.SetAsFirstSibling();
