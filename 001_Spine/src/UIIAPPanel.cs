@@ -83,7 +83,7 @@ public class UIIAPPanel : UIPanel
                 if (passedMe)
                     continue;
 
-                GameObject newIAPItem = Instantiate(GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("IAPItem2")) as GameObject;
+                GameObject newIAPItem = Instantiate(GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("IAPItem2"));
                 newIAPItem.transform.SetParent(IAPGroup.transform);
                 newIAPItem.transform.localScale = Vector3.one;
                 UIIAPItem newIAPItemScript = newIAPItem.GetComponent<UIIAPItem>();
@@ -96,7 +96,7 @@ public class UIIAPPanel : UIPanel
                 if (iapInfo.IsOffer != string.Empty)
                     continue;
 
-                GameObject newIAPItem = Instantiate(GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("IAPItem")) as GameObject;
+                GameObject newIAPItem = Instantiate(GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("IAPItem"));
                 newIAPItem.transform.SetParent(IAPGroup.transform);
                 newIAPItem.transform.localScale = Vector3.one;
                 UIIAPItem newIAPItemScript = newIAPItem.GetComponent<UIIAPItem>();
