@@ -39,7 +39,7 @@ public class UIQuestPanel : UIPanel
             // A fresh icon is instantiated on every Init, so a reused panel would gather extra
             // icons under TargetItem.
             var asset = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("IconImage");
-            var go = Instantiate(asset) as GameObject;
+            var go = Instantiate(asset);
             go.transform.SetParent(TargetItem.transform);
             go.transform.localPosition = new Vector3(0, 0, 0);
             go.transform.localScale = new Vector3(0.007f, 0.007f, 1f);
@@ -62,7 +62,7 @@ public class UIQuestPanel : UIPanel
             // Only the part after the first "/" is used as the bundle asset name; "Foo/Bar" loads
             // "Bar", and a path without "/" is used whole.
             var asset = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>(info.QuestIcon.Substring(info.QuestIcon.IndexOf("/") + 1));
-            var go = Instantiate(asset) as GameObject;
+            var go = Instantiate(asset);
             go.SetActive(true);
             go.transform.SetParent(TargetLevel.transform);
             // The model and its first two children are moved to the UI layer so the UI camera
