@@ -74,8 +74,7 @@ public class UIManager : MonoBehaviour {
 	public GameObject JustDisplayUI(string uiname){
 		// The result is not added to _curUIs, so IsShowing, GetUI, CloseUI(string) and
 		// GetCurUICount never see it. No sound plays, and the caller must destroy it.
-		GameObject temp = InstantiateUI (uiname);
-		return temp;
+		return InstantiateUI (uiname);
 	}
 
 	public GameObject DisplayUI(string uiname) {
