@@ -38,9 +38,9 @@ public class UIManager : MonoBehaviour {
 		// The float casts keep the ratio fractional; integer division would turn 1920/1080 into 1.
 		// For example, 2436/1125 ≈ 2.17 passes the 1.8 check, while 1920/1080 ≈ 1.78 keeps the
 		// serialized reference resolution.
-		var width = (float)Screen.width / (float)Screen.height;
+		var ratio = (float)Screen.width / (float)Screen.height;
 
-		if (width > 1.8f) {
+		if (ratio > 1.8f) {
 			_canvasScaler.referenceResolution = new Vector2 (2436,1125);
 			IsIPhoneX = true;
 		}
