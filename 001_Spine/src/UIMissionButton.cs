@@ -35,10 +35,10 @@ public class UIMissionButton : MonoBehaviour
         {
             MissionBG[0].SetActive(true);
             MissionType[0].SetActive(true);
-            Sprite testSprit = GameManager.myLoadedAssetBundle.LoadAsset<Sprite>(_questLevelInfo.EventBG);
-            MissionType[0].GetComponent<Image>().sprite = testSprit;
-            Sprite testSprit2 = GameManager.myLoadedAssetBundle.LoadAsset<Sprite>(_questLevelInfo.EventFG);
-            MissionBG[0].GetComponent<Image>().sprite = testSprit2;
+            Sprite eventBgSprite = GameManager.myLoadedAssetBundle.LoadAsset<Sprite>(_questLevelInfo.EventBG);
+            MissionType[0].GetComponent<Image>().sprite = eventBgSprite;
+            Sprite eventFgSprite = GameManager.myLoadedAssetBundle.LoadAsset<Sprite>(_questLevelInfo.EventFG);
+            MissionBG[0].GetComponent<Image>().sprite = eventFgSprite;
             TimeText.color = Color.white;
         }
         else
