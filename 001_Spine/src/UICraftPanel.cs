@@ -55,11 +55,11 @@ public class UICraftPanel : UIPanel
             int index = DataManager.Instance.GetId<CraftInfo>(list[i].RecipeId);
             CraftInfo info = DataManager.Instance.GetData<CraftInfo>(index);
             Object _object = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("CraftButton");
-            GameObject _head = Instantiate(_object) as GameObject;
-            _head.transform.SetParent(ScrollGridTransform);
-            _head.transform.localScale = new Vector3(0.9f, 0.9f, 1);
+            GameObject buttonObject = Instantiate(_object) as GameObject;
+            buttonObject.transform.SetParent(ScrollGridTransform);
+            buttonObject.transform.localScale = new Vector3(0.9f, 0.9f, 1);
 
-            UICraftButton craftButton = _head.GetComponent<UICraftButton>();
+            UICraftButton craftButton = buttonObject.GetComponent<UICraftButton>();
 
             int propIndex = DataManager.Instance.GetId<ItemInfo>(info.key);
             ItemInfo itemInfo = DataManager.Instance.GetData<ItemInfo>(propIndex);
