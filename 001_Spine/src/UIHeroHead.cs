@@ -33,8 +33,8 @@ public class UIHeroHead : MonoBehaviour
 
         if (waitDate > DateTime.Now)
         {
-            TimeSpan timePass = waitDate - DateTime.Now;
-            TimeText.text = "" + GameManager.Instance.GetTimeMinStr((float) timePass.TotalSeconds);
+            TimeSpan timeLeft = waitDate - DateTime.Now;
+            TimeText.text = "" + GameManager.Instance.GetTimeMinStr((float) timeLeft.TotalSeconds);
             _isLock = true;
 
             for (int i = 0; i < CharacterHead.Length; i++)
@@ -72,8 +72,8 @@ public class UIHeroHead : MonoBehaviour
             }
             else
             {
-                TimeSpan timePass = waitDate - DateTime.Now;
-                TimeText.text = "" + GameManager.Instance.GetTimeMinStr((float)timePass.TotalSeconds);
+                TimeSpan timeLeft = waitDate - DateTime.Now;
+                TimeText.text = "" + GameManager.Instance.GetTimeMinStr((float)timeLeft.TotalSeconds);
             }
         }
     }
