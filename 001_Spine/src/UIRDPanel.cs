@@ -236,7 +236,7 @@ public class UIRDPanel : UIPanel
 		_currentOrderType = type;
         ShowActor((int)type);
 
-		if((int)type == 0)
+		if(type == OrderType.Cook)
 		{
 			List<ResearchCookInfo> list = DataManager.Instance.GetCookRecipe();
 			for(int i=0; i < CraftItem.Length; i++)
@@ -639,7 +639,7 @@ public class UIRDPanel : UIPanel
 					if(_currentOrderType == OrderType.BlackSmith) SaveDataManager.Instance.AddBlacksmithOrderItem(_curSelectName     , i, OrderItem[i].EndTime);
 					else if( _currentOrderType == OrderType.Shield ) SaveDataManager.Instance.AddCarpenterOrderItem(_curSelectName  , i, OrderItem[i].EndTime);
 					else if( _currentOrderType == OrderType.Cloth ) SaveDataManager.Instance.AddTailorOrderItem(_curSelectName      , i, OrderItem[i].EndTime);
-					else if( (int)_currentOrderType == 0 ) SaveDataManager.Instance.AddCookOrderItem(_curSelectName                 , i, OrderItem[i].EndTime);
+					else if( _currentOrderType == OrderType.Cook ) SaveDataManager.Instance.AddCookOrderItem(_curSelectName                 , i, OrderItem[i].EndTime);
 					else if( _currentOrderType == OrderType.Magic ) SaveDataManager.Instance.AddAlchemyOrderItem(_curSelectName     , i, OrderItem[i].EndTime);
 				}else
 				{
@@ -679,7 +679,7 @@ public class UIRDPanel : UIPanel
 				if(_currentOrderType == OrderType.BlackSmith) SaveDataManager.Instance.RemoveBlacksmithOrderItem(OrderItem[i].ItemName, i);
 				else if( _currentOrderType == OrderType.Shield ) SaveDataManager.Instance.RemoveCarpenterOrderItem(OrderItem[i].ItemName, i);
 				else if( _currentOrderType == OrderType.Cloth ) SaveDataManager.Instance.RemoveTailorOrderItem(OrderItem[i].ItemName, i);
-				else if( (int)_currentOrderType == 0 ) SaveDataManager.Instance.RemoveCookOrderItem(OrderItem[i].ItemName, i);
+				else if( _currentOrderType == OrderType.Cook ) SaveDataManager.Instance.RemoveCookOrderItem(OrderItem[i].ItemName, i);
 				else if( _currentOrderType == OrderType.Magic ) SaveDataManager.Instance.RemoveAlchemyOrderItem(OrderItem[i].ItemName, i);
 
 				// 玩家熟练度增加
@@ -691,7 +691,7 @@ public class UIRDPanel : UIPanel
 		}
 		/// UI更新 主要是星星 和当前进度
 		// 设置选中Item的Star
-		if((int)_currentOrderType == 0)
+		if(_currentOrderType == OrderType.Cook)
 		{
 			List<ResearchCookInfo> list = DataManager.Instance.GetCookRecipe();
 			for(int i=0; i<list.Count; i++)
