@@ -180,7 +180,6 @@ public class UIRDPanel : UIPanel
 	public void UpdateStorage()
 	{
 		int num = 0;
-		int count;
 		for(int i=0; i<SaveDataManager.Instance.ProductItemList.Count; i++)
 		{
 			for( int j=0; j<SaveDataManager.Instance.ProductItemList[i].LvNum[0]; j++)
@@ -213,8 +212,7 @@ public class UIRDPanel : UIPanel
 			}
 		}
 
-		count = num;
-		for(int i=count; i<StorageItem.Count; i++)
+		for(int i=num; i<StorageItem.Count; i++)
 		{
 			StorageItem[i].HideItem();
 		}
@@ -581,7 +579,7 @@ public class UIRDPanel : UIPanel
 		BarText.text = string.Empty + num + "/" + max;
 
 
-		((RectTransform)BarFillTransform).localScale = new Vector3(((float)num)/((float)max), 1f, 1f);
+		BarFillTransform.localScale = new Vector3(((float)num)/((float)max), 1f, 1f);
 
 	}
 
