@@ -37,7 +37,7 @@ public class UIRecipePanel : UIPanel
             int recipeId = DataManager.Instance.GetId<CraftInfo>(recipeList[i].RecipeId);
             CraftInfo recipe = DataManager.Instance.GetData<CraftInfo>(recipeId);
 
-            var go = Instantiate(GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("CraftButton")) as GameObject;
+            var go = Instantiate(GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("CraftButton"));
             go.transform.parent = ScrollGridTransform;
             go.transform.localScale = new Vector3(0.9f, 0.9f, 1.0f);
             var button = go.GetComponent<UICraftButton>();
@@ -60,7 +60,7 @@ public class UIRecipePanel : UIPanel
             int recipeId = DataManager.Instance.GetId<CraftInfo>(recipeList[i].RecipeId);
             CraftInfo recipe = DataManager.Instance.GetData<CraftInfo>(recipeId);
 
-            var go = Instantiate(GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("CraftButton")) as GameObject;
+            var go = Instantiate(GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("CraftButton"));
             go.transform.parent = ScrollGridTransform;
             go.transform.localScale = new Vector3(0.9f, 0.9f, 1.0f);
             var button = go.GetComponent<UICraftButton>();
@@ -257,7 +257,7 @@ public class UIRecipePanel : UIPanel
                     int recipeId = DataManager.Instance.GetId<CraftInfo>(recipeList[i].RecipeId);
                     CraftInfo recipe = DataManager.Instance.GetData<CraftInfo>(recipeId);
 
-                    var go = Instantiate(GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("CraftButton")) as GameObject;
+                    var go = Instantiate(GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("CraftButton"));
                     go.transform.parent = ScrollGridTransform;
                     go.transform.localScale = new Vector3(0.9f, 0.9f, 1.0f);
                     var button = go.GetComponent<UICraftButton>();

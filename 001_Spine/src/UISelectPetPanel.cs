@@ -30,7 +30,7 @@ public class UISelectPetPanel : UIPanel
         List<PetInfo> petList = SaveDataManager.PetSaveManager.petInfoList;
         for (int i = 0; i < petList.Count; i++)
         {
-            GameObject newPetItem = Instantiate(GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("UISelectPetItem")) as GameObject;
+            GameObject newPetItem = Instantiate(GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("UISelectPetItem"));
             newPetItem.transform.SetParent(tran_grid, false);
             UISelectPetItem petItem = newPetItem.GetComponent<UISelectPetItem>();
             petItem.IniPetItem(petList[i], ChoosePet);

@@ -41,7 +41,7 @@ public class UIShopPanel : UIPanel
         List<ShopInfo> shopList = DataManager.Instance.GetInShopList();
         for (int i = 0; i < shopList.Count; i++)
         {
-            GameObject newShopItem = Instantiate(GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("ShopItem")) as GameObject;
+            GameObject newShopItem = Instantiate(GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("ShopItem"));
             // Named after its row, so each entry can be told apart in the list.
             newShopItem.name = shopList[i].key;
             newShopItem.transform.SetParent(ShopGroup.transform);

@@ -105,7 +105,7 @@ public class UIShrinePanel : UIPanel
         if (show)
         {
             GameObject actorObject = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>(_actorName);
-            _actorObject = (GameObject)(GameObject.Instantiate(actorObject));
+            _actorObject = GameObject.Instantiate(actorObject);
             _actorObject.SetActive(true);
             _actorObject.transform.SetParent(ShrineGroup.transform);
             _actorObject.layer = LayerMask.NameToLayer("UI");
