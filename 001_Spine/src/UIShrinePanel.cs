@@ -109,8 +109,8 @@ public class UIShrinePanel : UIPanel
             _actorObject.SetActive(true);
             _actorObject.transform.SetParent(ShrineGroup.transform);
             _actorObject.layer = LayerMask.NameToLayer("UI");
-            _actorObject.transform.GetChild(0).gameObject.layer = LayerMask.NameToLayer("UI"); ;
-            _actorObject.transform.GetChild(1).gameObject.layer = LayerMask.NameToLayer("UI"); ;
+            _actorObject.transform.GetChild(0).gameObject.layer = LayerMask.NameToLayer("UI");
+            _actorObject.transform.GetChild(1).gameObject.layer = LayerMask.NameToLayer("UI");
             _actorObject.transform.localPosition = new Vector3(0, 144, 0);
             // Only a Shrine component is initialised. Other actors are shown without Init.
             Shrine shrine = _actorObject.GetComponent<Shrine>();
