@@ -237,7 +237,7 @@ public class UISelectCharacterPanel : UIPanel
 
         // Any temporary unlock already active means no further try can be offered for a different
         // character.
-        bool canTempUnlock = SaveDataManager.Instance.TempUnlockCharacterCount > 0;
+        bool hasTempUnlock = SaveDataManager.Instance.TempUnlockCharacterCount > 0;
 
         // All purchase and upgrade widgets are first hidden so only the branch below decides what
         // is visible.
@@ -289,7 +289,7 @@ public class UISelectCharacterPanel : UIPanel
                 LockDesText.text = L10n.Table[Info.UnlockDes];
                 // A try is only offered when no tutorial is on screen, no other temporary unlock
                 // exists and the character allows it.
-                if (!TutorialObject.activeSelf && !TutorialObject2.activeSelf && !canTempUnlock && Info._canTempUnlock)
+                if (!TutorialObject.activeSelf && !TutorialObject2.activeSelf && !hasTempUnlock && Info._canTempUnlock)
                 {
                     bool hadPass = SaveDataManager.Instance.HavePassLevel(Info.TrailQuest);
                     if (hadPass)
