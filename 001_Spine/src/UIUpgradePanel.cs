@@ -158,9 +158,8 @@ public class UIUpgradePanel : UIPanel {
 	/// "45s", 60 gives "60s", 90 gives "1m", 3600 gives "60m", 3601 gives "1h" and 7199 gives "1h".
 	/// Values of 60 or less, including zero and negatives, print as seconds.
 	/// </summary>
-	public string GetTimeStr(int t)
+	public string GetTimeStr(int ts)
 	{
-		int ts = t;
 		if (ts <= 60) {
 			return string.Empty + ts + 's';
 		} else if (ts <= 3600) {
