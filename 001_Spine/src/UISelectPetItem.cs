@@ -120,13 +120,13 @@ public class UISelectPetItem : MonoBehaviour
         for (int i = 0; i < _curInfo.MaxStar; i++)
         {
             GameObject temp_Star = GameObject.Instantiate<GameObject>(obj_starItem);
-            UIStarController startCtr = temp_Star.GetComponent<UIStarController>();
+            UIStarController starCtr = temp_Star.GetComponent<UIStarController>();
             // Prefab copies without a UIStarController are still parented but not tracked, which
             // would shift the star indices used below.
-            if (startCtr != null)
+            if (starCtr != null)
             {
-                _starList.Add(startCtr);
-                startCtr.IniStar(false);
+                _starList.Add(starCtr);
+                starCtr.IniStar(false);
             }
             // Passing false keeps the prefab's local layout instead of its world position under
             // the grid.
