@@ -27,8 +27,8 @@ public class UIRecipePanel : UIPanel
         GameEventDispatcher.Instance.Register(EventNames.ChooseItem, OnChoseItem, 200);
 
         List<ResearchCraftInfo> recipeList = DataManager.Instance.GetRecipeList();
-        int index = recipeList.Count;
-        for (int i = 0; i < index; i++)
+        int count = recipeList.Count;
+        for (int i = 0; i < count; i++)
         {
             // Recipes count as learned if the data marks them so or the save has learned them; the
             // first pass lists only those.
@@ -53,7 +53,7 @@ public class UIRecipePanel : UIPanel
             }
         }
         // Set the next craft in row
-        for (int i = 0; i < index; i++)
+        for (int i = 0; i < count; i++)
         {
             if (recipeList[i].Learned || SaveDataManager.Instance.HaveLearnedRecipe(recipeList[i].key))
                 continue;
@@ -71,7 +71,7 @@ public class UIRecipePanel : UIPanel
         }
         // Height sized for four buttons per row, 85 units each, over the whole recipe list, e.g.
         // 10 recipes give 3 rows, 255.
-        ScrollGridTransform.GetComponent<RectTransform>().sizeDelta = new Vector2(350, (index / 4 + 1) * 85);
+        ScrollGridTransform.GetComponent<RectTransform>().sizeDelta = new Vector2(350, (count / 4 + 1) * 85);
 
         if (!SaveDataManager.Instance.HaveFinishTutorial("UpgradeRecipe"))
         {
@@ -249,8 +249,8 @@ public class UIRecipePanel : UIPanel
                 }
                 // Set the next craft in row
                 List<ResearchCraftInfo> recipeList = DataManager.Instance.GetRecipeList();
-                int index = recipeList.Count;
-                for (int i = 0; i < index; i++)
+                int count = recipeList.Count;
+                for (int i = 0; i < count; i++)
                 {
                     if (recipeList[i].Learned || SaveDataManager.Instance.HaveLearnedRecipe(recipeList[i].key))
                         continue;
