@@ -312,8 +312,7 @@ public class UIQuestWinPanel : UIPanel
         // from an earlier call.
         if (levelFood > 0)
         {
-            int eggNum = levelFood;
-            SetItem(itemIndex, 4, eggNum.ToString());
+            SetItem(itemIndex, 4, levelFood.ToString());
 
             itemIndex++;
         }
