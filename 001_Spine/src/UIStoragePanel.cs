@@ -24,12 +24,12 @@ public class UIStoragePanel : UIPanel
             // Each slot is instantiated from the CraftButton prefab in the already-loaded asset
             // bundle.
             Object CraftButtonRawObject = GameManager.myLoadedAssetBundle.LoadAsset<GameObject>("CraftButton");
-            GameObject BuildStateButtonGameObject = Instantiate(CraftButtonRawObject) as GameObject;
+            GameObject CraftButtonGameObject = Instantiate(CraftButtonRawObject) as GameObject;
 
-            BuildStateButtonGameObject.transform.SetParent(ScrollGridTransform);
-            BuildStateButtonGameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
+            CraftButtonGameObject.transform.SetParent(ScrollGridTransform);
+            CraftButtonGameObject.transform.localScale = new Vector3(0.9f, 0.9f, 1f);
 
-            UICraftButton craft = BuildStateButtonGameObject.GetComponent<UICraftButton>();
+            UICraftButton craft = CraftButtonGameObject.GetComponent<UICraftButton>();
             StorageItem.Add(craft);
         }
 
