@@ -376,11 +376,11 @@ public class UIQuestWinPanel : UIPanel
 
 	private void SetAddButton(bool activeState)
 	{
-		string adContContent = null;
+		string adCoinsText = null;
 		if(activeState)
 		{
 			// Shows only the extra amount. Example: 200 base coins at rate 0.5 gives "+100".
-			adContContent = "+" + ((int)((LevelManager.Instance.GetLevelCoin() + GameManager.CurrentQuestLevelInfo.RewardCoin) * LevelManager.Instance.LevelWinAdRate)).ToString();
+			adCoinsText = "+" + ((int)((LevelManager.Instance.GetLevelCoin() + GameManager.CurrentQuestLevelInfo.RewardCoin) * LevelManager.Instance.LevelWinAdRate)).ToString();
           
             // Moves the OK button to x = 170 and keeps its original y.
             Vector3 btnOffset = Vector3.right * 170f + Vector3.up *originalVec.y;
@@ -389,10 +389,10 @@ public class UIQuestWinPanel : UIPanel
 		else
 		{
             btn_Ok.localPosition = originalVec;
-            adContContent = null;
+            adCoinsText = null;
 		}
 
-		AdCoins.text = adContContent;
+		AdCoins.text = adCoinsText;
 		AdObject.SetActive(activeState);
 
 	}
