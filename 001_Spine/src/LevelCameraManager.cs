@@ -44,9 +44,9 @@ public class LevelCameraManager : MonoBehaviour
         int rows = MapManager.Instance.GetMapRow();
         int cols = MapManager.Instance.GetMapCol();
         Camera cam = Camera.main;
-        cam.transform.position = new Vector3(((cols - 1) * 1.43f - 0.715f) / 2f, -(rows - 1 + 2 * pos) * 0.97f / 2f, cam.transform.position.z);
-        float halfHeight = (rows + 1) * 0.97f / 2f;
-        float halfWidth = (cols + 1) * 1.43f / 2f;
+        cam.transform.position = new Vector3(((cols - 1) * CONST.CELL_WIDTH - 0.715f) / 2f, -(rows - 1 + 2 * pos) * CONST.CELL_HEIGHT / 2f, cam.transform.position.z);
+        float halfHeight = (rows + 1) * CONST.CELL_HEIGHT / 2f;
+        float halfWidth = (cols + 1) * CONST.CELL_WIDTH / 2f;
         cam.orthographicSize = Mathf.Max(halfHeight, halfWidth * Screen.height / Screen.width);
     }
 

@@ -78,7 +78,7 @@ public class MapManager : MonoBehaviour {
                     GameObject block = Instantiate(BlockPrefab);
                     // Odd rows shift left by half a cell width, 0.715, to match the hex offset.
                     float shortEdgeValue = (i % 2 == 0) ? (0f) : (-0.715f);
-                    block.transform.localPosition = new Vector3(-1.43f + shortEdgeValue, -i * 0.97f);
+                    block.transform.localPosition = new Vector3(-CONST.CELL_WIDTH + shortEdgeValue, -i * CONST.CELL_HEIGHT);
                     block.gameObject.transform.SetParent(this.transform);
                     block.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sprite =  (Random.Range(0, 100) < 50 ? blockSprite : block2Sprite);
                     // Sorting order grows with the row index so lower rows draw over upper ones;
@@ -91,7 +91,7 @@ public class MapManager : MonoBehaviour {
                     if (i%2 == 0)
                     {
                         GameObject block2 = Instantiate(BlockPrefab);
-                        block2.transform.localPosition = new Vector3(-1.43f * 2f ,  -i * 0.97f);
+                        block2.transform.localPosition = new Vector3(-CONST.CELL_WIDTH * 2f ,  -i * CONST.CELL_HEIGHT);
                         block2.gameObject.transform.SetParent(this.transform);
                         block2.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sprite =  (Random.Range(0, 100) < 50 ? blockSprite : block2Sprite);
                         block2.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sortingOrder = 10 * i - 500;
@@ -103,7 +103,7 @@ public class MapManager : MonoBehaviour {
                 {
                     GameObject block = Instantiate(BlockPrefab);
                     float shortEdgeValue = (i % 2 == 0) ? (0f) : (-0.715f);
-                    block.transform.localPosition = new Vector3((j+1) * 1.43f + shortEdgeValue, -i * 0.97f);
+                    block.transform.localPosition = new Vector3((j+1) * CONST.CELL_WIDTH + shortEdgeValue, -i * CONST.CELL_HEIGHT);
                     block.gameObject.transform.SetParent(this.transform);
                     block.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sprite =  (Random.Range(0, 100) < 50 ? blockSprite : block2Sprite);
                     block.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sortingOrder = 10 * i - 500;
@@ -111,7 +111,7 @@ public class MapManager : MonoBehaviour {
                     _blockObjList.Add(block);
                     GameObject block2 = Instantiate(BlockPrefab);
                     float shortEdgeValue1 = (i % 2 == 0) ? (0f) : (-0.715f);
-                    block2.transform.localPosition = new Vector3((j+2) * 1.43f + shortEdgeValue1, -i * 0.97f);
+                    block2.transform.localPosition = new Vector3((j+2) * CONST.CELL_WIDTH + shortEdgeValue1, -i * CONST.CELL_HEIGHT);
                     block2.gameObject.transform.SetParent(this.transform);
                     block2.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sprite =  (Random.Range(0, 100) < 50 ? blockSprite : block2Sprite);
                     block2.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sortingOrder = 10 * i - 500;
@@ -123,7 +123,7 @@ public class MapManager : MonoBehaviour {
                     if (i%2 == 1)
                     {
                         GameObject block3 = Instantiate(BlockPrefab);
-                        block3.transform.localPosition = new Vector3((j+3) * 1.43f -0.715f,-i * 0.97f);
+                        block3.transform.localPosition = new Vector3((j+3) * CONST.CELL_WIDTH -0.715f,-i * CONST.CELL_HEIGHT);
                         block3.gameObject.transform.SetParent(this.transform);
                         block3.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sprite =  (Random.Range(0, 100) < 50 ? blockSprite : block2Sprite);
                         block3.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sortingOrder = 10 * i - 500;
@@ -140,7 +140,7 @@ public class MapManager : MonoBehaviour {
                 for (int j = -2; j < level.hSize + 3; j++)
                 {
                     GameObject block = Instantiate(BlockPrefab);
-                    block.transform.localPosition = new Vector3(j * 1.43f - 0.715f ,  0.97f);
+                    block.transform.localPosition = new Vector3(j * CONST.CELL_WIDTH - 0.715f ,  CONST.CELL_HEIGHT);
                     block.gameObject.transform.SetParent(this.transform);
                     block.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sprite =  (Random.Range(0, 100) < 50 ? blockSprite : block2Sprite);
                     block.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sortingOrder = - 510;
@@ -148,7 +148,7 @@ public class MapManager : MonoBehaviour {
                     _blockObjList.Add(block);
 
                     GameObject block2 = Instantiate(BlockPrefab);
-                    block2.transform.localPosition = new Vector3(j * 1.43f  ,  1.94f);
+                    block2.transform.localPosition = new Vector3(j * CONST.CELL_WIDTH  ,  1.94f);
                     block2.gameObject.transform.SetParent(this.transform);
                     block2.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sprite =  (Random.Range(0, 100) < 50 ? blockSprite : block2Sprite);
                     block2.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sortingOrder = - 520;
@@ -162,7 +162,7 @@ public class MapManager : MonoBehaviour {
                 {
                     GameObject block = Instantiate(BlockPrefab);
                     float shortEdgeValue = (level.vSize % 2 == 0) ? (0f) : (-0.715f);
-                    block.transform.localPosition = new Vector3(j * 1.43f + shortEdgeValue,  -level.vSize * 0.97f);
+                    block.transform.localPosition = new Vector3(j * CONST.CELL_WIDTH + shortEdgeValue,  -level.vSize * CONST.CELL_HEIGHT);
                     block.gameObject.transform.SetParent(this.transform);
                     block.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sprite =  (Random.Range(0, 100) < 50 ? blockSprite : block2Sprite);
                     block.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sortingOrder = 10 * level.vSize - 500;
@@ -171,7 +171,7 @@ public class MapManager : MonoBehaviour {
 
                     GameObject block2 = Instantiate(BlockPrefab);
                     float shortEdgeValue1 = (level.vSize % 2 == 1) ? (0f) : (-0.715f);
-                    block2.transform.localPosition = new Vector3(j * 1.43f + shortEdgeValue1 ,  -(level.vSize+1) * 0.97f);
+                    block2.transform.localPosition = new Vector3(j * CONST.CELL_WIDTH + shortEdgeValue1 ,  -(level.vSize+1) * CONST.CELL_HEIGHT);
                     block2.gameObject.transform.SetParent(this.transform);
                     block2.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sprite =  (Random.Range(0, 100) < 50 ? blockSprite : block2Sprite);
                     block2.transform.Find("Sprite").gameObject.GetComponent<SpriteRenderer>().sortingOrder = 10 * level.vSize - 490;
@@ -374,16 +374,16 @@ public class MapManager : MonoBehaviour {
         {
             return null;
         }
-        int row = (int)(vx / 0.97f);
+        int row = (int)(vx / CONST.CELL_HEIGHT);
         // Odd rows are shifted left by 0.715, so they get a larger x offset before dividing by the
         // cell width.
-        float vy = v.x + ((row % 2 == 1) ? 1.43f : 0.715f);
+        float vy = v.x + ((row % 2 == 1) ? CONST.CELL_WIDTH : 0.715f);
         // Left of the first column is outside too; the cast alone would truncate it to column 0.
         if (vy < 0)
         {
             return null;
         }
-        int col = (int)(vy / 1.43f);
+        int col = (int)(vy / CONST.CELL_WIDTH);
         
         if (row < 0 || col < 0 || row >= _mapRowNum || col >= _mapColNum)
         {
