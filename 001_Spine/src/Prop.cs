@@ -106,7 +106,7 @@ public class Prop : GameActor {
   void Start() {
     randomTime = UnityEngine.Random.Range(3, 6);
     SetNextAnimation(idleAnimationName, true, GetCurrentAnimationLength());
-    this.actorAnimation.state.Event += new Spine.AnimationState.TrackEntryEventDelegate(HandleEvent);
+    this.actorAnimation.state.Event += HandleEvent;
   }
 
 
