@@ -168,17 +168,17 @@ public class BehaviourExPool : BehaviourEx {
         }
 
         // A failed template load leaves _template null, so this line would fail.
-        GameObject toolObj = GameObject.Instantiate(_template.gameObject);
+        GameObject elementObj = GameObject.Instantiate(_template.gameObject);
 
         // Parented under the pool now. Get detaches it after it has passed through AddToPool.
-        toolObj.transform.SetParent(this.gameObject.transform, false);
+        elementObj.transform.SetParent(this.gameObject.transform, false);
         
         //处理完位置，由Get来断开父子关系，这些操作有些啰嗦，但是源代码都放在一起时候方便理解
-        T newToolBar = toolObj.GetComponent<T>();
+        T newElement = elementObj.GetComponent<T>();
 
         // Null when the prefab has no component of type T; the clone is then not kept.
-        if (newToolBar == null)
-            GameObject.Destroy(toolObj);
-        return newToolBar;
+        if (newElement == null)
+            GameObject.Destroy(elementObj);
+        return newElement;
     }
 }
