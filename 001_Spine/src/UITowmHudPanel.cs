@@ -144,9 +144,9 @@ public class UITowmHudPanel : MonoBehaviour
         if (AdShowButton != null && !_justClickAD)
         {
             ShopInfo getInfo = DataManager.Instance.GetADShowInfo();
-            bool bNew = getInfo != null;
-            if (bNew) showButtonCount++;
-            if (AdShowButton.activeSelf != bNew) AdShowButton.SetActive(bNew);
+            bool hasAdOffer = getInfo != null;
+            if (hasAdOffer) showButtonCount++;
+            if (AdShowButton.activeSelf != hasAdOffer) AdShowButton.SetActive(hasAdOffer);
         }
     }
 
